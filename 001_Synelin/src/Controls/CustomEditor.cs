@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace Synelin.Controls
+{
+    /// <summary>
+    /// Adds no behaviour; a distinct type lets each platform style it.
+    /// </summary>
+    public class CustomEditor : Editor
+    {
+        public CustomEditor()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Synelin.ViewModel
+{
+    /// <summary>
+    /// Separates paying for an order from paying into the wallet.
+    /// </summary>
+    public enum PaymentType
+    {
+        OrderPayment,
+        Wallet
+    }
+}
