@@ -4,6 +4,7 @@ using Synelin.Abstractions;
 using Synelin.Base;
 using Synelin.Commands;
 using Synelin.Data.User;
+using Synelin.Data.Address;
 using Synelin.Helpers;
 using Synelin.Service.Abstractions.User;
 
@@ -164,7 +165,7 @@ namespace Synelin.ViewModel
                 // If the call throws, IsBusy is never reset to false because the reset sits inside
                 // the try.
                 IsBusy = true;
-                CustomerDetailsRequestModel requestModel = new CustomerDetailsRequestModel()
+                AddressRequestModel requestModel = new AddressRequestModel()
                 {
                     customerId = Settings.LoggedDetail.userID,
                 };

@@ -550,9 +550,9 @@ namespace Synelin.ViewModel
         /// <summary>
         /// cartItemId 0 asks for the whole cart, with no change to any item.
         /// </summary>
-        public CartDetailRequestModel GetCartDEtailRequest()
+        public AddRemoveProductCartRequestModel GetCartDEtailRequest()
         {
-            return new CartDetailRequestModel()
+            return new AddRemoveProductCartRequestModel()
             {
                 customerId = Settings.LoggedDetail.userID,
                 cartItemId = 0,

@@ -187,7 +187,7 @@ namespace Synelin.ViewModel
                 else
                 {
                     NavigationService.ShowLoading(CommonMessage.Loading_Msg);
-                    UserModel objUserModel = await userService.CreateGuestUser(new CreateGuestUserRequestModel
+                    LoginModel objUserModel = await userService.CreateGuestUser(new CreateGuestUserRequestModel
                     {
                         deviceNo = "",
                         deviceToken = AppData.DeviceToken,

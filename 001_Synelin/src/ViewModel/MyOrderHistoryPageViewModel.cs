@@ -414,7 +414,7 @@ namespace Synelin.ViewModel
 
                 NavigationService.ShowLoading(CommonMessage.Loading_Msg);
 
-                var Result = await reviewService.GetReviewDetailForProduct(new ReviewDetailRequestModel { customerId = Settings.LoggedDetail.userID, orderId = orderHistory.orderId });
+                var Result = await reviewService.GetReviewDetailForProduct(new TrackOrderRequestModel { customerId = Settings.LoggedDetail.userID, orderId = orderHistory.orderId });
                 if (Result != null && Result.status)
                 {
                     if (Result.data.Count > 0)

@@ -207,6 +207,33 @@ namespace Synelin.Data.Address
             }
         }
 
+        /// <summary>
+        /// One ready-made event args per notifying property.
+        /// </summary>
+        public static class Properties
+        {
+            public static readonly PropertyChangedEventArgs IsBusy = new PropertyChangedEventArgs(nameof(Address.IsBusy));
+            public static readonly PropertyChangedEventArgs IsSelected = new PropertyChangedEventArgs(nameof(Address.IsSelected));
+            public static readonly PropertyChangedEventArgs id = new PropertyChangedEventArgs(nameof(Address.id));
+            public static readonly PropertyChangedEventArgs label = new PropertyChangedEventArgs(nameof(Address.label));
+            public static readonly PropertyChangedEventArgs labelId = new PropertyChangedEventArgs(nameof(Address.labelId));
+            public static readonly PropertyChangedEventArgs city = new PropertyChangedEventArgs(nameof(Address.city));
+            public static readonly PropertyChangedEventArgs FullAddress = new PropertyChangedEventArgs(nameof(Address.FullAddress));
+            public static readonly PropertyChangedEventArgs name = new PropertyChangedEventArgs(nameof(Address.name));
+            public static readonly PropertyChangedEventArgs email = new PropertyChangedEventArgs(nameof(Address.email));
+            public static readonly PropertyChangedEventArgs firstName = new PropertyChangedEventArgs(nameof(Address.firstName));
+            public static readonly PropertyChangedEventArgs lastName = new PropertyChangedEventArgs(nameof(Address.lastName));
+            public static readonly PropertyChangedEventArgs phoneNumber = new PropertyChangedEventArgs(nameof(Address.phoneNumber));
+            public static readonly PropertyChangedEventArgs addressLine1 = new PropertyChangedEventArgs(nameof(Address.addressLine1));
+            public static readonly PropertyChangedEventArgs addressLine2 = new PropertyChangedEventArgs(nameof(Address.addressLine2));
+            public static readonly PropertyChangedEventArgs zipCode = new PropertyChangedEventArgs(nameof(Address.zipCode));
+            public static readonly PropertyChangedEventArgs latPos = new PropertyChangedEventArgs(nameof(Address.latPos));
+            public static readonly PropertyChangedEventArgs longPos = new PropertyChangedEventArgs(nameof(Address.longPos));
+            public static readonly PropertyChangedEventArgs landmarktext = new PropertyChangedEventArgs(nameof(Address.landmarktext));
+            public static readonly PropertyChangedEventArgs flatNo = new PropertyChangedEventArgs(nameof(Address.flatNo));
+            public static readonly PropertyChangedEventArgs setAsDefault = new PropertyChangedEventArgs(nameof(Address.setAsDefault));
+        }
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>

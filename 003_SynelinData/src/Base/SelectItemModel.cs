@@ -1,6 +1,5 @@
 using PropertyChanged;
 using System.ComponentModel;
-using Synelin.Data.Interface;
 
 namespace Synelin.Data.Base
 {

@@ -7,6 +7,9 @@ namespace Synelin.Data.Review
     {
         Agent = 0,
         Store = 1,
-        Product = 2
+        Product = 2,
+        DeliveryAgent = Agent,
+        Merchant = Store,
+        Products = Product
     }
 }

@@ -108,13 +108,13 @@ namespace Synelin.Service.Base
         /// use this method.
         /// </summary>
         public async Task<string> CallPostMethodWithJsonAsync<TModel>(string url,
-            TModel model, string token = null)
+            TModel requsetViewModel, string token = null)
         {
             try
             {
                 HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 Client.DefaultRequestHeaders.Add("Accept", "application/json");
-                HttpContent content = new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/json");
+                HttpContent content = new StringContent(JsonConvert.SerializeObject(requsetViewModel), Encoding.UTF8, "application/json");
                 if (token != null)
                 {
                     AddAuthHeader(Client, token);

@@ -58,10 +58,10 @@ namespace Synelin.Service.Order
         }
 
         /// <summary>
-        /// Posts the CartDetailRequestModel to the same AddQuantityToProduct endpoint that
+        /// Posts the cart request to the same AddQuantityToProduct endpoint that
         /// AddQuantityToProduct uses, and reads the reply as a CartDetailModel.
         /// </summary>
-        public async Task<CartDetailModel> GetCartDetail(CartDetailRequestModel requestModel)
+        public async Task<CartDetailModel> GetCartDetail(AddRemoveProductCartRequestModel requestModel)
         {
             CartDetailModel retvalue = null;
             try

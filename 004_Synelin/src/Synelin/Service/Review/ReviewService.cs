@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Synelin.Data.Review;
+using Synelin.Data.Order;
 using Synelin.Service.Abstractions.Review;
 using Synelin.Service.Base;
 
@@ -37,7 +38,7 @@ namespace Synelin.Service.Review
         /// <summary>
         /// Fetches the reviews of one product; null means the request or parsing failed.
         /// </summary>
-        public async Task<ReviewDetailModel> GetReviewDetailForProduct(ReviewDetailRequestModel requestModel)
+        public async Task<ReviewDetailModel> GetReviewDetailForProduct(TrackOrderRequestModel requestModel)
         {
             ReviewDetailModel retvalue = null;
             try

@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 
 using Synelin.Service.Base;
 using Synelin.Data.User;
+using Synelin.Data.Address;
 using Synelin.Service.Abstractions.User;
 
 namespace Synelin.Service.User
@@ -36,13 +37,13 @@ namespace Synelin.Service.User
 
      
 
-        public async Task<UserModel> CreateGuestUser(CreateGuestUserRequestModel requestModel)
+        public async Task<LoginModel> CreateGuestUser(CreateGuestUserRequestModel requestModel)
         {
-            UserModel retvalue = null;
+            LoginModel retvalue = null;
             try
             {
                 String json = await CallPostMethodWithJsonAsync(Constants.CreateGuestUser, requestModel, Constants.Token);
-                retvalue = JsonConvert.DeserializeObject<UserModel>(json);
+                retvalue = JsonConvert.DeserializeObject<LoginModel>(json);
             }
             catch (Exception ex)
             {
@@ -85,7 +86,7 @@ namespace Synelin.Service.User
             return retValue;
         }
 
-        public async Task<CustomerDetailsModel> GetCustomerDetails(CustomerDetailsRequestModel requestModel)
+        public async Task<CustomerDetailsModel> GetCustomerDetails(AddressRequestModel requestModel)
         {
             CustomerDetailsModel retvalue = null;
 

@@ -1,0 +1,9 @@
+namespace Synelin.Data.Abstractions.Base
+{
+    /// <summary>
+    /// Marks the data access objects of the data layer.
+    /// </summary>
+    public interface IDataAccessObject
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using System.Threading.Tasks;
+using Synelin.Data.Home;
+
+namespace Synelin.Service.Abstractions.Home
+{
+    /// <summary>
+    /// Contract of BannerService; the app resolves it from the service locator.
+    /// </summary>
+    public interface IBannerService
+    {
+        Task<BannerModel> GetHomeBanner(BannerRequsetModel requsetModel);
+        Task<BannerModel> GetMerchantBanner(BannerRequsetModel requsetModel);
+    }
+}

@@ -1,0 +1,14 @@
+using System.Threading.Tasks;
+using Synelin.Data.Restaurants;
+
+namespace Synelin.Service.Abstractions.Home
+{
+    /// <summary>
+    /// Contract of HomeService; the app resolves it from the service locator.
+    /// </summary>
+    public interface IHomeService
+    {
+        Task<TopRatedRastaurants> GetMerchantDetail(RestaurantsDetailRequestModel requsetModel);
+        Task<TopRatedRastaurants> GetTopRatedRestaurants(RestaurantsRequestModel requsetModel);
+    }
+}
