@@ -3,9 +3,6 @@ using System.Threading.Tasks;
 
 using Autofac;
 
-using Microsoft.AppCenter;
-using Microsoft.AppCenter.Analytics;
-using Microsoft.AppCenter.Crashes;
 
 using Synelin.Abstractions;
 using Synelin.Constant;

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using FFImageLoading.Extensions;
 using FFImageLoading.Forms;
 using Splat;
 using Synelin.Model;

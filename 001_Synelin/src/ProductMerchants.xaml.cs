@@ -12,7 +12,6 @@ using Xamarin.Forms.Skeleton.Animations;
 using Xamarin.Essentials;
 using FFImageLoading.Forms;
 using Synelin.Helpers;
-using Microsoft.AppCenter.Analytics;
 
 namespace Synelin
 {

@@ -16,7 +16,6 @@ using Synelin.ViewModel.Setting;
 using Synelin.ViewModel.Shop;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Extensions;
 using Xamarin.Forms.PancakeView;
 using Xamarin.Forms.Xaml;
 

@@ -1,7 +1,5 @@
 using Acr.UserDialogs;
-using Rg.Plugins.Popup.Extensions;
 
-using FFImageLoading;
 
 using Synelin.Base;
 using Synelin.Controls;

@@ -1,10 +1,7 @@
 using Synelin.Base;
 using Synelin.ViewModel;
-using SynelinSharedProject.Service;
-using DataLoadApp.ReuseCode.ViewModels;
 using Xamarin.Forms;
 using Synelin.ViewModel.Home;
-using Stripe;
 using Xamarin.Forms.Xaml;
 using System;
 using Synelin.Controls;

@@ -1,5 +1,3 @@
-using App1;
-using App1.Controls;
 using System;
 using Synelin.Base;
 using Synelin.Controls;

@@ -1,4 +1,3 @@
-using Rg.Plugins.Popup;
 using System.Runtime.CompilerServices;
 using System.Diagnostics.CodeAnalysis;
 using Xamarin.Forms;

@@ -1,4 +1,3 @@
-using Rg.Plugins.Popup.Contracts;
 using Synelin.Base;
 using Synelin.Controls;
 using Synelin.Helpers;

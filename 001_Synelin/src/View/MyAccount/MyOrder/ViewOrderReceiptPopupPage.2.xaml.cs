@@ -1,6 +1,5 @@
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Enums;
-using Rg.Plugins.Popup.Extensions;
 using System;
 using Synelin.Controls;
 using Synelin.Helpers;
