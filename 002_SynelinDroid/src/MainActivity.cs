@@ -1,0 +1,41 @@
+using System;
+using Synelin.Abstractions;
+using Synelin.Services;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Text;
+using ServiceConstants = Synelin.Service.Base.Constants;
+
+namespace Synelin.Droid
+{
+    /// <summary>
+    /// The Android head's start, on this machine: starts the platform, registers the head's
+    /// platform services, points the services at the backend (setting SYNELIN_API, default
+    /// http://127.0.0.1:5080) and runs the app.
+    /// </summary>
+    public class MainActivity
+    {
+        public static void Main(string[] args)
+        {
+            FormsHost.Init();
+            RegisterPlatformServices();
+            string api = Environment.GetEnvironmentVariable("SYNELIN_API");
+            if (string.IsNullOrEmpty(api))
+                api = "http://127.0.0.1:5080";
+            api = api.TrimEnd('/');
+            ServiceConstants.BaseAddress = api;
+            ServiceConstants.Google_place_search_URL = api + "/maps/";
+            ServiceConstants.New_Stripe_Payment_token = api + "/v1/tokens";
+            FormsHost.Run(new App());
+        }
+
+        public static void RegisterPlatformServices()
+        {
+            DependencyService.Register<ICustomToast, CustomToast>();
+            DependencyService.Register<IForceKeyboardDismissalService, ForceKeyboardDismissalService>();
+            DependencyService.Register<IImagePicker, ImagePicker>();
+            DependencyService.RegisterSingleton<IFacebookManager>(new SocialSignIn("Facebook"));
+            DependencyService.RegisterSingleton<IGoogleManager>(new SocialSignIn("Google"));
+            DependencyService.Register<IAppleSignInService, AppleSignInService>();
+        }
+    }
+}
