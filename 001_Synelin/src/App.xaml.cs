@@ -1,14 +1,35 @@
 using System;
 using System.Threading.Tasks;
 
-using Autofac;
-
-
+using Splat;
 using Synelin.Abstractions;
-using Synelin.Constant;
+using Synelin.Dependencies;
+using QuanoTec.Service.Category;
+using QuanoTec.Service.Home;
 using Synelin.Navigation;
+using Synelin.Service.Abstractions.Address;
+using Synelin.Service.Abstractions.Category;
+using Synelin.Service.Abstractions.Favourite;
+using Synelin.Service.Abstractions.Home;
+using Synelin.Service.Abstractions.Order;
+using Synelin.Service.Abstractions.PaymentCheckout;
+using Synelin.Service.Abstractions.Product;
+using Synelin.Service.Abstractions.Review;
+using Synelin.Service.Abstractions.User;
 using Synelin.Service.Abstractions.Version;
+using Synelin.Service.Abstractions.Wallet;
+using Synelin.Service.Address;
+using Synelin.Service.Favourite;
+using Synelin.Service.Home;
+using Synelin.Service.Order;
+using Synelin.Service.PaymentCheckout;
+using Synelin.Service.Product;
+using Synelin.Service.Review;
+using Synelin.Service.User;
 using Synelin.Service.Version;
+using Synelin.Service.Wallet;
+using Synelin.View;
+using Synelin.ViewModel;
 using Synelin.Services;
 
 using Xamarin.Essentials;
@@ -20,6 +41,57 @@ namespace Synelin
     {
         private static IVersionInfoService versionInfo = new VersionInfoService();
         private static INavigationService navigationService = new NavigationService();
+
+        public App()
+        {
+            InitializeComponent();
+            Resources["IsiOS"] = Device.RuntimePlatform == Device.iOS;
+            Resources["IsAndroid"] = Device.RuntimePlatform == Device.Android;
+        }
+
+        /// <summary>
+        /// Takes from the backend the strings the app shows and the version information.
+        /// </summary>
+        protected override async void OnStart()
+        {
+            await Helpers.AppData.LoadLocalStringResources();
+            Helpers.Settings.VersionInfo = (await versionInfo.GetVersionInfo(new Data.Version.VersionRequestModel { deviceOStype = Device.RuntimePlatform }))?.data ?? Helpers.Settings.VersionInfo;
+        }
+
+        /// <summary>
+        /// Registers with Splat the navigation, the view resolver, the services and the view
+        /// models, as the pages and navigation resolve them.
+        /// </summary>
+        public static void RegisterDependencies()
+        {
+            var services = Locator.CurrentMutable;
+            services.RegisterConstant(navigationService, typeof(INavigationService));
+            services.RegisterConstant(versionInfo, typeof(IVersionInfoService));
+            services.RegisterConstant<IUserService>(new UserService());
+            services.RegisterConstant<IHomeService>(new HomeService());
+            services.RegisterConstant<IBannerService>(new BannerService());
+            services.RegisterConstant<ICategoryService>(new CategoryService());
+            services.RegisterConstant<IWishService>(new WishService());
+            services.RegisterConstant<IOrderService>(new OrderService());
+            services.RegisterConstant<IProductService>(new ProductService());
+            services.RegisterConstant<IReviewService>(new ReviewService());
+            services.RegisterConstant<IPaymentCheckoutService>(new PaymentCheckoutService());
+            services.RegisterConstant<IWalletService>(new WalletService());
+            services.RegisterConstant<IAddressService>(new AddressService());
+            T Get<T>() => Locator.Current.GetService<T>();
+            services.Register(() => new AccountInformationPageViewModel(Get<INavigationService>(), Get<IUserService>()));
+            services.Register(() => new AddNewCardPageViewModel(Get<INavigationService>(), Get<IPaymentCheckoutService>()));
+            services.Register(() => new ChangePasswordPageViewModel(Get<INavigationService>(), Get<IUserService>()));
+            services.Register(() => new CommonContentPageViewModel(Get<INavigationService>(), Get<IVersionInfoService>()));
+            services.Register(() => new ForgotPasswordPageViewModel(Get<INavigationService>(), Get<IUserService>()));
+            services.Register(() => new ProductDetailPageViewModel(Get<INavigationService>(), Get<IProductService>(), Get<IOrderService>()));
+            services.Register(() => new SignupVerificationPageViewModel(Get<INavigationService>(), Get<IUserService>()));
+            services.RegisterConstant<IViewResolver>(new ViewResolver()
+                .Register<AddNewCardPageViewModel>(() => new View.MyAccount.AddNewCardPage())
+                .Register<ForgotPasswordPageViewModel>(() => new View.MyAccount.ForgotPasswordPage())
+                .Register<ProductDetailPageViewModel>(() => new View.Product.ProductDetailPage())
+                .Register<SignupVerificationPageViewModel>(() => new View.LoginSignup.SignupVerificationPage()));
+        }
 
         async Task SyncLocationInBackground()
         {

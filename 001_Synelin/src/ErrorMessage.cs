@@ -5,7 +5,7 @@ namespace Synelin
     /// </summary>
     public enum ErrorMessage
     {
-        Location,
+        LocationIssue,
         NoInternet
     }
 }

@@ -25,11 +25,13 @@ namespace Synelin.Droid
             ServiceConstants.BaseAddress = api;
             ServiceConstants.Google_place_search_URL = api + "/maps/";
             ServiceConstants.New_Stripe_Payment_token = api + "/v1/tokens";
+            App.RegisterDependencies();
             FormsHost.Run(new App());
         }
 
         public static void RegisterPlatformServices()
         {
+            DependencyService.Register<IDeviceService, DeviceService>();
             DependencyService.Register<ICustomToast, CustomToast>();
             DependencyService.Register<IForceKeyboardDismissalService, ForceKeyboardDismissalService>();
             DependencyService.Register<IImagePicker, ImagePicker>();

@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Net.NetworkInformation;
 using System.Threading.Tasks;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
@@ -15,6 +17,29 @@ namespace Synelin.Droid
     public class CustomToast : ICustomToast
     {
         public void Show(string msg) => Console.WriteLine($"[toast] {msg}");
+    }
+
+    /// <summary>
+    /// The phone: position from the setting SYNELIN_LOCATION ("lat,lng"), connectivity from the
+    /// machine's network, the version from the app's assembly.
+    /// </summary>
+    public class DeviceService : IDeviceService
+    {
+        public bool IsNetworkReachable() => NetworkInterface.GetIsNetworkAvailable();
+
+        public Task<Xamarin.Essentials.Location> GetCurrentPosition()
+        {
+            var parts = (Environment.GetEnvironmentVariable("SYNELIN_LOCATION") ?? "").Split(',');
+            if (parts.Length == 2
+                && double.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out double lat)
+                && double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double lng))
+                return Task.FromResult(new Xamarin.Essentials.Location(lat, lng));
+            return Task.FromResult<Xamarin.Essentials.Location>(null);
+        }
+
+        public string AppVersion => typeof(App).Assembly.GetName().Version.ToString();
+
+        public void Vibrate(int seconds) => Console.WriteLine($"[vibrate] {seconds} s");
     }
 
     /// <summary>

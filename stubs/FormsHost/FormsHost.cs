@@ -54,7 +54,6 @@ namespace Xamarin.Forms.Platform.Text
         public static void Run(Application app)
         {
             var session = Start(app);
-            Console.Write(session.Screen());
             var lines = new BlockingCollection<string>();
             new Thread(() =>
             {
@@ -133,6 +132,18 @@ namespace Xamarin.Forms.Platform.Text
         {
             Thread = System.Threading.Thread.CurrentThread;
             SetSynchronizationContext(this);
+        }
+
+        /// <summary>Ends the session's main thread; work left in the queue is dropped.</summary>
+        public void Detach()
+        {
+            Thread = null;
+            SetSynchronizationContext(null);
+            while (queue.TryTake(out _))
+            {
+            }
+            lock (timers)
+                timers.Clear();
         }
 
         public override void Post(SendOrPostCallback callback, object state)

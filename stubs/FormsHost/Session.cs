@@ -14,10 +14,10 @@ using Xamarin.Forms;
 
 namespace Xamarin.Forms.Platform.Text
 {
-    public class Session
+    public class Session : IDisposable
     {
         readonly Application app;
-        readonly List<Action<string>> touchables = new List<Action<string>>();
+        readonly List<(Action<string> Tap, Action<string> Type)> touchables = new List<(Action<string>, Action<string>)>();
         readonly HashSet<Cell> appeared = new HashSet<Cell>();
         readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> realised = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
         Page shown;
@@ -27,8 +27,22 @@ namespace Xamarin.Forms.Platform.Text
 
         public bool Closed { get; private set; }
 
+        /// <summary>Ends the session: the calling thread is no longer the main thread.</summary>
+        public void Dispose()
+        {
+            Closed = true;
+            FormsHost.Loop.Detach();
+        }
+
         /// <summary>Runs queued work and timers until the app is quiet.</summary>
-        public void Settle() => FormsHost.Loop.Pump(TimeSpan.FromMilliseconds(300), DateTime.UtcNow.AddSeconds(30));
+        public void Settle()
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(30);
+            FormsHost.Loop.Pump(TimeSpan.FromMilliseconds(300), deadline);
+            // The page now shown appears, and what it starts runs too.
+            ShownPage();
+            FormsHost.Loop.Pump(TimeSpan.FromMilliseconds(300), deadline);
+        }
 
         #region Commands
         /// <summary>
@@ -47,10 +61,14 @@ namespace Xamarin.Forms.Platform.Text
                 case "type":
                     if (parts.Length < 2 || !int.TryParse(parts[1], out int n) || n < 1 || n > touchables.Count)
                         return "[error] no such number on the screen";
+                    lock (FormsHost.Prompts)
+                        if (FormsHost.Prompts.Count > 0)
+                            return "[error] answer the question first";
                     string argument = parts.Length > 2 ? parts[2] : null;
-                    if (parts[0] == "type" && argument == null)
-                        return "[error] type N text";
-                    FormsHost.Loop.Post(_ => touchables[n - 1](parts[0] == "type" ? "type:" + argument : argument), null);
+                    var action = parts[0] == "tap" ? touchables[n - 1].Tap : touchables[n - 1].Type;
+                    if (action == null || (parts[0] == "type" && argument == null))
+                        return parts[0] == "type" ? "[error] type N text, where N takes text" : "[error] nothing to tap there";
+                    FormsHost.Loop.Post(_ => action(argument), null);
                     break;
                 case "answer":
                     Prompt prompt;
@@ -173,9 +191,9 @@ namespace Xamarin.Forms.Platform.Text
 
         void Line(int depth, string line) => text.Append(' ', depth * 2).AppendLine(line);
 
-        string Touch(Action<string> action)
+        string Touch(Action<string> tap, Action<string> type = null)
         {
-            touchables.Add(action);
+            touchables.Add((tap, type));
             return $"[{touchables.Count}] ";
         }
 
@@ -183,7 +201,7 @@ namespace Xamarin.Forms.Platform.Text
 
         void Render(Element element, int depth)
         {
-            if (element is VisualElement visual && !visual.IsVisible)
+            if (element is VisualElement visual && (!visual.IsVisible || OffScreen(visual)))
                 return;
             var tap = element is View tappable ? Tap(tappable) : null;
             string mark = tap == null || !((View)element).IsEnabled ? "" : Touch(_ => tap.SendTapped((View)element));
@@ -198,13 +216,13 @@ namespace Xamarin.Forms.Platform.Text
                     Line(depth, $"{(button.IsEnabled ? Touch(_ => button.SendClicked()) : "")}Button \"{button.Text}\"{Source(button.ImageSource)}");
                     return;
                 case Entry entry:
-                    Line(depth, $"{Touch(a => Type(a, t => { entry.Text = t; entry.SendCompleted(); }))}Entry ({entry.Placeholder}): {(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}");
+                    Line(depth, $"{Touch(_ => entry.Focus(), t => { entry.Text = t; entry.SendCompleted(); })}Entry ({entry.Placeholder}): {(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}");
                     return;
                 case Editor editor:
-                    Line(depth, $"{Touch(a => Type(a, t => { editor.Text = t; editor.SendCompleted(); }))}Editor ({editor.Placeholder}): {editor.Text}");
+                    Line(depth, $"{Touch(_ => editor.Focus(), t => { editor.Text = t; editor.SendCompleted(); })}Editor ({editor.Placeholder}): {editor.Text}");
                     return;
                 case SearchBar search:
-                    Line(depth, $"{Touch(a => Type(a, t => { search.Text = t; search.OnSearchButtonPressed(); }))}Search ({search.Placeholder}): {search.Text}");
+                    Line(depth, $"{Touch(_ => search.Focus(), t => { search.Text = t; search.OnSearchButtonPressed(); })}Search ({search.Placeholder}): {search.Text}");
                     return;
                 case Switch toggle:
                     Line(depth, $"{Touch(_ => toggle.IsToggled = !toggle.IsToggled)}Switch {(toggle.IsToggled ? "on" : "off")}");
@@ -214,7 +232,7 @@ namespace Xamarin.Forms.Platform.Text
                     return;
                 case Picker picker:
                     var choices = picker.Items.ToList();
-                    Line(depth, $"{Touch(a => Type(a, t => picker.SelectedIndex = choices.FindIndex(c => string.Equals(c, t, StringComparison.OrdinalIgnoreCase))))}Picker ({picker.Title}): {(picker.SelectedIndex >= 0 ? choices[picker.SelectedIndex] : "")}  choices: {string.Join(" | ", choices)}");
+                    Line(depth, $"{Touch(null, t => picker.SelectedIndex = choices.FindIndex(c => string.Equals(c, t, StringComparison.OrdinalIgnoreCase)))}Picker ({picker.Title}): {(picker.SelectedIndex >= 0 ? choices[picker.SelectedIndex] : "")}  choices: {string.Join(" | ", choices)}");
                     return;
                 case Image image:
                     Line(depth, $"{mark}Image{Source(image.Source)}");
@@ -252,6 +270,10 @@ namespace Xamarin.Forms.Platform.Text
                 Render(child, depth);
         }
 
+        /// <summary>Moved out of sight (TranslateTo by a screen's width or more).</summary>
+        static bool OffScreen(VisualElement visual) =>
+            Math.Abs(visual.TranslationX) >= Device.Info.ScaledScreenSize.Width || Math.Abs(visual.TranslationY) >= Device.Info.ScaledScreenSize.Height;
+
         static IEnumerable<Element> Children(Element element)
         {
             switch (element)
@@ -280,12 +302,6 @@ namespace Xamarin.Forms.Platform.Text
             var property = view.GetType().GetProperty("Value");
             var value = property?.GetValue(view);
             return value == null ? "" : " " + Convert.ToString(value, CultureInfo.InvariantCulture);
-        }
-
-        static void Type(string argument, Action<string> set)
-        {
-            if (argument != null && argument.StartsWith("type:"))
-                set(argument.Substring(5));
         }
 
         /// <summary>A touch at X (0 to 1 across the canvas), half way down.</summary>

@@ -47,6 +47,18 @@ namespace SkiaSharp.Views.Forms
         public SKImageInfo Info { get; }
     }
 
+    /// <summary>
+    /// Colour conversions between Forms and SkiaSharp.
+    /// </summary>
+    public static class Extensions
+    {
+        public static SKColor ToSKColor(this Color color) =>
+            new SKColor((byte)(color.R * 255), (byte)(color.G * 255), (byte)(color.B * 255), (byte)(color.A * 255));
+
+        public static Color ToFormsColor(this SKColor color) =>
+            Color.FromRgba(color.Red, color.Green, color.Blue, color.Alpha);
+    }
+
     public class SKCanvasView : View
     {
         public static readonly BindableProperty EnableTouchEventsProperty =
@@ -61,8 +73,19 @@ namespace SkiaSharp.Views.Forms
         public event EventHandler<SKPaintSurfaceEventArgs> PaintSurface;
         public event EventHandler<SKTouchEventArgs> Touch;
 
-        /// <summary>The size in pixels of the surface: the view's size where it has one.</summary>
-        public SKSize CanvasSize => new SKSize((float)Math.Max(0, Width), (float)Math.Max(0, Height));
+        /// <summary>
+        /// The size of the surface: the view's laid-out size, else the size it asks for.
+        /// </summary>
+        public SKSize CanvasSize
+        {
+            get
+            {
+                if (Width > 0 && Height > 0)
+                    return new SKSize((float)Width, (float)Height);
+                var request = Measure(double.PositiveInfinity, double.PositiveInfinity).Request;
+                return new SKSize((float)(WidthRequest > 0 ? WidthRequest : request.Width), (float)(HeightRequest > 0 ? HeightRequest : request.Height));
+            }
+        }
 
         /// <summary>Asks the platform to paint the view again; there is no platform painting here.</summary>
         public void InvalidateSurface()

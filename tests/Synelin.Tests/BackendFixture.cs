@@ -27,13 +27,50 @@ namespace Synelin.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             string address = $"http://127.0.0.1:{port}";
+            Environment.SetEnvironmentVariable("SYNELIN_SETTINGS", Path.Combine(Path.GetTempPath(), $"synelin-tests-{port}.json"));
             Console.SetOut(TextWriter.Synchronized(console));
             app = SynelinApi.SynelinServer.Build(new[] { "--urls", address, "--StatusStepSeconds", StatusStepSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture) });
             app.StartAsync().Wait();
             ServiceConstants.BaseAddress = address;
             ServiceConstants.Google_place_search_URL = address + "/maps/";
             ServiceConstants.New_Stripe_Payment_token = address + "/v1/tokens";
+            Xamarin.Forms.Platform.Text.FormsHost.Init();
+            Synelin.Droid.MainActivity.RegisterPlatformServices();
+            App.RegisterDependencies();
         }
+
+        /// <summary>
+        /// Starts the app on the calling thread with the given first page, as the phone shows it.
+        /// </summary>
+        public Xamarin.Forms.Platform.Text.Session Show(Xamarin.Forms.Page page)
+        {
+            var app = new App { MainPage = new Xamarin.Forms.NavigationPage(page) };
+            return Xamarin.Forms.Platform.Text.FormsHost.Start(app);
+        }
+
+        /// <summary>
+        /// The number to touch for the first line holding the text: its own, else that of the
+        /// nearest line above that holds it.
+        /// </summary>
+        public static int Number(string screen, string text)
+        {
+            var lines = screen.Split('\n');
+            int at = Array.FindIndex(lines, l => l.Contains(text));
+            int indent = lines[at].Length - lines[at].TrimStart().Length;
+            for (int i = at; i >= 0; i--)
+            {
+                int depth = lines[i].Length - lines[i].TrimStart().Length;
+                var mark = Regex.Match(lines[i], @"^\s*\[(\d+)\]");
+                if (mark.Success && (i == at || depth < indent))
+                    return int.Parse(mark.Groups[1].Value);
+            }
+            throw new InvalidOperationException($"Nothing to touch for {text}");
+        }
+
+        /// <summary>The console's text since the given length (toasts, loading, codes).</summary>
+        public string ConsoleSince(int length) => console.ToString().Substring(length);
+
+        public int ConsoleLength => console.ToString().Length;
 
         /// <summary>
         /// The last verification code that the server sent to the customer (its SMS/e-mail).

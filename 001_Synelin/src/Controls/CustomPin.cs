@@ -1,4 +1,3 @@
-using Synelin.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Windows.Input;
 using Synelin.Data.Base;
-using Synelin.Resources.Languages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

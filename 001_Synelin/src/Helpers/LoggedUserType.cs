@@ -6,6 +6,7 @@ namespace Synelin.Helpers
     public enum LoggedUserType
     {
         GuestUser,
-        LoggedUser
+        LoggedUser,
+        None
     }
 }

@@ -26,7 +26,7 @@ namespace Synelin.MediaPicker
                 // The plugin must be initialized before IsCameraAvailable or any pick or take call
                 // is used.
                 await CrossMedia.Current.Initialize();
-                if (mediaType == MediaType.Photo)
+                if (mediaType == MediaType.Image)
                 {
                     var result = await Application.Current.MainPage.DisplayActionSheet(null, AppData.GetStringFromLocalResource("NB.APP.EditProfileScreen.Cancel"), null, AppData.GetStringFromLocalResource("NB.APP.EditProfileScreen.PickPhoto"), AppData.GetStringFromLocalResource("NB.APP.EditProfileScreen.TakePhoto"));
 
@@ -90,7 +90,7 @@ namespace Synelin.MediaPicker
 
             if (mediaFile != null)
             {
-                if (mediaType == MediaType.Photo)
+                if (mediaType == MediaType.Image)
                 {
                     using (var memoryStream = new System.IO.MemoryStream())
                     {

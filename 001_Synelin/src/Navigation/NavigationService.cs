@@ -120,6 +120,21 @@ namespace Synelin.Navigation {
 		/// <summary>
 		/// Throws if the resolver finds no view or the view is not a Page.
 		/// </summary>
+		public async Task PushAsync<TParameter>(TParameter parameter, bool animated = true) where TParameter : INavigableViewModel {
+			// Without an instance, the view model is resolved as by the other overload.
+			if (parameter == null) {
+				await this.PushAsync<TParameter>((object)null, animated);
+				return;
+			}
+
+			// Pushes the page of the given view model instance.
+			var page = this.LocatePageFor(parameter);
+
+			page.BindingContext = parameter;
+
+			await this.PushAsync(page, animated);
+		}
+
 		private Page LocatePageFor(object viewModel) {
 			var viewOf = this.ViewResolver.ResolveView(viewModel);
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Synelin.Abstractions;
 using Synelin.Base;
 using Synelin.Commands;
-using Synelin.CustomControls;
 using Synelin.Data.Address;
 using Synelin.Helpers;
 using Synelin.Multilingual;

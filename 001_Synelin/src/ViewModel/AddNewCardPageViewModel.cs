@@ -135,7 +135,7 @@ namespace Synelin.ViewModel
                 }
                 else if (model.error != null)
                 {
-                    NavigationService.ShowMessage("", AppData.GetStringFromLocalResource("NB.APP.PaymentPage.StripeTokenErrorMsg"), CommonMessage.CommonAcceptButton, null);
+                    NavigationService.ShowMessage("", AppData.GetStringFromLocalResource("NB.APP.PaymentPage.StripeTokenErrorMsg"), CommonMessage.CommonAcceptButton);
                 }
                 else
                 {
@@ -165,7 +165,7 @@ namespace Synelin.ViewModel
                 }
                 else if (!model.status)
                 {
-                    NavigationService.ShowMessage("", model.message, CommonMessage.CommonAcceptButton, null);
+                    NavigationService.ShowMessage("", model.message, CommonMessage.CommonAcceptButton);
                 }
                 else
                 {
@@ -279,7 +279,7 @@ namespace Synelin.ViewModel
 
             if (errorMessages.Count != 0)
             {
-                NavigationService.ShowMessage("", AppData.GetErrorMessage(errorMessages), CommonMessage.CommonAcceptButton, null);
+                NavigationService.ShowMessage("", AppData.GetErrorMessage(errorMessages), CommonMessage.CommonAcceptButton);
             }
             return errorMessages.Count == 0;
         }

@@ -5,15 +5,12 @@ using Synelin.Abstractions;
 using Synelin.Base;
 using Synelin.Commands;
 using Synelin.Data.Base;
-using Synelin.Data.Orders;
-using Synelin.Data.Restaurant;
 using Synelin.Data.Review;
 using Synelin.Helpers;
 using Synelin.Multilingual;
 using Synelin.Service;
 using Synelin.Service.Abstractions.Review;
 using Xamarin.Forms;
-using static Synelin.Helpers.CommonMethods;
 
 namespace Synelin.ViewModel
 {

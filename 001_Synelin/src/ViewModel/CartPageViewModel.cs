@@ -430,7 +430,7 @@ namespace Synelin.ViewModel
                 {
                     // Guests are sent to login first; a signed-in user still needs an address
                     // before going to payment.
-                    if (Settings.LoggedUserType == LoggedUser.Guest)
+                    if (Settings.LoggedUserType == LoggedUserType.GuestUser)
                     {
                         NavigationService.PushModelAsync<LoginPageViewModel>();
                     }
@@ -453,7 +453,7 @@ namespace Synelin.ViewModel
             {
                 return new HDCommand(async () =>
                 {
-                    if (Settings.LoggedUserType == LoggedUser.Guest)
+                    if (Settings.LoggedUserType == LoggedUserType.GuestUser)
                     {
                         NavigationService.PushModelAsync<LoginPageViewModel>();
                     }

@@ -2,11 +2,10 @@ using System;
 using Synelin.Abstractions;
 using Synelin.Base;
 using Synelin.Commands;
-using Synelin.Controls.CustomNavigationBar;
+using static Synelin.Controls.CustomNavigationBar;
 using Synelin.Data.Version;
 using Synelin.Helpers;
 using Synelin.Service.Abstractions.Version;
-using Synelin.View.Helper;
 using Synelin.View.Home;
 using Xamarin.Forms;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using Synelin.Abstractions;
 using Synelin.Base;
 using Synelin.Commands;
-using Synelin.Controls.CustomNavigationBar;
+using static Synelin.Controls.CustomNavigationBar;
 using Synelin.Data.Address;
 using Synelin.Helpers;
 using Synelin.Multilingual;

@@ -9,7 +9,6 @@ using Synelin.Data.User;
 using Synelin.Helpers;
 using Synelin.Multilingual;
 using Synelin.Service.Abstractions.User;
-using Synelin.View.Profile;
 
 namespace Synelin.ViewModel
 {
@@ -209,7 +208,7 @@ namespace Synelin.ViewModel
                     }
                     if (!ForgotPasswordResponse.status)
                     {
-                        NavigationService.ShowMessage("", ForgotPasswordResponse.message, CommonMessage.CommonAcceptButton, null);
+                        NavigationService.ShowMessage("", ForgotPasswordResponse.message, CommonMessage.CommonAcceptButton);
                         return;
                     }
                     // Static property set before navigating so the verification page knows which
@@ -267,7 +266,7 @@ namespace Synelin.ViewModel
             }
 
             if (validation.Count != 0)
-                NavigationService.ShowMessage("", AppData.GetErrorMessage(validation), CommonMessage.CommonAcceptButton, null);
+                NavigationService.ShowMessage("", AppData.GetErrorMessage(validation), CommonMessage.CommonAcceptButton);
 
             return validation.Count == 0;
         }

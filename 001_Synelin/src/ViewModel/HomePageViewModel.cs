@@ -8,7 +8,6 @@ using Rg.Plugins.Popup.Services;
 using Synelin.Commands;
 using Synelin.Abstractions;
 using Synelin.Data.Base;
-using Synelin.Data.Category;
 using Synelin.Data.Favourite;
 using Synelin.Data.Restaurants;
 using Synelin.View.Common;

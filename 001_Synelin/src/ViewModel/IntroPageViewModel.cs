@@ -11,7 +11,6 @@ using Xamarin.Forms;
 using Synelin.View;
 using Synelin.View.Home;
 using Synelin.Service.Abstractions;
-using Synelin.Data.PopUp;
 using Plugin.Settings;
 
 namespace Synelin.ViewModel

@@ -21,8 +21,6 @@ using Xamarin.Forms.PancakeView;
 using System.Linq;
 using System.Timers;
 using System.Net.NetworkInformation;
-using Synelin.Controls.MapPageControl;
-using Synelin.Service.Abstractions.Static;
 
 namespace Synelin.ViewModel
 {
@@ -599,7 +597,7 @@ namespace Synelin.ViewModel
                     }
                     else if (!TrackOrdersResponse.status)
                     {
-                        NavigationService.ShowMessage("", TrackOrdersResponse.message, CommonMessage.CommonAcceptButton, null);
+                        NavigationService.ShowMessage("", TrackOrdersResponse.message, CommonMessage.CommonAcceptButton);
                     }
                     else
                     {

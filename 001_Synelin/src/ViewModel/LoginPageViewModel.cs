@@ -12,7 +12,6 @@ using Synelin.Dependencies;
 using Synelin.Helpers;
 using Synelin.Multilingual;
 using Synelin.Service.Abstractions.User;
-using Synelin.Service.Implementation.User;
 using Synelin.Services;
 using Synelin.View;
 using Synelin.View.Home;
@@ -185,7 +184,7 @@ namespace Synelin.ViewModel
             }
             // The Apple button shows only on iOS and only when the service reports sign-in as
             // available.
-            IsAppleSignInAvailable = (AppData.platform == PlatformType.iOS && appleSignInService.IsAvailable);
+            IsAppleSignInAvailable = (AppData.platform == Platform.iOS && appleSignInService.IsAvailable);
         }
 
         public override void Dispose()

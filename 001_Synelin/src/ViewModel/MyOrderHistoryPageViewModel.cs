@@ -9,7 +9,6 @@ using Synelin.Commands;
 using Synelin.Data.Address;
 using Synelin.Data.Base;
 using Synelin.Data.Order;
-using Synelin.Data.Restaurant;
 using Synelin.Data.Review;
 using Synelin.Helpers;
 using Synelin.Service.Abstractions.Order;
@@ -346,7 +345,7 @@ namespace Synelin.ViewModel
                     }
                     else if (!result.status)
                     {
-                        NavigationService.ShowMessage("", result.message, CommonMessage.CommonAcceptButton, null);
+                        NavigationService.ShowMessage("", result.message, CommonMessage.CommonAcceptButton);
                         return;
                     }
 

@@ -5,9 +5,7 @@ using Synelin.Commands;
 using Synelin.Data.User;
 using Synelin.Helpers;
 using Synelin.Service.Abstractions.User;
-using Synelin.Style;
 using Synelin.ViewModel;
-using Synelin.ViewModel.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 

@@ -5,7 +5,6 @@ using Synelin.Base;
 using Synelin.Commands;
 using Synelin.Data.Address;
 using Synelin.Data.Base;
-using Synelin.Data.Restaurant;
 using Synelin.Helpers;
 using Synelin.Service.Abstractions.Address;
 using Rg.Plugins.Popup.Services;

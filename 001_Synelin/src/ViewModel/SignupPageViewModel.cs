@@ -169,7 +169,7 @@ namespace Synelin.ViewModel
             }
             // Apple sign-in is offered only on iOS and only when the service reports it is
             // available.
-            IsAppleSignInAvailable = AppData.platform == CrossPlatform.iOS && appleSignInService.IsAvailable;
+            IsAppleSignInAvailable = AppData.platform == Platform.iOS && appleSignInService.IsAvailable;
         }
 
         public override void Dispose()
@@ -391,7 +391,7 @@ namespace Synelin.ViewModel
                             Settings.LoggedUserType = LoggedUserType.LoggedUser;
                             Settings.LoggedDetail = model.data;
                             Settings.IsLogged = true;
-                            MessagingCenter.Send("MyApp", NotificarionCenter.UserLoginChanged, View.Home.SideMenuOption.Account);
+                            MessagingCenter.Send("MyApp", NotificarionCenter.UserLoginChanged, View.Home.SideMenuOption.MyAccount);
                             // Three modal pops close the stack of modals opened before the home
                             // screen; the count must match how many modals are open.
                             NavigationService.PopModalAsync();

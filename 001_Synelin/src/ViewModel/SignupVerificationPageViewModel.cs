@@ -171,7 +171,7 @@ namespace Synelin.ViewModel
                             // using the user returned by sign-up.
                             Settings.LoggedDetail = userModel;
                             Settings.IsLogged = true;
-                            MessagingCenter.Send("MyApp", NotificarionCenter.UserLoginChanged, SideMenuOption.Account);
+                            MessagingCenter.Send("MyApp", NotificarionCenter.UserLoginChanged, SideMenuOption.MyAccount);
                             NavigationService.PopModalAsync();
                             NavigationService.PopModalAsync();
                             NavigationService.PopModalAsync();

@@ -2,7 +2,6 @@ using Splat;
 using System;
 using System.Threading.Tasks;
 using Synelin.Base;
-using Synelin.Service.Service;
 using Synelin.View.CheckOut;
 using Synelin.View.Common;
 using Synelin.View.MyAccount;
@@ -219,7 +218,7 @@ namespace Synelin.View.Home
                         TabpageNumber = SideMenuOption.History;
                         // Guests see the sign-in prompt in place of order history. TabpageNumber
                         // is still set, so returning from the side menu comes back here.
-                        if (Helpers.Settings.LoggedUserType == Helpers.UserType.guestUser)
+                        if (Helpers.Settings.LoggedUserType == Helpers.LoggedUserType.GuestUser)
                         {
                             GuestUser("My Orders");
 
@@ -285,7 +284,7 @@ namespace Synelin.View.Home
                     // Side menu entries change SelectedTab but leave TabpageNumber alone, so
                     // closing the menu can still restore the main tab.
                     SelectedTab = (SideMenuOption)value;
-                    if (Helpers.Settings.LoggedUserType == Helpers.UserType.guestUser)
+                    if (Helpers.Settings.LoggedUserType == Helpers.LoggedUserType.GuestUser)
                     {
                         GuestUser("Account Information");
                     }
@@ -308,7 +307,7 @@ namespace Synelin.View.Home
 
                 case (int)SideMenuOption.DeliveryAddress:
                     SelectedTab = (SideMenuOption)value;
-                    if (Helpers.Settings.LoggedUserType == Helpers.UserType.guestUser)
+                    if (Helpers.Settings.LoggedUserType == Helpers.LoggedUserType.GuestUser)
                     {
                         GuestUser("Delivery Address");
                     }
@@ -327,7 +326,7 @@ namespace Synelin.View.Home
 
                 case (int)SideMenuOption.ManageCards:
                     SelectedTab = (SideMenuOption)value;
-                    if (Helpers.Settings.LoggedUserType == Helpers.UserType.guestUser)
+                    if (Helpers.Settings.LoggedUserType == Helpers.LoggedUserType.GuestUser)
                     {
                         GuestUser("Manage Cards");
                     }
@@ -346,7 +345,7 @@ namespace Synelin.View.Home
 
                 case (int)SideMenuOption.Vonzuuwallet:
                     SelectedTab = (SideMenuOption)value;
-                    if (Helpers.Settings.LoggedUserType == Helpers.UserType.guestUser)
+                    if (Helpers.Settings.LoggedUserType == Helpers.LoggedUserType.GuestUser)
                     {
                         GuestUser("Synelin Wallet");
                     }
@@ -375,7 +374,7 @@ namespace Synelin.View.Home
                     break;
                 case (int)SideMenuOption.chagePassword:
                     SelectedTab = (SideMenuOption)value;
-                    if (Helpers.Settings.LoggedUserType == Helpers.UserType.guestUser)
+                    if (Helpers.Settings.LoggedUserType == Helpers.LoggedUserType.GuestUser)
                     {
                         GuestUser("Change Password");
                     }

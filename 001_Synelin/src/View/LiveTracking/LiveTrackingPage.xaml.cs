@@ -1,8 +1,5 @@
-using Autofac;
 using Synelin.Base;
-using Synelin.Enums;
 using Synelin.Helpers;
-using Synelin.Service.Abstractions.Service;
 using Synelin.ViewModel;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 using System.Runtime.CompilerServices;
 using Synelin.ViewModel;
-using Synelin.Interfaces;
 
 [assembly: XamlCompilation (XamlCompilationOptions.Compile)]
 namespace Synelin.View.Merchant

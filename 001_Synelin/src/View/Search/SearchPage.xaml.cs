@@ -1,11 +1,9 @@
 using System.Diagnostics.Contracts;
 using Synelin.Base;
-using Synelin.Helper;
 using Synelin.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Splat;
-using Synelin.Common;
 using Synelin.View.Home;
 
 namespace Synelin.View.Search

@@ -1,7 +1,6 @@
 using Synelin.Base;
 using Synelin.Controls;
 using Synelin.Helpers;
-using Synelin.View.Customer.InProgress;
 using Synelin.View.Home;
 using Synelin.ViewModel;
 using Xamarin.Forms;

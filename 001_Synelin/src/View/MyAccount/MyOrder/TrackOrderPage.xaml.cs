@@ -2,8 +2,6 @@ using Synelin.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Synelin.ViewModel;
-using Synelin.Container;
-using Synelin.Model;
 
 namespace Synelin.View.MyAccount.MyOrder
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Synelin.Data.Address;
@@ -82,6 +83,15 @@ namespace Synelin.Service.Address
         {
             var result = await CallGoogle<GooglePlaceResult>("api/place/details/json?placeid=" + Uri.EscapeDataString(placeId ?? ""));
             return result?.result;
+        }
+
+        /// <summary>
+        /// Google reverse geocoding: the place nearest to the position.
+        /// </summary>
+        public async Task<GooglePlace> GetPlaceByPosition(string lat, string lng)
+        {
+            var result = await CallGoogle<GooglePlaceResult>(string.Format("api/geocode/json?latlng={0},{1}", lat, lng));
+            return result?.results?.FirstOrDefault();
         }
 
         async Task<TModel> CallGoogle<TModel>(string query) where TModel : class

@@ -16,5 +16,6 @@ namespace Synelin.Service.Abstractions.Address
         Task<GoogleDirection> GetDirections(string originLat, string originLng, string destLat, string destLng);
         Task<List<GooglePlaceAutoCompletePrediction>> GetPlaces(string text);
         Task<GooglePlace> GetPlaceDetails(string placeId);
+        Task<GooglePlace> GetPlaceByPosition(string lat, string lng);
     }
 }

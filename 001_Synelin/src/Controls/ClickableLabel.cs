@@ -1,0 +1,68 @@
+using System;
+using System.Windows.Input;
+using Xamarin.Forms;
+
+namespace Synelin.Controls
+{
+    /// <summary>
+    /// Label that runs Command with CommandParameter when tapped. While no Command is set, a tap
+    /// does nothing.
+    /// </summary>
+    public class ClickableLabel : Label
+    {
+        public ClickableLabel()
+        {
+            var tapGestureRecognizer = new TapGestureRecognizer();
+            tapGestureRecognizer.Tapped += (s, e) =>
+            {
+                if (Command != null)
+                {
+                    // The parameter is read at tap time, so a later change to CommandParameter
+                    // applies to the next tap.
+                    Command.Execute(CommandParameter);
+                }
+            };
+            GestureRecognizers.Add(tapGestureRecognizer);
+        }
+
+        public static readonly BindableProperty CommandProperty =
+                    BindableProperty.Create<ClickableLabel, ICommand>(x => x.Command, default(ICommand), BindingMode.TwoWay);
+
+        public ICommand Command
+        {
+            get
+            {
+                return (ICommand)GetValue(CommandProperty);
+            }
+            set
+            {
+                // An equal value returns early, so no extra change notice is raised.
+                if (object.Equals(Command, value))
+                    return;
+
+                SetValue(CommandProperty, value);
+                
+                OnPropertyChanged("Command");
+            }
+        }
+
+        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create("CommandParameter", typeof(object), typeof(ClickableLabel), null);
+
+        public object CommandParameter
+        {
+            get
+            {
+                return GetValue(CommandParameterProperty);
+            }
+            set
+            {
+                if (object.Equals(CommandParameter, value))
+                    return;
+
+                SetValue(CommandParameterProperty, value);
+                
+                OnPropertyChanged("CommandParameter");
+            }
+        }
+    }
+}

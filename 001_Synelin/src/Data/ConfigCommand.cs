@@ -1,0 +1,11 @@
+namespace Synelin.Data.Command
+{
+    /// <summary>
+    /// Values that a view model sends its page (SendValueToXaml); 1 makes the log-in page slide
+    /// between its phone and e-mail fields.
+    /// </summary>
+    public enum ConfigCommand
+    {
+        ResfreshPassword = 1
+    }
+}
