@@ -16,9 +16,9 @@ namespace Synelin.Tests
     /// </summary>
     public class BackendFixture : IDisposable
     {
-        public const double StatusStepSeconds = 0.2;
+        public const double StatusStepSeconds = 0.5;
         readonly WebApplication app;
-        readonly StringWriter console = new StringWriter();
+        readonly StringWriter console = new LockedWriter();
 
         public BackendFixture()
         {
@@ -28,7 +28,7 @@ namespace Synelin.Tests
             listener.Stop();
             string address = $"http://127.0.0.1:{port}";
             Environment.SetEnvironmentVariable("SYNELIN_SETTINGS", Path.Combine(Path.GetTempPath(), $"synelin-tests-{port}.json"));
-            Console.SetOut(TextWriter.Synchronized(console));
+            Console.SetOut(console);
             app = SynelinApi.SynelinServer.Build(new[] { "--urls", address, "--StatusStepSeconds", StatusStepSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture) });
             app.StartAsync().Wait();
             ServiceConstants.BaseAddress = address;
@@ -79,6 +79,15 @@ namespace Synelin.Tests
             Regex.Matches(console.ToString(), $@"customer {customerId} .*: (\d{{4}})").Cast<Match>().Last().Groups[1].Value;
 
         public void Dispose() => app.StopAsync().Wait();
+    }
+
+    /// <summary>A text writer that threads can write to while it is read.</summary>
+    class LockedWriter : StringWriter
+    {
+        public override void Write(char value) { lock (this) base.Write(value); }
+        public override void Write(string value) { lock (this) base.Write(value); }
+        public override void Write(char[] buffer, int index, int count) { lock (this) base.Write(buffer, index, count); }
+        public override string ToString() { lock (this) return base.ToString(); }
     }
 
     [CollectionDefinition("Backend")]
