@@ -28,7 +28,6 @@ using Synelin.Service.Review;
 using Synelin.Service.User;
 using Synelin.Service.Version;
 using Synelin.Service.Wallet;
-using Synelin.View;
 using Synelin.ViewModel;
 using Synelin.Services;
 

@@ -60,8 +60,7 @@ namespace Rg.Plugins.Popup.Animations
 namespace Rg.Plugins.Popup.Pages
 {
     /// <summary>
-    /// A page shown above the others; a click on its background closes it when
-    /// CloseWhenBackgroundIsClicked is set.
+    /// A page shown above the others.
     /// </summary>
     public class PopupPage : ContentPage
     {
@@ -82,21 +81,6 @@ namespace Rg.Plugins.Popup.Pages
             get => (IPopupAnimation)GetValue(AnimationProperty);
             set => SetValue(AnimationProperty, value);
         }
-
-        public event EventHandler BackgroundClicked;
-
-        /// <summary>
-        /// What a click on the background does: raises BackgroundClicked, then closes the popup
-        /// when OnBackgroundClicked says so.
-        /// </summary>
-        public async Task SendBackgroundClicked()
-        {
-            BackgroundClicked?.Invoke(this, EventArgs.Empty);
-            if (OnBackgroundClicked())
-                await Services.PopupNavigation.Instance.RemovePageAsync(this);
-        }
-
-        protected virtual bool OnBackgroundClicked() => CloseWhenBackgroundIsClicked;
     }
 }
 

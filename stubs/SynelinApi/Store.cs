@@ -86,7 +86,7 @@ namespace SynelinApi
 
     public class Review
     {
-        public int MerchantId, ProductId, Rating;
+        public int MerchantId, Rating;
         public string CustomerName, Comment;
         public DateTime Date;
     }
@@ -268,6 +268,12 @@ namespace SynelinApi
             return (fromLat + (toLat - fromLat) * share, fromLng + (toLng - fromLng) * share);
         }
         #endregion
+
+        /// <summary>
+        /// Average of a rating sum over its count (0 when nothing is rated yet).
+        /// </summary>
+        public static double Average(JToken rated) =>
+            (int)rated["ratingCount"] == 0 ? 0 : Math.Round((double)rated["ratingSum"] / (int)rated["ratingCount"], 2);
 
         /// <summary>
         /// Kilometres between two positions (haversine).

@@ -299,12 +299,11 @@ namespace SynelinApi
         #region Home, restaurants and products
         static JObject RestaurantJson(JObject m, Customer c, double lat, double lng)
         {
-            int count = (int)m["ratingCount"];
             return new JObject
             {
                 ["restnCookId"] = m["id"], ["cooknRestName"] = m["name"], ["cuisine"] = m["cuisine"],
-                ["cooknRestImageURL"] = m["image"], ["rating"] = count == 0 ? 0 : Math.Round((double)m["ratingSum"] / count, 2),
-                ["ratingCount"] = count, ["restnCookAddress"] = m["address"], ["isOpen"] = m["isOpen"],
+                ["cooknRestImageURL"] = m["image"], ["rating"] = Store.Average(m),
+                ["ratingCount"] = m["ratingCount"], ["restnCookAddress"] = m["address"], ["isOpen"] = m["isOpen"],
                 ["isRestAvailable"] = m["isOpen"], ["openTime"] = m["openTime"], ["closeTime"] = m["closeTime"],
                 ["distance"] = lat == 0 && lng == 0 ? "" : $"{Store.Distance(lat, lng, (double)m["latitude"], (double)m["longitude"]):0.0} km",
                 ["latitude"] = m["latitude"], ["longitude"] = m["longitude"], ["phoneNumber"] = m["phone"],
@@ -431,7 +430,7 @@ namespace SynelinApi
             {
                 int merchantId = r.I("merchantId", "entityId");
                 var m = store.Merchant(merchantId) ?? throw new Refusal("Restaurant not found", 404);
-                var reviews = store.Reviews.Where(x => x.MerchantId == merchantId && x.ProductId == 0).ToList();
+                var reviews = store.Reviews.Where(x => x.MerchantId == merchantId).ToList();
                 return Ok(new
                 {
                     reviewType = 2, entityId = merchantId, totalReviews = (int)m["ratingCount"], ratingSum = (int)m["ratingSum"],
@@ -779,7 +778,15 @@ namespace SynelinApi
                 if ((Given(agent) && o.AgentReviewed) || (Given(vendor) && o.MerchantReviewed) || products.Any(p => o.ReviewedProducts.Contains(p.I("productId"))))
                     throw new Refusal("You have already rated this");
                 if (Given(agent))
+                {
                     o.AgentReviewed = true;
+                    var rider = store.Seed["riders"].FirstOrDefault(x => (int)x["id"] == o.RiderId);
+                    if (agent.I("rating") > 0 && rider != null)
+                    {
+                        rider["ratingSum"] = (int)rider["ratingSum"] + agent.I("rating");
+                        rider["ratingCount"] = (int)rider["ratingCount"] + 1;
+                    }
+                }
                 if (Given(vendor))
                 {
                     o.MerchantReviewed = true;
@@ -813,7 +820,6 @@ namespace SynelinApi
             int reached = store.StepsReached(o, now());
             var (lat, lng) = store.RiderPosition(o, now());
             string I(double x) => x.ToString(CultureInfo.InvariantCulture);
-            int count = (int)m["ratingCount"];
             return new
             {
                 orderId = o.Id, orderDate = o.PaidAt, orderNumber = o.Number, amount = Store.F(o.Totals.Total),
@@ -831,8 +837,8 @@ namespace SynelinApi
                     statusDate = i < reached ? o.PaidAt.AddSeconds(i * store.StatusStep) : (DateTime?)null,
                     statusTime = i < reached ? o.PaidAt.AddSeconds(i * store.StatusStep).ToString("HH:mm") : "",
                 }),
-                merchantImage = (string)m["image"], merhantPhone = (string)m["phone"], merchantAveragRating = count == 0 ? 0 : Math.Round((double)m["ratingSum"] / count, 2), merchantTotalRatingCount = count,
-                agentImage = "", agentPhone = (string)rider?["phone"] ?? "", agentAveragRating = 5.0, agentTotalRatingCount = 0,
+                merchantImage = (string)m["image"], merhantPhone = (string)m["phone"], merchantAveragRating = Store.Average(m), merchantTotalRatingCount = (int)m["ratingCount"],
+                agentImage = "", agentPhone = (string)rider?["phone"] ?? "", agentAveragRating = rider == null ? 0 : Store.Average(rider), agentTotalRatingCount = (int?)rider?["ratingCount"] ?? 0,
                 liveTrackingModel = new
                 {
                     orderId = o.Id, trackingPossible = rider != null, errorMessage = rider == null ? new[] { "This order is not delivered by a rider" } : new string[0],

@@ -389,6 +389,8 @@ namespace Synelin.Tests
             Assert.Equal(5, restaurant.ratingCount);
             Assert.Equal(3.8, restaurant.rating);
             Assert.Contains((await reviews.GetMerchantReviews(new MerchantRatingReviewRequestModel { merchantId = 1 })).data.reviews, r => r.rating == 1);
+            var track = (await orders.TrackOrder(new TrackOrderRequestModel { customerId = user.userID, orderId = orderId })).data.Single();
+            Assert.True(track.agentTotalRatingCount >= 1 && track.agentAveragRating > 0);
         }
 
         [Fact]

@@ -12,7 +12,6 @@ namespace Synelin.Base
     {
         #region Fields
         bool _IsBusy;
-        bool _IsLoading;
         #endregion
 
         #region Constructor
@@ -49,27 +48,13 @@ namespace Synelin.Base
             }
         }
 
-        public bool IsLoading
-        {
-            get => _IsLoading;
-            set
-            {
-                if (_IsLoading == value) return;
-                _IsLoading = value;
-                OnPropertyChanged(nameof(IsLoading));
-            }
-        }
+        public bool IsLoading { get; }
         #endregion
 
         #region Methods
         public void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
-
-        protected void OnPropertyChanging([CallerMemberName] string propertyName = null)
-        {
-            PropertyChanging?.Invoke(this, new PropertyChangingEventArgs(propertyName));
         }
 
         public void SendValueToXaml(int value)
