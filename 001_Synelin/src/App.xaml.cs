@@ -83,12 +83,17 @@ namespace Synelin
             services.Register(() => new ChangePasswordPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new CommonContentPageViewModel(Get<INavigationService>(), Get<IVersionInfoService>()));
             services.Register(() => new ForgotPasswordPageViewModel(Get<INavigationService>(), Get<IUserService>()));
+            services.Register(() => new LoginPageViewModel(Get<INavigationService>(), Get<IUserService>()));
+            services.Register(() => new NoLoginPageViewModel(Get<INavigationService>()));
             services.Register(() => new ProductDetailPageViewModel(Get<INavigationService>(), Get<IProductService>(), Get<IOrderService>()));
+            services.Register(() => new SignupPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new SignupVerificationPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.RegisterConstant<IViewResolver>(new ViewResolver()
                 .Register<AddNewCardPageViewModel>(() => new View.MyAccount.AddNewCardPage())
                 .Register<ForgotPasswordPageViewModel>(() => new View.MyAccount.ForgotPasswordPage())
+                .Register<LoginPageViewModel>(() => new View.LoginSignup.LoginPage())
                 .Register<ProductDetailPageViewModel>(() => new View.Product.ProductDetailPage())
+                .Register<SignupPageViewModel>(() => new View.LoginSignup.SignupPage())
                 .Register<SignupVerificationPageViewModel>(() => new View.LoginSignup.SignupVerificationPage()));
         }
 

@@ -208,6 +208,10 @@ namespace Xamarin.Forms.Platform.Text
             switch (element)
             {
                 case Label label:
+                    // A tappable span (a "Sign up" link inside a sentence) makes the line tappable.
+                    var spanTap = label.FormattedText?.Spans.SelectMany(s => s.GestureRecognizers.OfType<TapGestureRecognizer>()).FirstOrDefault();
+                    if (mark == "" && spanTap != null && label.IsEnabled)
+                        mark = Touch(_ => spanTap.SendTapped(label));
                     string words = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
                     if (!string.IsNullOrWhiteSpace(words) || mark != "")
                         Line(depth, $"{mark}\"{words?.Trim()}\"");

@@ -54,7 +54,7 @@ namespace Synelin.Tests
         public void ForgottenPasswordIsSetAgainAfterTheEmailedCode()
         {
             var user = SignedIn("pat@example.com");
-            using (var phone = backend.Show(new ForgotPasswordPage { BindingContext = Locator.Current.GetService<ForgotPasswordPageViewModel>() }))
+            using (var phone = backend.Show(() => new ForgotPasswordPage { BindingContext = Locator.Current.GetService<ForgotPasswordPageViewModel>() }))
             {
                 phone.Execute($"tap {Number(phone.Screen(), "Use e-mail")}");
                 string screen = phone.Screen();
@@ -87,7 +87,7 @@ namespace Synelin.Tests
         public void ProductIsAddedToTheCartWithItsOptions()
         {
             var user = SignedIn("quinn@example.com");
-            using (var phone = backend.Show(new ContentPage()))
+            using (var phone = backend.Show(() => new ContentPage()))
             {
                 var navigation = Locator.Current.GetService<Abstractions.INavigationService>();
                 Device.BeginInvokeOnMainThread(() => navigation.PushAsync<ProductDetailPageViewModel>(new Products { itemId = 1001, itemName = "Margherita" }));
@@ -108,7 +108,7 @@ namespace Synelin.Tests
         public void NewCardIsRefusedWhenDeclinedAndSavedWhenApproved()
         {
             var user = SignedIn("rae@example.com");
-            using (var phone = backend.Show(new AddNewCardPage { BindingContext = Locator.Current.GetService<AddNewCardPageViewModel>() }))
+            using (var phone = backend.Show(() => new AddNewCardPage { BindingContext = Locator.Current.GetService<AddNewCardPageViewModel>() }))
             {
                 string screen = phone.Screen();
                 var entries = System.Text.RegularExpressions.Regex.Matches(screen, @"\[(\d+)\] Entry").Select(m => m.Groups[1].Value).ToList();

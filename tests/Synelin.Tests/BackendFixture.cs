@@ -37,14 +37,17 @@ namespace Synelin.Tests
             Xamarin.Forms.Platform.Text.FormsHost.Init();
             Synelin.Droid.MainActivity.RegisterPlatformServices();
             App.RegisterDependencies();
+            // The tab page's part until it joins the build: it listens for the tab to show.
+            LocalEvent.OnChangeTabIndex += _ => { };
         }
 
         /// <summary>
         /// Starts the app on the calling thread with the given first page, as the phone shows it.
         /// </summary>
-        public Xamarin.Forms.Platform.Text.Session Show(Xamarin.Forms.Page page)
+        public Xamarin.Forms.Platform.Text.Session Show(Func<Xamarin.Forms.Page> page)
         {
-            var app = new App { MainPage = new Xamarin.Forms.NavigationPage(page) };
+            var app = new App();
+            app.MainPage = new Xamarin.Forms.NavigationPage(page());
             return Xamarin.Forms.Platform.Text.FormsHost.Start(app);
         }
 
@@ -65,6 +68,15 @@ namespace Synelin.Tests
                     return int.Parse(mark.Groups[1].Value);
             }
             throw new InvalidOperationException($"Nothing to touch for {text}");
+        }
+
+        /// <summary>The number of the first line below the text that holds what (an Entry).</summary>
+        public static int After(string screen, string text, string what = "Entry")
+        {
+            var lines = screen.Split('\n');
+            int at = Array.FindIndex(lines, l => l.Contains(text));
+            var mark = lines.Skip(at + 1).Select(l => Regex.Match(l, $@"^\s*\[(\d+)\] {what}")).First(m => m.Success);
+            return int.Parse(mark.Groups[1].Value);
         }
 
         /// <summary>The console's text since the given length (toasts, loading, codes).</summary>
