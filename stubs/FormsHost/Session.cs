@@ -31,6 +31,11 @@ namespace Xamarin.Forms.Platform.Text
         public void Dispose()
         {
             Closed = true;
+            // What the closed app left open goes with it.
+            lock (FormsHost.Prompts)
+                FormsHost.Prompts.Clear();
+            while (PopupNavigation.Instance.PopupStack.Count > 0)
+                PopupNavigation.Instance.RemovePageAsync(PopupNavigation.Instance.PopupStack.Last(), false);
             FormsHost.Loop.Detach();
         }
 

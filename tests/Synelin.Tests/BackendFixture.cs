@@ -87,8 +87,11 @@ namespace Synelin.Tests
         /// <summary>
         /// The last verification code that the server sent to the customer (its SMS/e-mail).
         /// </summary>
-        public string LastCode(int customerId) =>
-            Regex.Matches(console.ToString(), $@"customer {customerId} .*: (\d{{4}})").Cast<Match>().Last().Groups[1].Value;
+        public string LastCode(int customerId) => LastCode($"customer {customerId} (");
+
+        /// <summary>The last verification code sent for the customer (id or e-mail) named.</summary>
+        public string LastCode(string customer) =>
+            Regex.Matches(console.ToString(), $@"\[otp\] .*{Regex.Escape(customer)}.*: (\d{{4}})").Cast<Match>().Last().Groups[1].Value;
 
         public void Dispose() => app.StopAsync().Wait();
     }
