@@ -79,20 +79,28 @@ namespace Synelin
             services.RegisterConstant<IAddressService>(new AddressService());
             T Get<T>() => Locator.Current.GetService<T>();
             services.Register(() => new AccountInformationPageViewModel(Get<INavigationService>(), Get<IUserService>()));
+            services.Register(() => new AddNewAddressPageViewModel(Get<INavigationService>(), Get<IAddressService>()));
             services.Register(() => new AddNewCardPageViewModel(Get<INavigationService>(), Get<IPaymentCheckoutService>()));
             services.Register(() => new ChangePasswordPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new CommonContentPageViewModel(Get<INavigationService>(), Get<IVersionInfoService>()));
+            services.Register(() => new DeliveryAddressPageViewModel(Get<INavigationService>(), Get<IAddressService>()));
             services.Register(() => new ForgotPasswordPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new LoginPageViewModel(Get<INavigationService>(), Get<IUserService>()));
+            services.Register(() => new ManageCardPageViewModel(Get<INavigationService>(), Get<IPaymentCheckoutService>()));
             services.Register(() => new NoLoginPageViewModel(Get<INavigationService>()));
             services.Register(() => new ProductDetailPageViewModel(Get<INavigationService>(), Get<IProductService>(), Get<IOrderService>()));
+            services.Register(() => new SearchAddressMapPageViewModel(Get<INavigationService>(), Get<IAddressService>()));
+            services.Register(() => new SearchAddressPageViewModel(Get<INavigationService>(), Get<IAddressService>()));
             services.Register(() => new SignupPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new SignupVerificationPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.RegisterConstant<IViewResolver>(new ViewResolver()
+                .Register<AddNewAddressPageViewModel>(() => new View.MyAccount.AddNewAddressPage())
                 .Register<AddNewCardPageViewModel>(() => new View.MyAccount.AddNewCardPage())
                 .Register<ForgotPasswordPageViewModel>(() => new View.MyAccount.ForgotPasswordPage())
                 .Register<LoginPageViewModel>(() => new View.LoginSignup.LoginPage())
                 .Register<ProductDetailPageViewModel>(() => new View.Product.ProductDetailPage())
+                .Register<SearchAddressMapPageViewModel>(() => new View.MyAccount.SearchAddressMapPage())
+                .Register<SearchAddressPageViewModel>(() => new View.MyAccount.SearchAddressPage())
                 .Register<SignupPageViewModel>(() => new View.LoginSignup.SignupPage())
                 .Register<SignupVerificationPageViewModel>(() => new View.LoginSignup.SignupVerificationPage()));
         }

@@ -59,6 +59,8 @@ namespace Synelin.Tests
         {
             var lines = screen.Split('\n');
             int at = Array.FindIndex(lines, l => l.Contains(text));
+            if (at < 0)
+                throw new InvalidOperationException($"No {text} on\n{screen}");
             int indent = lines[at].Length - lines[at].TrimStart().Length;
             for (int i = at; i >= 0; i--)
             {

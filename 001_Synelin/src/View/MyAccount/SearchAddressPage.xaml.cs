@@ -23,6 +23,13 @@ namespace Synelin.View.MyAccount
         public override void Dispose()
         {
         }
+
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+            viewModel = BindingContext as SearchAddressPageViewModel;
+            viewModel.OnSendToXamlEvent += ViewModel_OnSendToXamlEvent;
+        }
         public void SearchText_TextChanged(Object sender, TextChangedEventArgs e)
         {
             // An empty box shows the search icon; any text switches it to the clear icon bound to
