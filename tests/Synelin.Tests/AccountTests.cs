@@ -78,5 +78,59 @@ namespace Synelin.Tests
                 Assert.Empty(Saved());
             }
         }
+
+        [Fact]
+        public void DeliveryAddressIsPickedForTheOrder()
+        {
+            using (var phone = SignedInPhone("cy2@example.com"))
+            {
+                System.Threading.Tasks.Task.Run(() => addresses.AddAddress(new AddAddressRequestModel { custId = Settings.LoggedDetail.userID, address1 = "1 Soho Square", label = "Home", labelId = 1, latPos = "51.5155", longPos = "-0.1321" })).Wait();
+                Address picked = null;
+                MessagingCenter.Subscribe<string, Address>(this, NotificarionCenter.RefreshAddress, (s, a) => picked = a);
+                var list = Locator.Current.GetService<DeliveryAddressPageViewModel>();
+                list.InitWithNavParam(MenuType.navmenu);
+                Run(phone, list.GetAllAddress);
+                Run(phone, () => list.CmdSelectAddress.Execute(list.LstAddress.Single()));
+                MessagingCenter.Unsubscribe<string, Address>(this, NotificarionCenter.RefreshAddress);
+                Assert.Equal("1 Soho Square", picked.addressLine1);
+            }
+        }
+
+        [Fact]
+        public void SavedCardsAreListedAddedAndDeleted()
+        {
+            using (var phone = SignedInPhone("di@example.com"))
+            {
+                var cards = Locator.Current.GetService<ManageCardPageViewModel>();
+                Run(phone, cards.GetAllCardsAPI);
+                Assert.True(cards.NoCard);
+                Run(phone, () => cards.CMDAddCard.Execute(null));
+                string screen = phone.Screen();
+                var entries = System.Text.RegularExpressions.Regex.Matches(screen, @"\[(\d+)\] Entry").Select(m => m.Groups[1].Value).ToList();
+                foreach (var (entry, text) in entries.Zip(new[] { "4000056655665556", "Di Em", "11/38", "321" }))
+                    phone.Execute($"type {entry} {text}");
+                phone.Execute($"tap {Number(phone.Screen(), "SAVE CARD")}");
+                Assert.Contains("Your card was declined", phone.Screen());
+                phone.Execute("answer OK");
+                SynelinApi.SynelinServer.ApproveCards = true;
+                try { phone.Execute($"tap {Number(phone.Screen(), "SAVE CARD")}"); }
+                finally { SynelinApi.SynelinServer.ApproveCards = false; }
+                Assert.Equal("XXXX XXXX XXXX 5556", cards.LstCard.Single().CardDigit);
+                Run(phone, () => cards.CMDDeleteCard.Execute(cards.LstCard.Single()));
+                Assert.True(cards.NoCard);
+            }
+            Assert.Empty(Locator.Current.GetService<IPaymentCheckoutService>().GetAllCards(new CardsRequestModel { customerId = Settings.LoggedDetail.userID }).Result.data ?? new System.Collections.Generic.List<PaymentCard>());
+        }
+
+        [Fact]
+        public void AddressNeedsALocationAndALabel()
+        {
+            using (var phone = SignedInPhone("ed@example.com"))
+            {
+                Run(phone, () => Locator.Current.GetService<INavigationService>().PushAsync<AddNewAddressPageViewModel>(new AddAddressRequestModel()));
+                phone.Execute($"tap {Number(phone.Screen(), "Save")}");
+                Assert.Contains(AppData.GetErrorMessage(new System.Collections.Generic.List<string> { "Please enter the address", "Please choose the address type" }), phone.Screen());
+            }
+        }
     }
 }
