@@ -81,6 +81,7 @@ namespace Synelin
             services.Register(() => new AccountInformationPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new AddNewAddressPageViewModel(Get<INavigationService>(), Get<IAddressService>()));
             services.Register(() => new AddNewCardPageViewModel(Get<INavigationService>(), Get<IPaymentCheckoutService>()));
+            services.Register(() => new CartPageViewModel(Get<INavigationService>(), Get<IOrderService>(), Get<IAddressService>()));
             services.Register(() => new ChangePasswordPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new CommonContentPageViewModel(Get<INavigationService>(), Get<IVersionInfoService>()));
             services.Register(() => new DeliveryAddressPageViewModel(Get<INavigationService>(), Get<IAddressService>()));
@@ -88,16 +89,21 @@ namespace Synelin
             services.Register(() => new LoginPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new ManageCardPageViewModel(Get<INavigationService>(), Get<IPaymentCheckoutService>()));
             services.Register(() => new NoLoginPageViewModel(Get<INavigationService>()));
+            services.Register(() => new PaymentPageViewModel(Get<INavigationService>(), Get<IOrderService>(), Get<IPaymentCheckoutService>(), Get<IWalletService>()));
+            services.Register(() => new PaymentSuccessfullPageViewModel(Get<INavigationService>()));
             services.Register(() => new ProductDetailPageViewModel(Get<INavigationService>(), Get<IProductService>(), Get<IOrderService>()));
             services.Register(() => new SearchAddressMapPageViewModel(Get<INavigationService>(), Get<IAddressService>()));
             services.Register(() => new SearchAddressPageViewModel(Get<INavigationService>(), Get<IAddressService>()));
             services.Register(() => new SignupPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new SignupVerificationPageViewModel(Get<INavigationService>(), Get<IUserService>()));
+            services.Register(() => new WalletPageViewModel(Get<INavigationService>(), Get<IWalletService>()));
             services.RegisterConstant<IViewResolver>(new ViewResolver()
                 .Register<AddNewAddressPageViewModel>(() => new View.MyAccount.AddNewAddressPage())
                 .Register<AddNewCardPageViewModel>(() => new View.MyAccount.AddNewCardPage())
                 .Register<ForgotPasswordPageViewModel>(() => new View.MyAccount.ForgotPasswordPage())
                 .Register<LoginPageViewModel>(() => new View.LoginSignup.LoginPage())
+                .Register<PaymentPageViewModel>(() => new View.CheckOut.PaymentPage())
+                .Register<PaymentSuccessfullPageViewModel>(() => new View.CheckOut.PaymentSuccessfullPage())
                 .Register<ProductDetailPageViewModel>(() => new View.Product.ProductDetailPage())
                 .Register<SearchAddressMapPageViewModel>(() => new View.MyAccount.SearchAddressMapPage())
                 .Register<SearchAddressPageViewModel>(() => new View.MyAccount.SearchAddressPage())

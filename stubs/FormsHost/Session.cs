@@ -370,6 +370,35 @@ namespace Xamarin.Forms.Platform.Text
 
         void RenderItems(ItemsView items, int depth)
         {
+            var structured = items as StructuredItemsView;
+            if (structured != null)
+                RenderPart(items, "header", structured.Header, structured.HeaderTemplate, depth);
+            RenderRows(items, depth);
+            if (structured != null)
+                RenderPart(items, "footer", structured.Footer, structured.FooterTemplate, depth);
+        }
+
+        /// <summary>A list's header or footer: a view, or content made by its template.</summary>
+        void RenderPart(ItemsView items, string key, object content, DataTemplate template, int depth)
+        {
+            if (content == null && template == null)
+                return;
+            var views = realised.GetValue(items, _ => new Dictionary<object, View>());
+            if (!views.TryGetValue(key, out var view))
+            {
+                view = content as View ?? template?.CreateContent() as View;
+                if (view == null)
+                    return;
+                if (!(content is View))
+                    view.BindingContext = content;
+                view.Parent = items;
+                views[key] = view;
+            }
+            Render(view, depth);
+        }
+
+        void RenderRows(ItemsView items, int depth)
+        {
             var source = items.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
             if (source.Count == 0)
             {

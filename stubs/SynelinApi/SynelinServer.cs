@@ -647,7 +647,11 @@ namespace SynelinApi
         static Card CardOf(Customer c, Req r)
         {
             if (r.I("cardId") != 0)
-                return c.Cards.FirstOrDefault(x => x.Id == r.I("cardId")) ?? throw new Refusal("Card not found");
+            {
+                var saved = c.Cards.FirstOrDefault(x => x.Id == r.I("cardId")) ?? throw new Refusal("Card not found");
+                // A saved card is charged like a new one: declined unless a test approves cards.
+                return ApproveCards ? saved : throw new Refusal("Your card was declined.");
+            }
             if (string.IsNullOrEmpty(r.S("paymentToken")))
                 throw new Refusal("Please choose a card");
             var card = UseToken(r.S("paymentToken"));

@@ -132,5 +132,43 @@ namespace Synelin.Tests
                 Assert.Contains(AppData.GetErrorMessage(new System.Collections.Generic.List<string> { "Please enter the address", "Please choose the address type" }), phone.Screen());
             }
         }
+
+        [Fact]
+        public void WalletShowsItsHistoryAndGrowsWhenACardPaysTheTopUp()
+        {
+            using (var phone = SignedInPhone("fa@example.com"))
+            {
+                var payments = Locator.Current.GetService<IPaymentCheckoutService>();
+                SynelinApi.SynelinServer.ApproveCards = true;
+                try
+                {
+                    System.Threading.Tasks.Task.Run(async () => await payments.AddCard(new AddCardRequestModel { customerId = Settings.LoggedDetail.userID, cardToken = (await payments.GetStripeCardToken(new StripeCardRequestModel { CardNumber = "4242424242424242", CardholderName = "Fa", CVV = "123", ExpiryDate = "12/39" })).id })).Wait();
+                }
+                finally { SynelinApi.SynelinServer.ApproveCards = false; }
+                var wallet = Locator.Current.GetService<WalletPageViewModel>();
+                wallet.InitWithNavParam(MenuType.sidemenu);
+                Run(phone, wallet.GetTransactionAPI);
+                Assert.True(wallet.IsShowNoTransaction);
+                Run(phone, () => wallet.CmdAddMoney.Execute(null));
+                int console = backend.ConsoleLength;
+                phone.Execute($"tap {Number(phone.Screen(), "Proceed")}");
+                Assert.Contains("[toast] Please enter an amount", backend.ConsoleSince(console));
+                phone.Execute($"type {Number(phone.Screen(), "Entry")} 15");
+                phone.Execute($"tap {Number(phone.Screen(), "Proceed")}");
+                phone.Execute($"tap {Number(phone.Screen(), "\"Card\"")}");
+                phone.Execute($"tap {Number(phone.Screen(), "4242")}");
+                phone.Execute($"type {Number(phone.Screen(), "Entry")} 123");
+                phone.Execute($"tap {Number(phone.Screen(), "\"Pay\"")}");
+                Assert.Contains("[alert] : Your card was declined.", phone.Screen());
+                phone.Execute("answer OK");
+                SynelinApi.SynelinServer.ApproveCards = true;
+                try { phone.Execute($"tap {Number(phone.Screen(), "\"Pay\"")}"); }
+                finally { SynelinApi.SynelinServer.ApproveCards = false; }
+                Assert.Contains("=== ContentPage - Start", phone.Screen());
+                Assert.Equal("£15.00", Application.Current.Resources["WalletBalance"]);
+                Run(phone, wallet.GetTransactionAPI);
+                Assert.Equal("+15.00", wallet.LstTransaction.Single().CustomAmt);
+            }
+        }
     }
 }

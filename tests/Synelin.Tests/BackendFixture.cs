@@ -37,8 +37,10 @@ namespace Synelin.Tests
             Xamarin.Forms.Platform.Text.FormsHost.Init();
             Synelin.Droid.MainActivity.RegisterPlatformServices();
             App.RegisterDependencies();
-            // The tab page's part until it joins the build: it listens for the tab to show.
+            // The tab page's part until it joins the build: it listens for the tab to show and
+            // for the cart's count.
             LocalEvent.OnChangeTabIndex += _ => { };
+            LocalEvent.OnCartValueUpdate += _ => { };
         }
 
         /// <summary>

@@ -321,7 +321,11 @@ namespace Synelin.Tests
             Assert.Equal("12/39", card.ExDate);
             await Add(user.userID, 1003);
             var order = await Checkout(user.userID);
-            Assert.True((await orders.PaymentCheckout(new PaymentCheckoutRequestModel { customerId = user.userID, orderId = order.orderId, paymentMethodId = 3, cardId = card.cardId.ToString(), isSuccess = true })).status);
+            var bySavedCard = new PaymentCheckoutRequestModel { customerId = user.userID, orderId = order.orderId, paymentMethodId = 3, cardId = card.cardId.ToString(), isSuccess = true };
+            Assert.Equal("Your card was declined.", (await orders.PaymentCheckout(bySavedCard)).message);
+            SynelinApi.SynelinServer.ApproveCards = true;
+            try { Assert.True((await orders.PaymentCheckout(bySavedCard)).status); }
+            finally { SynelinApi.SynelinServer.ApproveCards = false; }
             Assert.True((await payments.DeleteCard(new DeleteCardRequestModel { customerId = user.userID, cardId = card.cardId })).status);
             Assert.False((await payments.GetAllCards(new CardsRequestModel { customerId = user.userID })).status);
         }

@@ -104,7 +104,7 @@ namespace Synelin.Tests
                 {
                     phone.Execute($"tap {Number(phone.Screen(), "Continue with Google")}");
                     string screen = phone.Screen();
-                    phone.Execute($"type {Number(screen, "Entry (E-mail)")} kim@example.com");
+                    phone.Execute($"type {Number(screen, "Entry (E-mail)")} kit@example.com");
                     phone.Execute($"type {Number(screen, "Entry (First name)")} Kim");
                     phone.Execute($"tap {Number(phone.Screen(), "Continue")}");
                     screen = phone.Screen();

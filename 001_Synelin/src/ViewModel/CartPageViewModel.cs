@@ -728,6 +728,14 @@ namespace Synelin.ViewModel
         }
 
 
+        /// <summary>
+        /// A tip or promo code from the popup recalculates the cart (productId 0).
+        /// </summary>
+        private void PopupPageviewModel_OnPopUpClosed(string type, double price, string promocode, bool WantToRemoveCode, bool WantToRemoveTip, ButtonType buttonType)
+        {
+            AddQuantity(0, price, promocode, WantToRemoveCode, WantToRemoveTip);
+        }
+
         public async void CheckoutCartProductAPI()
         {
             try

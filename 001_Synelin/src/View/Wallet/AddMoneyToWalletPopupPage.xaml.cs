@@ -1,7 +1,6 @@
 using System;
 using Rg.Plugins.Popup.Pages;
 using Synelin.ViewModel;
-using Synelin.Model;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
