@@ -92,6 +92,7 @@ namespace Synelin
             services.Register(() => new PaymentPageViewModel(Get<INavigationService>(), Get<IOrderService>(), Get<IPaymentCheckoutService>(), Get<IWalletService>()));
             services.Register(() => new PaymentSuccessfullPageViewModel(Get<INavigationService>()));
             services.Register(() => new ProductDetailPageViewModel(Get<INavigationService>(), Get<IProductService>(), Get<IOrderService>()));
+            services.Register(() => new RestaurantDetailPageViewModel(Get<INavigationService>(), Get<IHomeService>(), Get<IBannerService>(), Get<ICategoryService>(), Get<IProductService>(), Get<IWishService>()));
             services.Register(() => new SearchAddressMapPageViewModel(Get<INavigationService>(), Get<IAddressService>()));
             services.Register(() => new SearchAddressPageViewModel(Get<INavigationService>(), Get<IAddressService>()));
             services.Register(() => new SignupPageViewModel(Get<INavigationService>(), Get<IUserService>()));
@@ -105,6 +106,7 @@ namespace Synelin
                 .Register<PaymentPageViewModel>(() => new View.CheckOut.PaymentPage())
                 .Register<PaymentSuccessfullPageViewModel>(() => new View.CheckOut.PaymentSuccessfullPage())
                 .Register<ProductDetailPageViewModel>(() => new View.Product.ProductDetailPage())
+                .Register<RestaurantDetailPageViewModel>(() => new View.Merchant.RestaurantDetailPage())
                 .Register<SearchAddressMapPageViewModel>(() => new View.MyAccount.SearchAddressMapPage())
                 .Register<SearchAddressPageViewModel>(() => new View.MyAccount.SearchAddressPage())
                 .Register<SignupPageViewModel>(() => new View.LoginSignup.SignupPage())

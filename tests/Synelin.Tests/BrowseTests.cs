@@ -1,0 +1,76 @@
+using System;
+using System.Linq;
+using Splat;
+using Synelin.Abstractions;
+using Synelin.Data.Order;
+using Synelin.Data.Product;
+using Synelin.Data.Restaurants;
+using Synelin.Data.User;
+using Synelin.Helpers;
+using Synelin.Service.Abstractions.Home;
+using Synelin.Service.Abstractions.Order;
+using Synelin.Service.Abstractions.User;
+using Synelin.ViewModel;
+using Xamarin.Forms;
+using Xunit;
+using static Synelin.Tests.BackendFixture;
+
+namespace Synelin.Tests
+{
+    /// <summary>
+    /// A restaurant's page and its products on the phone's screen, reached as the app reaches them.
+    /// </summary>
+    [Collection("Backend")]
+    public class BrowseTests
+    {
+        readonly BackendFixture backend;
+        readonly IOrderService orders = Locator.Current.GetService<IOrderService>();
+
+        public BrowseTests(BackendFixture backend) { this.backend = backend; }
+
+        /// <summary>A guest's phone showing the restaurant's page.</summary>
+        Xamarin.Forms.Platform.Text.Session Restaurant(int id)
+        {
+            Settings.LoggedDetail = Locator.Current.GetService<IUserService>().CreateGuestUser(new CreateGuestUserRequestModel()).Result.data;
+            var restaurant = Locator.Current.GetService<IHomeService>().GetMerchantDetail(new RestaurantsDetailRequestModel { restnCookId = id }).Result.data.Single();
+            var phone = backend.Show(() => new ContentPage { Title = "Home" });
+            Device.BeginInvokeOnMainThread(() => Locator.Current.GetService<INavigationService>().PushAsync<RestaurantDetailPageViewModel>(new StoreCategoryModel { SelectedRestaurant = restaurant }));
+            phone.Settle();
+            return phone;
+        }
+
+        [Fact]
+        public void RestaurantListsItsMenuAndIsMadeAFavourite()
+        {
+            using (var phone = Restaurant(1))
+            {
+                string screen = phone.Screen();
+                Assert.Contains("=== RestaurantDetailPage", screen);
+                foreach (var text in new[] { "\"Pizza\"", "\"Pasta\"", "\"Drinks\"", "Margherita", "Spaghetti Carbonara", "Cola" })
+                    Assert.Contains(text, screen);
+                Assert.True(screen.IndexOf("\"Pasta\"", screen.IndexOf("Pepperoni")) > 0);
+                phone.Execute($"tap {Number(screen, "Image icFavouriteWhite")}");
+                Assert.Contains("Image icFavouriteSelected", phone.Screen());
+                phone.Execute($"tap {Number(phone.Screen(), "Margherita")}");
+                Assert.Contains("=== ProductDetailPage", phone.Screen());
+            }
+        }
+
+        [Fact]
+        public void ProductOfAnotherRestaurantReplacesTheCartOnContinue()
+        {
+            using (var phone = Restaurant(2))
+            {
+                int guest = Settings.LoggedDetail.userID;
+                System.Threading.Tasks.Task.Run(() => orders.AddProductToCart(new AddProductToCartRequestModel { customerId = guest, productId = 1002, quantity = 1 })).Wait();
+                phone.Execute($"tap {Number(phone.Screen(), "Salmon Nigiri")}");
+                phone.Execute($"tap {Number(phone.Screen(), "Add to cart")}");
+                string screen = phone.Screen();
+                Assert.Contains("[alert]", screen);
+                phone.Execute("answer Continue");
+                var cart = System.Threading.Tasks.Task.Run(() => orders.GetCartDetail(new AddRemoveProductCartRequestModel { customerId = guest, isDelivery = true })).Result;
+                Assert.Equal(2001, cart.data.cartProducts.Single().productId);
+            }
+        }
+    }
+}
