@@ -95,6 +95,7 @@ namespace Synelin
             services.Register(() => new RestaurantDetailPageViewModel(Get<INavigationService>(), Get<IHomeService>(), Get<IBannerService>(), Get<ICategoryService>(), Get<IProductService>(), Get<IWishService>()));
             services.Register(() => new SearchAddressMapPageViewModel(Get<INavigationService>(), Get<IAddressService>()));
             services.Register(() => new SearchAddressPageViewModel(Get<INavigationService>(), Get<IAddressService>()));
+            services.Register(() => new SearchPageViewModel(Get<INavigationService>(), Get<IHomeService>(), Get<IProductService>()));
             services.Register(() => new SignupPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new SignupVerificationPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new WalletPageViewModel(Get<INavigationService>(), Get<IWalletService>()));

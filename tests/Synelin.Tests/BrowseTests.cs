@@ -72,5 +72,29 @@ namespace Synelin.Tests
                 Assert.Equal(2001, cart.data.cartProducts.Single().productId);
             }
         }
+
+        [Fact]
+        public void SearchFindsRestaurantsAndItemsByTextAndNothingForGibberish()
+        {
+            Settings.LoggedDetail = Locator.Current.GetService<IUserService>().CreateGuestUser(new CreateGuestUserRequestModel()).Result.data;
+            AppData.IsDeliveryModeSelected = true;
+            using (var phone = backend.Show(() => new ContentPage { Title = "Home" }))
+            {
+                var search = Locator.Current.GetService<SearchPageViewModel>();
+                void Search(string text)
+                {
+                    Device.BeginInvokeOnMainThread(() => MessagingCenter.Send("MyApp", NotificarionCenter.SearchRestaurantText, text));
+                    phone.Settle();
+                }
+                Search("japanese");
+                Assert.Equal(new[] { "Tokyo Bento" }, search.LstRatedRestaurants.Select(r => r.cooknRestName));
+                Device.BeginInvokeOnMainThread(() => search.CmdItems.Execute(null));
+                Search("salmon");
+                Assert.Equal(new[] { "Salmon Nigiri" }, search.LstProducts.Select(p => p.itemName));
+                Search("qwxzk");
+                Assert.True(search.IsShowNoProdAvai);
+                Assert.Null(search.LstProducts);
+            }
+        }
     }
 }
