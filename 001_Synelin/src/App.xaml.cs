@@ -88,6 +88,7 @@ namespace Synelin
             services.Register(() => new ForgotPasswordPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new LoginPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new ManageCardPageViewModel(Get<INavigationService>(), Get<IPaymentCheckoutService>()));
+            services.Register(() => new MyFavouritePageViewModel(Get<INavigationService>(), Get<IWishService>()));
             services.Register(() => new NoLoginPageViewModel(Get<INavigationService>()));
             services.Register(() => new PaymentPageViewModel(Get<INavigationService>(), Get<IOrderService>(), Get<IPaymentCheckoutService>(), Get<IWalletService>()));
             services.Register(() => new PaymentSuccessfullPageViewModel(Get<INavigationService>()));

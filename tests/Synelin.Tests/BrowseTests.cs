@@ -96,5 +96,22 @@ namespace Synelin.Tests
                 Assert.Null(search.LstProducts);
             }
         }
+
+        [Fact]
+        public void FavouritesListShowsTheFavouredAndDropsTheUnfavoured()
+        {
+            using (var phone = Restaurant(2))
+            {
+                phone.Execute($"tap {Number(phone.Screen(), "Image icFavouriteWhite")}");
+                var favourites = Locator.Current.GetService<MyFavouritePageViewModel>();
+                Device.BeginInvokeOnMainThread(favourites.GetFavouriteListAPI);
+                phone.Settle();
+                Assert.Equal(new[] { "Tokyo Bento" }, favourites.LstFavourite.Select(r => r.cooknRestName));
+                Device.BeginInvokeOnMainThread(() => favourites.CmdwishFav.Execute(favourites.LstFavourite.Single()));
+                phone.Settle();
+                Assert.Empty(favourites.LstFavourite);
+                Assert.True(favourites.IswishListAvailable);
+            }
+        }
     }
 }
