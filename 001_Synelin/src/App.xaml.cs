@@ -80,15 +80,20 @@ namespace Synelin
             T Get<T>() => Locator.Current.GetService<T>();
             services.Register(() => new AccountInformationPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new AddNewAddressPageViewModel(Get<INavigationService>(), Get<IAddressService>()));
+            services.Register(() => new AgentRatingReviewViewModel(Get<INavigationService>(), Get<IReviewService>()));
             services.Register(() => new AddNewCardPageViewModel(Get<INavigationService>(), Get<IPaymentCheckoutService>()));
             services.Register(() => new CartPageViewModel(Get<INavigationService>(), Get<IOrderService>(), Get<IAddressService>()));
             services.Register(() => new ChangePasswordPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new CommonContentPageViewModel(Get<INavigationService>(), Get<IVersionInfoService>()));
             services.Register(() => new DeliveryAddressPageViewModel(Get<INavigationService>(), Get<IAddressService>()));
             services.Register(() => new ForgotPasswordPageViewModel(Get<INavigationService>(), Get<IUserService>()));
+            services.Register(() => new LiveTrackingPageViewModel(Get<INavigationService>(), Get<IOrderService>(), Get<IAddressService>()));
             services.Register(() => new LoginPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new ManageCardPageViewModel(Get<INavigationService>(), Get<IPaymentCheckoutService>()));
             services.Register(() => new MyFavouritePageViewModel(Get<INavigationService>(), Get<IWishService>()));
+            services.Register(() => new MyOrderHistoryPageViewModel(Get<INavigationService>(), Get<IOrderService>(), Get<IReviewService>()));
+            services.Register(() => new ProductRatingPageViewModel(Get<INavigationService>(), Get<IReviewService>()));
+            services.Register(() => new TrackOrderPageViewModel(Get<INavigationService>(), Get<IOrderService>()));
             services.Register(() => new NoLoginPageViewModel(Get<INavigationService>()));
             services.Register(() => new PaymentPageViewModel(Get<INavigationService>(), Get<IOrderService>(), Get<IPaymentCheckoutService>(), Get<IWalletService>()));
             services.Register(() => new PaymentSuccessfullPageViewModel(Get<INavigationService>()));
@@ -102,9 +107,13 @@ namespace Synelin
             services.Register(() => new WalletPageViewModel(Get<INavigationService>(), Get<IWalletService>()));
             services.RegisterConstant<IViewResolver>(new ViewResolver()
                 .Register<AddNewAddressPageViewModel>(() => new View.MyAccount.AddNewAddressPage())
+                .Register<AgentRatingReviewViewModel>(() => new View.Rating.AgentRatingReview())
                 .Register<AddNewCardPageViewModel>(() => new View.MyAccount.AddNewCardPage())
                 .Register<ForgotPasswordPageViewModel>(() => new View.MyAccount.ForgotPasswordPage())
+                .Register<LiveTrackingPageViewModel>(() => new View.LiveTracking.LiveTrackingPage())
                 .Register<LoginPageViewModel>(() => new View.LoginSignup.LoginPage())
+                .Register<ProductRatingPageViewModel>(() => new View.RatingReview.ProductRatingPage())
+                .Register<TrackOrderPageViewModel>(() => new View.MyAccount.MyOrder.TrackOrderPage())
                 .Register<PaymentPageViewModel>(() => new View.CheckOut.PaymentPage())
                 .Register<PaymentSuccessfullPageViewModel>(() => new View.CheckOut.PaymentSuccessfullPage())
                 .Register<ProductDetailPageViewModel>(() => new View.Product.ProductDetailPage())

@@ -311,6 +311,9 @@ namespace Synelin.ViewModel
         }
 
 
+        /// <summary>The button around the Skip/Submit label does what the label does.</summary>
+        public ICommandBase Skip => CmdSubmit;
+
         public ICommandBase CmdYesSelected
         {
             get
