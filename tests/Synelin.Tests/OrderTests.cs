@@ -1,0 +1,108 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Splat;
+using Synelin.Data.Address;
+using Synelin.Data.CheckoutProduct;
+using Synelin.Data.Order;
+using Synelin.Data.User;
+using Synelin.Helpers;
+using Synelin.Service.Abstractions.Address;
+using Synelin.Service.Abstractions.Order;
+using Synelin.Service.Abstractions.User;
+using Synelin.ViewModel;
+using Xamarin.Forms;
+using Xunit;
+using static Synelin.Tests.BackendFixture;
+
+namespace Synelin.Tests
+{
+    /// <summary>
+    /// A customer's orders through the order history's view model, as the app resolves it, and
+    /// the pages it opens on the phone's screen.
+    /// </summary>
+    [Collection("Backend")]
+    public class OrderTests
+    {
+        readonly BackendFixture backend;
+        readonly IOrderService orders = Locator.Current.GetService<IOrderService>();
+
+        public OrderTests(BackendFixture backend) { this.backend = backend; }
+
+        /// <summary>A signed-in customer with paid cash orders (delivery unless asked otherwise).</summary>
+        OrderHistory[] Customer(string email, bool delivery, int count = 1)
+        {
+            var users = Locator.Current.GetService<IUserService>();
+            var user = users.SignUp(new UserRequestModel { firstName = "Ola", lastName = "Py", email = email, mobileNo = "44 7933" + new Random().Next(100000, 999999), pswd = "pw1234" }).Result.data;
+            users.SignUpVerification(new SignupVerificationRequestModel { customerId = user.userID, guestUserId = 1, otp = backend.LastCode(user.userID) }).Wait();
+            Settings.LoggedDetail = user;
+            Settings.LoggedUserType = LoggedUserType.LoggedUser;
+            var addresses = Locator.Current.GetService<IAddressService>();
+            addresses.AddAddress(new AddAddressRequestModel { custId = user.userID, address1 = "1 Soho Square", label = "Home", labelId = 1, latPos = "51.5155", longPos = "-0.1321", setAsDefault = true }).Wait();
+            int addressId = addresses.GetAllAddress(new AddressRequestModel { customerId = user.userID }).Result.data.Single().id;
+            for (int i = 0; i < count; i++)
+            {
+                orders.GetCartDetail(new AddRemoveProductCartRequestModel { customerId = user.userID, isDelivery = delivery, isTakeAway = !delivery }).Wait();
+                orders.AddProductToCart(new AddProductToCartRequestModel { customerId = user.userID, productId = 1003, quantity = 1 }).Wait();
+                var order = orders.GetCheckoutCartProduct(new CheckoutCartProductRequestModel { customerId = user.userID, isDelivery = delivery, isTakeAway = !delivery, deliveryAddressId = addressId, billingAddressId = addressId }).Result.data;
+                orders.PaymentCheckout(new PaymentCheckoutRequestModel { customerId = user.userID, orderId = order.orderId, paymentMethodId = 4, isSuccess = true }).Wait();
+            }
+            return orders.GetOrderHistory(new OrderHistoryRequestModel { customerId = user.userID, pageIndex = 1, pageSize = 10 }).Result.data.ToArray();
+        }
+
+        static void Run(Xamarin.Forms.Platform.Text.Session phone, Action action)
+        {
+            Device.BeginInvokeOnMainThread(action);
+            phone.Settle();
+        }
+
+        static T Shown<T>() => (T)Application.Current.MainPage.Navigation.NavigationStack.Last().BindingContext;
+
+        [Fact]
+        public void HistoryListsTheOrdersAndTheReceiptItsLinesAndTotal()
+        {
+            var placed = Customer("oa@example.com", true, 2);
+            using (var phone = backend.Show(() => new ContentPage { Title = "Orders" }))
+            {
+                var history = Locator.Current.GetService<MyOrderHistoryPageViewModel>();
+                Run(phone, history.GetHistory);
+                Assert.Equal(placed.Select(o => o.orderNumber), history.LstMyOrder.Select(o => o.orderNumber));
+                Run(phone, () => history.CmdViewReceipt.Execute(history.LstMyOrder.First()));
+                string screen = phone.Screen();
+                Assert.Contains("=== ViewOrderReceiptPopupPage", screen);
+                Assert.Contains("Spaghetti Carbonara", screen);
+                Assert.Contains("Cash on delivery", screen);
+            }
+        }
+
+        [Fact]
+        public void LiveTrackingFollowsTheRiderUntilDeliveredAndPickupHasItsOwnPage()
+        {
+            var delivery = Customer("ob@example.com", true).Single();
+            using (var phone = backend.Show(() => new ContentPage { Title = "Orders" }))
+            {
+                var history = Locator.Current.GetService<MyOrderHistoryPageViewModel>();
+                Run(phone, () => history.CmdTrackOrder.Execute(delivery));
+                Assert.Contains("=== LiveTrackingPage", phone.Screen());
+                var map = (Controls.ExtendedGoogleMap)Application.Current.MainPage.Navigation.NavigationStack.Last().FindByName("map");
+                Assert.Equal(new[] { "Luigi's Trattoria", "Ola" }, map.Pins.Skip(1).Select(p => p.Label));
+                phone.Execute($"wait {BackendFixture.StatusStepSeconds * 8}");
+                // The phone's notification of the new status, as its push handler sends it.
+                Run(phone, () => MessagingCenter.Send("MyApp", Helpers.NotificarionCenter.OrderStatusChanged, delivery.orderId));
+                string screen = phone.Screen();
+                Assert.Contains("=== OrderSummaryPopupPage", screen);
+                Assert.Contains("Spaghetti Carbonara", screen);
+            }
+            var pickup = Customer("oc@example.com", false).Single();
+            using (var phone = backend.Show(() => new ContentPage { Title = "Orders" }))
+            {
+                var history = Locator.Current.GetService<MyOrderHistoryPageViewModel>();
+                Run(phone, () => history.CmdTrackOrder.Execute(pickup));
+                string screen = phone.Screen();
+                Assert.Contains("=== TrackOrderPage", screen);
+                Assert.Contains(pickup.orderNumber, screen);
+                Assert.Contains("Spaghetti Carbonara", screen);
+            }
+        }
+    }
+}
