@@ -104,5 +104,41 @@ namespace Synelin.Tests
                 Assert.Contains("Spaghetti Carbonara", screen);
             }
         }
+
+        [Fact]
+        public void CourierRestaurantAndItemsAreRatedOnceEachWithStarsOrSkip()
+        {
+            var order = Customer("od@example.com", true).Single();
+            int ratings = Locator.Current.GetService<Service.Abstractions.Home.IHomeService>().GetMerchantDetail(new Data.Restaurants.RestaurantsDetailRequestModel { restnCookId = 1 }).Result.data.Single().ratingCount;
+            System.Threading.Thread.Sleep(TimeSpan.FromSeconds(BackendFixture.StatusStepSeconds * 8));
+            using (var phone = backend.Show(() => new ContentPage { Title = "Orders" }))
+            {
+                var history = Locator.Current.GetService<MyOrderHistoryPageViewModel>();
+                Run(phone, () => history.CmdRate.Execute(order));
+                Assert.Contains("Rate the delivery", phone.Screen());
+                phone.Execute($"tap {Number(phone.Screen(), "Skip")}");
+                string screen = phone.Screen();
+                Assert.Contains("Rate the restaurant", screen);
+                phone.Execute($"tap {Number(screen, "RatingView")} 0.9");
+                phone.Execute($"tap {Number(phone.Screen(), "Submit & Continue")}");
+                Assert.Contains("=== ProductRatingPage", phone.Screen());
+                phone.Execute("back");
+                int console = backend.ConsoleLength;
+                phone.Execute($"tap {Number(phone.Screen(), "Submit & Continue")}");
+                Assert.Contains("[toast] Review already given to merchant", backend.ConsoleSince(console));
+                phone.Execute("back");
+                phone.Execute("back");
+                Run(phone, () => history.CmdRate.Execute(order));
+                phone.Execute($"tap {Number(phone.Screen(), "SUBMIT")}");
+                Assert.Contains("[alert] : Please choose how many stars", phone.Screen());
+                phone.Execute("answer OK");
+                phone.Execute($"tap {Number(phone.Screen(), "RatingView")} 0.7");
+                phone.Execute($"tap {Number(phone.Screen(), "SUBMIT")}");
+                Assert.Contains("=== ContentPage - Orders", phone.Screen());
+            }
+            var review = System.Threading.Tasks.Task.Run(() => Locator.Current.GetService<Service.Abstractions.Review.IReviewService>().GetReviewDetailForProduct(new TrackOrderRequestModel { customerId = Settings.LoggedDetail.userID, orderId = order.orderId })).Result.data.Single();
+            Assert.True(review.isAgentReviewFound && review.isMerchantReviewFound && review.products.All(p => p.isItemReviewFound));
+            Assert.Equal(ratings + 1, Locator.Current.GetService<Service.Abstractions.Home.IHomeService>().GetMerchantDetail(new Data.Restaurants.RestaurantsDetailRequestModel { restnCookId = 1 }).Result.data.Single().ratingCount);
+        }
     }
 }
