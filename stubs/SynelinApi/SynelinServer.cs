@@ -905,6 +905,8 @@ namespace SynelinApi
                 }
                 catch (FormatException) { return Json(new { status = "INVALID_REQUEST", routes = new object[0] }); }
             });
+            // Stand-in for the help chat's page, which the app opens in a web view: the help topic.
+            app.MapGet("/Home/HubSpotChat", () => Results.Content($"<html><body>{store.Seed["topics"]["GetHelp"]}</body></html>", "text/html"));
             app.MapPost("/v1/tokens", async (HttpContext context) =>
             {
                 var form = await context.Request.ReadFormAsync();

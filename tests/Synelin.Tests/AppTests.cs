@@ -151,12 +151,17 @@ namespace Synelin.Tests
         }
 
         [Fact]
-        public void TermsOfUseAreReadFromTheBackend()
+        public void TermsOfUseAreReadFromTheBackendAndHelpOpensTheChat()
         {
             var content = Locator.Current.GetService<CommonContentPageViewModel>();
             content.InitWithNavParam(new Base.ContentPageModel { Title = "Terms", topicType = TopicType.Terms });
             content.GetContent();
             Until(() => (content.webViewSource?.Html ?? "").Contains("<h1>Terms</h1>"));
+            var help = Locator.Current.GetService<CommonContentPageViewModel>();
+            help.InitWithNavParam(new Base.ContentPageModel { Title = "Help", topicType = TopicType.ChatScript });
+            help.GetContent();
+            Until(() => help.URL != null);
+            Assert.Contains("<h1>Help</h1>", new System.Net.Http.HttpClient().GetStringAsync(help.URL).Result);
         }
 
         [Fact]
