@@ -41,20 +41,43 @@ namespace Synelin
         private static IVersionInfoService versionInfo = new VersionInfoService();
         private static INavigationService navigationService = new NavigationService();
 
+        /// <summary>
+        /// The first run, or a phone with no user yet, starts on the intro (which makes the guest
+        /// user); otherwise on the tab page.
+        /// </summary>
         public App()
         {
             InitializeComponent();
             Resources["IsiOS"] = Device.RuntimePlatform == Device.iOS;
             Resources["IsAndroid"] = Device.RuntimePlatform == Device.Android;
+            Resources["NavigationBarHeight"] = 56d;
+            Resources["RatingViewWidth"] = 90d;
+            Data.Base.Constants.CurrencyCode = (string)Resources["CurrencyCode"];
+            if (Helpers.Settings.IsOpenFirstTime || Helpers.Settings.LoggedDetail == null)
+                MainPage = new NavigationPage(new View.IntroPage());
+            else
+                SetMainPage();
         }
 
         /// <summary>
-        /// Takes from the backend the strings the app shows and the version information.
+        /// The tab page in a NavigationPage, on which the app's pages are pushed.
+        /// </summary>
+        public static void SetMainPage() => Current.MainPage = new NavigationPage(new View.Home.CustomTabbarPage());
+
+        /// <summary>
+        /// Takes from the backend the strings the app shows and the version information, and the
+        /// phone's position.
         /// </summary>
         protected override async void OnStart()
         {
             await Helpers.AppData.LoadLocalStringResources();
             Helpers.Settings.VersionInfo = (await versionInfo.GetVersionInfo(new Data.Version.VersionRequestModel { deviceOStype = Device.RuntimePlatform }))?.data ?? Helpers.Settings.VersionInfo;
+            await SyncLocationInBackground();
+        }
+
+        protected override async void OnResume()
+        {
+            await SyncLocationInBackground();
         }
 
         /// <summary>
@@ -83,10 +106,13 @@ namespace Synelin
             services.Register(() => new AgentRatingReviewViewModel(Get<INavigationService>(), Get<IReviewService>()));
             services.Register(() => new AddNewCardPageViewModel(Get<INavigationService>(), Get<IPaymentCheckoutService>()));
             services.Register(() => new CartPageViewModel(Get<INavigationService>(), Get<IOrderService>(), Get<IAddressService>()));
+            services.Register(() => new CustomTabbarPageViewModel(Get<INavigationService>()));
             services.Register(() => new ChangePasswordPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new CommonContentPageViewModel(Get<INavigationService>(), Get<IVersionInfoService>()));
             services.Register(() => new DeliveryAddressPageViewModel(Get<INavigationService>(), Get<IAddressService>()));
             services.Register(() => new ForgotPasswordPageViewModel(Get<INavigationService>(), Get<IUserService>()));
+            services.Register(() => new HomePageViewModel(Get<INavigationService>(), Get<IBannerService>(), Get<IHomeService>(), Get<ICategoryService>(), Get<IWishService>()));
+            services.Register(() => new IntroPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new LiveTrackingPageViewModel(Get<INavigationService>(), Get<IOrderService>(), Get<IAddressService>()));
             services.Register(() => new LoginPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new ManageCardPageViewModel(Get<INavigationService>(), Get<IPaymentCheckoutService>()));
@@ -102,6 +128,7 @@ namespace Synelin
             services.Register(() => new SearchAddressMapPageViewModel(Get<INavigationService>(), Get<IAddressService>()));
             services.Register(() => new SearchAddressPageViewModel(Get<INavigationService>(), Get<IAddressService>()));
             services.Register(() => new SearchPageViewModel(Get<INavigationService>(), Get<IHomeService>(), Get<IProductService>()));
+            services.Register(() => new SlideMenuPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new SignupPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new SignupVerificationPageViewModel(Get<INavigationService>(), Get<IUserService>()));
             services.Register(() => new WalletPageViewModel(Get<INavigationService>(), Get<IWalletService>()));
@@ -109,6 +136,9 @@ namespace Synelin
                 .Register<AddNewAddressPageViewModel>(() => new View.MyAccount.AddNewAddressPage())
                 .Register<AgentRatingReviewViewModel>(() => new View.Rating.AgentRatingReview())
                 .Register<AddNewCardPageViewModel>(() => new View.MyAccount.AddNewCardPage())
+                .Register<ChangePasswordPageViewModel>(() => new View.MyAccount.ChangePasswordPage(null, View.Home.MenuType.navmenu))
+                .Register<CommonContentPageViewModel>(() => new View.Common.CommonContentPage())
+                .Register<DeliveryAddressPageViewModel>(() => new View.MyAccount.DeliveryAddressPage())
                 .Register<ForgotPasswordPageViewModel>(() => new View.MyAccount.ForgotPasswordPage())
                 .Register<LiveTrackingPageViewModel>(() => new View.LiveTracking.LiveTrackingPage())
                 .Register<LoginPageViewModel>(() => new View.LoginSignup.LoginPage())

@@ -167,7 +167,7 @@ namespace Synelin.Tests
                 Assert.Contains("=== ContentPage - Start", phone.Screen());
                 Assert.Equal("£15.00", Application.Current.Resources["WalletBalance"]);
                 Run(phone, wallet.GetTransactionAPI);
-                Assert.Equal("+15.00", wallet.LstTransaction.Single().CustomAmt);
+                Assert.Equal("+£15.00", wallet.LstTransaction.Single().CustomAmt);
             }
         }
     }

@@ -27,6 +27,7 @@ namespace Synelin.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             string address = $"http://127.0.0.1:{port}";
+            Environment.SetEnvironmentVariable("SYNELIN_LOCATION", "51.5155,-0.1321");
             Environment.SetEnvironmentVariable("SYNELIN_SETTINGS", Path.Combine(Path.GetTempPath(), $"synelin-tests-{port}.json"));
             Console.SetOut(console);
             app = SynelinApi.SynelinServer.Build(new[] { "--urls", address, "--StatusStepSeconds", StatusStepSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture) });
@@ -37,8 +38,8 @@ namespace Synelin.Tests
             Xamarin.Forms.Platform.Text.FormsHost.Init();
             Synelin.Droid.MainActivity.RegisterPlatformServices();
             App.RegisterDependencies();
-            // The tab page's part until it joins the build: it listens for the tab to show and
-            // for the cart's count.
+            // View models driven without a phone have no tab page listening for the tab to show
+            // and for the cart's count.
             LocalEvent.OnChangeTabIndex += _ => { };
             LocalEvent.OnCartValueUpdate += _ => { };
         }

@@ -377,6 +377,7 @@ namespace Synelin.Tests
         {
             var user = await Account("lou@example.com");
             int orderId = await PaidOrder(user.userID);
+            var before = (await new HomeService().GetMerchantDetail(new RestaurantsDetailRequestModel { restnCookId = 1 })).data.Single();
             var submit = new SubmitReviewRequestModel { customerId = user.userID, orderId = orderId, agentReviews = null, vendorReviews = new VendorReviews { rating = 1, merchantId = 1 } };
             Assert.False((await reviews.SubmitReviewForProduct(submit)).status);
             await Delivered();
@@ -390,8 +391,8 @@ namespace Synelin.Tests
             Assert.True(detail.isMerchantReviewFound && detail.isAgentReviewFound && detail.products.All(p => p.isItemReviewFound));
             Assert.False((await orders.GetOrderHistory(new OrderHistoryRequestModel { customerId = user.userID, pageIndex = 1, pageSize = 10 })).data.Single().isOpenForReview);
             var restaurant = (await new HomeService().GetMerchantDetail(new RestaurantsDetailRequestModel { restnCookId = 1 })).data.Single();
-            Assert.Equal(5, restaurant.ratingCount);
-            Assert.Equal(3.8, restaurant.rating);
+            Assert.Equal(before.ratingCount + 1, restaurant.ratingCount);
+            Assert.Equal((before.rating * before.ratingCount + 1) / (before.ratingCount + 1), restaurant.rating, 1);
             Assert.Contains((await reviews.GetMerchantReviews(new MerchantRatingReviewRequestModel { merchantId = 1 })).data.reviews, r => r.rating == 1);
             var track = (await orders.TrackOrder(new TrackOrderRequestModel { customerId = user.userID, orderId = orderId })).data.Single();
             Assert.True(track.agentTotalRatingCount >= 1 && track.agentAveragRating > 0);

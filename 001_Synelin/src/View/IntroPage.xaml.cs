@@ -1,3 +1,4 @@
+using Splat;
 using Synelin.Base;
 using Synelin.ViewModel;
 using Xamarin.Forms;

@@ -50,7 +50,7 @@ namespace Synelin.View.Home
         public SideMenuOption SelectedTab;
         public static bool NeesToRefreshHomePage = false;
 
-        public CustomTabbarPage(int index = 1)
+        public CustomTabbarPage(int IndexSelected = 1)
         {
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
@@ -59,7 +59,7 @@ namespace Synelin.View.Home
             viewModel.OnSendToXamlEvent += ViewModel_OnSendToXamlEvent;
             // Shows the starting tab before the handlers are attached and before OnAppearing runs.
             // Pages that OnAppearing builds may still be null at this point.
-            ViewModel_OnSendToXamlEvent(index);
+            ViewModel_OnSendToXamlEvent(IndexSelected);
 
             if (!IsEventReg)
             {

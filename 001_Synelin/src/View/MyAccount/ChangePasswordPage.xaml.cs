@@ -1,3 +1,4 @@
+using Splat;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Synelin.ViewModel;

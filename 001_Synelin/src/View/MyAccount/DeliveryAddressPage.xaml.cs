@@ -1,3 +1,4 @@
+using Splat;
 using Synelin.Base;
 using Synelin.View.Home;
 using Synelin.ViewModel;

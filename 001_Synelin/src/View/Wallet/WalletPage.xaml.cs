@@ -1,3 +1,4 @@
+using Splat;
 using Synelin.Base;
 using Synelin.Helpers;
 using Synelin.View.Home;
