@@ -53,6 +53,8 @@ namespace Synelin
             Resources["NavigationBarHeight"] = 56d;
             Resources["RatingViewWidth"] = 90d;
             Data.Base.Constants.CurrencyCode = (string)Resources["CurrencyCode"];
+            // The pages take their texts when they are built, so the backend's strings come first.
+            Task.Run(Helpers.AppData.LoadLocalStringResources).Wait();
             if (Helpers.Settings.IsOpenFirstTime || Helpers.Settings.LoggedDetail == null)
                 MainPage = new NavigationPage(new View.IntroPage());
             else
@@ -65,12 +67,10 @@ namespace Synelin
         public static void SetMainPage() => Current.MainPage = new NavigationPage(new View.Home.CustomTabbarPage());
 
         /// <summary>
-        /// Takes from the backend the strings the app shows and the version information, and the
-        /// phone's position.
+        /// Takes from the backend the version information, and the phone's position.
         /// </summary>
         protected override async void OnStart()
         {
-            await Helpers.AppData.LoadLocalStringResources();
             Helpers.Settings.VersionInfo = (await versionInfo.GetVersionInfo(new Data.Version.VersionRequestModel { deviceOStype = Device.RuntimePlatform }))?.data ?? Helpers.Settings.VersionInfo;
             await SyncLocationInBackground();
         }

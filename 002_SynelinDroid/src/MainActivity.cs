@@ -26,7 +26,21 @@ namespace Synelin.Droid
             ServiceConstants.Google_place_search_URL = api + "/maps/";
             ServiceConstants.New_Stripe_Payment_token = api + "/v1/tokens";
             App.RegisterDependencies();
-            FormsHost.Run(new App());
+            var app = new App();
+            OpenNotification(Environment.GetEnvironmentVariable("SYNELIN_NOTIFICATION"));
+            FormsHost.Run(app);
+        }
+
+        /// <summary>
+        /// A tapped notification of a restaurant (its id, as the notification's extra; setting
+        /// SYNELIN_NOTIFICATION at start) is handed to the app, whose tab page opens the restaurant.
+        /// </summary>
+        public static void OpenNotification(string merchantId)
+        {
+            if (!int.TryParse(merchantId, out int id) || id == 0)
+                return;
+            Helpers.NotificationData.MerchantId = id;
+            Device.BeginInvokeOnMainThread(() => MessagingCenter.Send("MyApp", Helpers.NotificarionCenter.MerchantNotificationClicked, merchantId));
         }
 
         public static void RegisterPlatformServices()

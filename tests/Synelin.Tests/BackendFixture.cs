@@ -45,12 +45,14 @@ namespace Synelin.Tests
         }
 
         /// <summary>
-        /// Starts the app on the calling thread with the given first page, as the phone shows it.
+        /// Starts the app on the calling thread, on its own first page or on the given one, as the
+        /// phone shows it.
         /// </summary>
-        public Xamarin.Forms.Platform.Text.Session Show(Func<Xamarin.Forms.Page> page)
+        public Xamarin.Forms.Platform.Text.Session Show(Func<Xamarin.Forms.Page> page = null)
         {
             var app = new App();
-            app.MainPage = new Xamarin.Forms.NavigationPage(page());
+            if (page != null)
+                app.MainPage = new Xamarin.Forms.NavigationPage(page());
             return Xamarin.Forms.Platform.Text.FormsHost.Start(app);
         }
 
