@@ -37,7 +37,7 @@ namespace Synelin.Droid
             return Task.FromResult<Xamarin.Essentials.Location>(null);
         }
 
-        public string AppVersion => typeof(App).Assembly.GetName().Version.ToString();
+        public string AppVersion => typeof(App).Assembly.GetName().Version.ToString(2);
 
         public void Vibrate(int seconds) => Console.WriteLine($"[vibrate] {seconds} s");
     }

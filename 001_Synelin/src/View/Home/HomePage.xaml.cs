@@ -91,7 +91,7 @@ namespace Synelin.View.Home
                     double appApiVersion = Convert.ToDouble(Synelin.Helpers.Settings.VersionInfo.apiVersion);
                     // Both versions must parse as one number in the current culture. A string with
                     // several dot-separated parts throws, and the catch below skips the prompt.
-                    double currentAppVersion = Convert.ToDouble(VersionTracking.CurrentVersion);
+                    double currentAppVersion = Convert.ToDouble(DependencyService.Get<Abstractions.IDeviceService>().AppVersion);
                     if (appApiVersion > currentAppVersion && Synelin.Helpers.Settings.VersionInfo.checkVersionUpdate)
                     {
                         viewModel.VersionCheck();
