@@ -83,5 +83,26 @@ namespace Synelin.Tests
                 Assert.Contains("Salmon Nigiri", screen);
             }
         }
+
+        [Fact]
+        public void HomeListFollowsPickupAndCategoryAndTakesAFavourite()
+        {
+            using (var phone = SignedIn("rd@example.com"))
+            {
+                string screen = phone.Screen();
+                Assert.Contains("Image banner_pizza.png", screen);
+                Assert.Contains("Tokyo Bento", screen);
+                phone.Execute($"tap {Number(screen, "PICKUP")}");
+                screen = phone.Screen();
+                Assert.DoesNotContain("Tokyo Bento", screen);
+                Assert.Contains("Green Bowl", screen);
+                phone.Execute($"tap {Number(phone.Screen(), "DELIVERY")}");
+                phone.Execute($"tap {Number(phone.Screen(), "Image cat_asian.png")}");
+                screen = phone.Screen();
+                Assert.DoesNotContain("Luigi's Trattoria", screen);
+                phone.Execute($"tap {After(screen, "Tokyo Bento", "Image icFavourite")}");
+                Assert.DoesNotContain("No favourites added yet", phone.Screen());
+            }
+        }
     }
 }
