@@ -89,8 +89,7 @@ namespace Synelin.Tests
             var user = SignedIn("quinn@example.com");
             using (var phone = backend.Show(() => new ContentPage()))
             {
-                var navigation = Locator.Current.GetService<Abstractions.INavigationService>();
-                Device.BeginInvokeOnMainThread(() => navigation.PushAsync<ProductDetailPageViewModel>(new Products { itemId = 1001, itemName = "Margherita" }));
+                Device.BeginInvokeOnMainThread(() => Locator.Current.GetService<SearchPageViewModel>().CmdProductSelected.Execute(new Products { itemId = 1001, itemName = "Margherita" }));
                 phone.Settle();
                 string screen = phone.Screen();
                 Assert.Contains("ProductDetailPage", screen);

@@ -113,5 +113,19 @@ namespace Synelin.Tests
                 Assert.True(favourites.IswishListAvailable);
             }
         }
+
+        [Fact]
+        public void ClosedRestaurantShowsItsHoursAndTakesNoOrder()
+        {
+            using (var phone = Restaurant(4))
+            {
+                phone.Execute($"tap {Number(phone.Screen(), "Dan Dan Noodles")}");
+                string screen = phone.Screen();
+                Assert.Contains("=== RestaurantUnavaliablePopupPage", screen);
+                Assert.Contains("18:00-23:30", screen);
+                phone.Execute($"tap {Number(screen, "Image icCloseB")}");
+                Assert.Contains("=== ProductDetailPage", phone.Screen());
+            }
+        }
     }
 }

@@ -112,7 +112,7 @@ namespace Synelin.ViewModel
         {
             ProductDetailPageViewModel.IsRestAvailable = SelectedRestaurant.isOpen;
             if (!SelectedRestaurant.isOpen)
-                await PopupNavigation.Instance.PushAsync(new RestaurantUnavaliablePopupPage(new RestaurantUnavaliablePopupPageViewModel(SelectedRestaurant.RestOpenTime)));
+                await PopupNavigation.Instance.PushAsync(new RestaurantUnavaliablePopupPage(new RestaurantUnavaliablePopupPageViewModel($"{SelectedRestaurant.openTime}-{SelectedRestaurant.closeTime}")));
             await NavigationService.PushAsync<ProductDetailPageViewModel>(o);
         });
 
@@ -179,7 +179,7 @@ namespace Synelin.ViewModel
                 return;
             SelectedRestaurant = restaurant;
             MerchantDetialAvailable = true;
-            RestProvidText = restaurant.isOpen ? restaurant.RestOpenTime : "Closed now · " + restaurant.RestOpenTime;
+            RestProvidText = restaurant.isOpen ? restaurant.RestOpenTime : $"Closed now · {restaurant.openTime}-{restaurant.closeTime}";
         }
         #endregion
     }

@@ -82,7 +82,12 @@ namespace Synelin.ViewModel
             NavigationService.PushAsync<RestaurantDetailPageViewModel>(new StoreCategoryModel { SelectedRestaurant = (Restaurant)o });
         });
 
-        public ICommandBase CmdProductSelected => new HDCommand((object o) => NavigationService.PushAsync<ProductDetailPageViewModel>(o));
+        /// <summary>A found item is offered as the backend has it; a closed restaurant refuses the order.</summary>
+        public ICommandBase CmdProductSelected => new HDCommand((object o) =>
+        {
+            ProductDetailPageViewModel.IsRestAvailable = true;
+            NavigationService.PushAsync<ProductDetailPageViewModel>(o);
+        });
         #endregion
 
         #region Service calls
