@@ -114,11 +114,8 @@ namespace Synelin.ViewModel
             if (order.OrderDetail == null)
             {
                 var checkout = await orderService.GetCheckoutCartProduct(order.CheckoutCartRequest);
-                if (checkout?.status != true)
-                {
-                    NavigationService.ShowMessage("", checkout?.message ?? CommonMessage.Common_Error_Msg, CommonMessage.CommonAcceptButton);
+                if (Refused(checkout))
                     return;
-                }
                 order.OrderDetail = checkout.data;
             }
             var request = new PaymentCheckoutRequestModel
@@ -127,11 +124,8 @@ namespace Synelin.ViewModel
                 cardId = card?.cardId.ToString(), cvvToken = card?.TxtCVV, isWalletPay = methodId == WalletMethod,
             };
             var reply = methodId == WalletMethod ? await orderService.PaymentCheckoutWithWallet(request) : await orderService.PaymentCheckout(request);
-            if (reply?.status != true)
-            {
-                NavigationService.ShowMessage("", reply?.message ?? CommonMessage.Common_Error_Msg, CommonMessage.CommonAcceptButton);
+            if (Refused(reply))
                 return;
-            }
             Settings.CartCount = 0;
             Settings.OrderTip = 0;
             await NavigationService.PushAsync<PaymentSuccessfullPageViewModel>(order.OrderDetail);
@@ -143,14 +137,20 @@ namespace Synelin.ViewModel
             topUp.cardId = card.cardId;
             topUp.isSuccess = true;
             var reply = await walletService.AddMoneyToWallet(topUp);
-            if (reply?.status != true)
-            {
-                NavigationService.ShowMessage("", reply?.message ?? CommonMessage.Common_Error_Msg, CommonMessage.CommonAcceptButton);
+            if (Refused(reply))
                 return;
-            }
             NavigationService.ShowToast(reply.message);
             AppData.GetWalletBalance();
             await NavigationService.PopAsync();
+        }
+
+        /// <summary>Shows the backend's refusal (or the common error when it gave no reply).</summary>
+        bool Refused(BaseResponseModel reply)
+        {
+            if (reply?.status == true)
+                return false;
+            NavigationService.ShowMessage("", reply?.message ?? CommonMessage.Common_Error_Msg, CommonMessage.CommonAcceptButton);
+            return true;
         }
 
         /// <summary>

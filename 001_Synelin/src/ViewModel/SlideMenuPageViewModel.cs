@@ -1,5 +1,3 @@
-using System;
-using Splat;
 using Synelin.Abstractions;
 using Synelin.Base;
 using Synelin.Commands;

@@ -19,6 +19,7 @@ namespace Synelin.ViewModel
     public class WalletPageViewModel : NavigableViewModel
     {
         readonly IWalletService walletService;
+        MenuType menuType;
 
         public WalletPageViewModel(INavigationService navigationService, IWalletService walletService) : base(navigationService)
         {
@@ -29,7 +30,6 @@ namespace Synelin.ViewModel
         public LeftButton BtnType { get; set; } = LeftButton.Back;
         public ObservableCollection<WalletTransaction> LstTransaction { get; set; }
         public bool IsShowNoTransaction { get; set; }
-        MenuType menuType;
         #endregion
 
         /// <summary>From the side menu the bar's button opens the menu, else it goes back.</summary>
