@@ -50,6 +50,9 @@ namespace SynelinApi
         public static bool ApproveCards { get; set; }
 
         static Store store;
+
+        /// <summary>The seed that the replies are made from; a test's own call may change it.</summary>
+        public static JObject Seed => store.Seed;
         static Func<DateTime> now = () => DateTime.UtcNow;
 
         /// <summary>

@@ -85,6 +85,31 @@ namespace Synelin.Tests
         }
 
         [Fact]
+        public void NewerVersionAtTheBackendPromptsAnUpdateOnTheNextStart()
+        {
+            var version = SynelinApi.SynelinServer.Seed["version"];
+            version["apiVersion"] = "2.0";
+            version["checkVersionUpdate"] = true;
+            try
+            {
+                SignedIn("rf@example.com").Dispose();
+                AppData.IsAppUpdatedShowed = false;
+                using (var phone = backend.Show())
+                {
+                    string screen = phone.Screen();
+                    Assert.Contains("Update available", screen);
+                    phone.Execute($"tap {Number(screen, "Later")}");
+                    Assert.DoesNotContain("Update available", phone.Screen());
+                }
+            }
+            finally
+            {
+                version["apiVersion"] = "1.0";
+                version["checkVersionUpdate"] = false;
+            }
+        }
+
+        [Fact]
         public void HomeListFollowsPickupAndCategoryAndTakesAFavourite()
         {
             using (var phone = SignedIn("rd@example.com"))
