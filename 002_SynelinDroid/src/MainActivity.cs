@@ -43,6 +43,14 @@ namespace Synelin.Droid
             Device.BeginInvokeOnMainThread(() => MessagingCenter.Send("MyApp", Helpers.NotificarionCenter.MerchantNotificationClicked, merchantId));
         }
 
+        /// <summary>
+        /// A push telling that an order's status changed (its order id) is handed to the app,
+        /// whose live-tracking page fetches the order again. No push service runs on this machine:
+        /// the caller stands in for it.
+        /// </summary>
+        public static void OrderStatusNotification(int orderId) =>
+            Device.BeginInvokeOnMainThread(() => MessagingCenter.Send("MyApp", Helpers.NotificarionCenter.OrderStatusChanged, orderId));
+
         public static void RegisterPlatformServices()
         {
             DependencyService.Register<IDeviceService, DeviceService>();

@@ -86,9 +86,12 @@ namespace Synelin.Tests
                 Assert.Contains("=== LiveTrackingPage", phone.Screen());
                 var map = (Controls.ExtendedGoogleMap)Application.Current.MainPage.Navigation.NavigationStack.Last().FindByName("map");
                 Assert.Equal(new[] { "Luigi's Trattoria", "Ola" }, map.Pins.Skip(1).Select(p => p.Label));
-                phone.Execute($"wait {BackendFixture.StatusStepSeconds * 8}");
-                // The phone's notification of the new status, as its push handler sends it.
-                Run(phone, () => MessagingCenter.Send("MyApp", Helpers.NotificarionCenter.OrderStatusChanged, delivery.orderId));
+                var atRestaurant = map.Pins[0].Position;
+                // The rider is polled every 10 seconds; by then the order is delivered.
+                phone.Execute("wait 11");
+                Assert.Equal(map.Pins.Last().Position, map.Pins[0].Position);
+                Assert.NotEqual(atRestaurant, map.Pins[0].Position);
+                Run(phone, () => Synelin.Droid.MainActivity.OrderStatusNotification(delivery.orderId));
                 string screen = phone.Screen();
                 Assert.Contains("=== OrderSummaryPopupPage", screen);
                 Assert.Contains("Spaghetti Carbonara", screen);
