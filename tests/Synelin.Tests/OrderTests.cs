@@ -59,16 +59,22 @@ namespace Synelin.Tests
         static T Shown<T>() => (T)Application.Current.MainPage.Navigation.NavigationStack.Last().BindingContext;
 
         [Fact]
-        public void HistoryListsTheOrdersAndTheReceiptItsLinesAndTotal()
+        public void HistoryListsTheOrdersPageByPageAndTheReceiptItsLinesAndTotal()
         {
-            var placed = Customer("oa@example.com", true, 2);
-            using (var phone = backend.Show(() => new ContentPage { Title = "Orders" }))
+            Customer("oa@example.com", true, AppData.PAGE_SIZE + 2);
+            Settings.IsOpenFirstTime = false;
+            System.Threading.Thread.Sleep(TimeSpan.FromSeconds(BackendFixture.StatusStepSeconds * 8));
+            using (var phone = backend.Show())
             {
-                var history = Locator.Current.GetService<MyOrderHistoryPageViewModel>();
-                Run(phone, history.GetHistory);
-                Assert.Equal(placed.Select(o => o.orderNumber), history.LstMyOrder.Select(o => o.orderNumber));
-                Run(phone, () => history.CmdViewReceipt.Execute(history.LstMyOrder.First()));
+                phone.Execute($"tap {Number(phone.Screen(), "Image icTabOrder")}");
+                int Listed(string shown) => System.Text.RegularExpressions.Regex.Matches(shown, @"#SYN-\d+").Select(m => m.Value).Distinct().Count();
+                Assert.Equal(AppData.PAGE_SIZE, Listed(phone.Screen()));
+                // The first page's last row has been shown, so the next page follows.
+                phone.Settle();
                 string screen = phone.Screen();
+                Assert.Equal(AppData.PAGE_SIZE + 2, Listed(screen));
+                phone.Execute($"tap {Number(screen, "View Receipt")}");
+                screen = phone.Screen();
                 Assert.Contains("=== ViewOrderReceiptPopupPage", screen);
                 Assert.Contains("Spaghetti Carbonara", screen);
                 Assert.Contains("Cash on delivery", screen);
