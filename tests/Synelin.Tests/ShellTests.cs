@@ -114,7 +114,10 @@ namespace Synelin.Tests
         {
             using (var phone = SignedIn("rd@example.com"))
             {
+                phone.Execute($"tap {Number(phone.Screen(), "\"Manage Cards\"")}");
+                phone.Execute($"tap {Number(phone.Screen(), "\"Home\"")}");
                 string screen = phone.Screen();
+                Assert.Contains("Image icTabHomeSelected", screen);
                 Assert.Contains("Image banner_pizza.png", screen);
                 Assert.Contains("Tokyo Bento", screen);
                 phone.Execute($"tap {Number(screen, "PICKUP")}");

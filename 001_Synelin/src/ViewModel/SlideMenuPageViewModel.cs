@@ -47,6 +47,9 @@ namespace Synelin.ViewModel
             if (option != 19)
             {
                 SendValueToXaml(option);
+                // Home closes the menu and shows the main tab that was last shown.
+                if (option == (int)SideMenuOption.HomeFromSide)
+                    MessagingCenter.Send("MyApp", NotificarionCenter.ChangeSideMenuIndex, SideMenuOption.HomeFromSide);
                 return;
             }
             SendValueToXaml((int)SideMenuOption.HomeFromSide);
