@@ -202,6 +202,9 @@ namespace Xamarin.Forms.Platform.Text
             return $"[{touchables.Count}] ";
         }
 
+        /// <summary>Typing focuses the entry; its keyboard's Done completes it and takes the focus away.</summary>
+        static void Focus(VisualElement view, bool focused) => view.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, focused);
+
         static TapGestureRecognizer Tap(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
 
         void Render(Element element, int depth)
@@ -225,7 +228,7 @@ namespace Xamarin.Forms.Platform.Text
                     Line(depth, $"{(button.IsEnabled ? Touch(_ => button.SendClicked()) : "")}Button \"{button.Text}\"{Source(button.ImageSource)}");
                     return;
                 case Entry entry:
-                    Line(depth, $"{Touch(_ => entry.Focus(), t => { entry.Text = t; entry.SendCompleted(); })}Entry ({entry.Placeholder}): {(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}");
+                    Line(depth, $"{Touch(_ => entry.Focus(), t => { Focus(entry, true); entry.Text = t; entry.SendCompleted(); Focus(entry, false); })}Entry ({entry.Placeholder}): {(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}");
                     return;
                 case Editor editor:
                     Line(depth, $"{Touch(_ => editor.Focus(), t => { editor.Text = t; editor.SendCompleted(); })}Editor ({editor.Placeholder}): {editor.Text}");

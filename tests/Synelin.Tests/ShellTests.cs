@@ -2,6 +2,8 @@ using Splat;
 using Synelin.Data.User;
 using Synelin.Helpers;
 using Synelin.Service.Abstractions.User;
+using Synelin.View.Home;
+using Xamarin.Forms;
 using Xunit;
 using static Synelin.Tests.BackendFixture;
 
@@ -110,14 +112,11 @@ namespace Synelin.Tests
         }
 
         [Fact]
-        public void HomeListFollowsPickupAndCategoryAndTakesAFavourite()
+        public void HomeListFollowsPickupAndCategoryAndTakesAFavouriteAndTheMenuReturnsToIt()
         {
             using (var phone = SignedIn("rd@example.com"))
             {
-                phone.Execute($"tap {Number(phone.Screen(), "\"Manage Cards\"")}");
-                phone.Execute($"tap {Number(phone.Screen(), "\"Home\"")}");
                 string screen = phone.Screen();
-                Assert.Contains("Image icTabHomeSelected", screen);
                 Assert.Contains("Image banner_pizza.png", screen);
                 Assert.Contains("Tokyo Bento", screen);
                 phone.Execute($"tap {Number(screen, "PICKUP")}");
@@ -130,6 +129,14 @@ namespace Synelin.Tests
                 Assert.DoesNotContain("Luigi's Trattoria", screen);
                 phone.Execute($"tap {After(screen, "Tokyo Bento", "Image icFavourite")}");
                 Assert.DoesNotContain("No favourites added yet", phone.Screen());
+                // The menu's Home asks the tab page (the process's first, which holds the
+                // subscription) to show the last main tab again.
+                object asked = null;
+                MessagingCenter.Subscribe<string, SideMenuOption>(this, NotificarionCenter.ChangeSideMenuIndex, (_, option) => asked = option);
+                phone.Execute($"tap {Number(phone.Screen(), "\"Manage Cards\"")}");
+                phone.Execute($"tap {Number(phone.Screen(), "\"Home\"")}");
+                MessagingCenter.Unsubscribe<string, SideMenuOption>(this, NotificarionCenter.ChangeSideMenuIndex);
+                Assert.Equal(SideMenuOption.HomeFromSide, asked);
             }
         }
     }
