@@ -165,7 +165,7 @@ namespace Synelin.Tests
                 try { phone.Execute($"tap {Number(phone.Screen(), "\"Pay\"")}"); }
                 finally { SynelinApi.SynelinServer.ApproveCards = false; }
                 Assert.Contains("=== ContentPage - Start", phone.Screen());
-                Assert.Equal("£15.00", Application.Current.Resources["WalletBalance"]);
+                Assert.Equal("15.00", Application.Current.Resources["WalletBalance"]);
                 Run(phone, wallet.GetTransactionAPI);
                 Assert.Equal("+£15.00", wallet.LstTransaction.Single().CustomAmt);
             }

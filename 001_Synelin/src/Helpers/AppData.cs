@@ -130,7 +130,8 @@ namespace Synelin.Helpers
 
         #region Wallet
         /// <summary>
-        /// Puts the customer's wallet balance into the WalletBalance resource.
+        /// Puts the customer's wallet balance (the amount; the wallet page shows the currency before it)
+        /// into the WalletBalance resource.
         /// </summary>
         public static async void GetWalletBalance()
         {
@@ -138,7 +139,7 @@ namespace Synelin.Helpers
             {
                 var reply = await Locator.Current.GetService<IWalletService>().GetWalletBalance(new WalletBalanceRequestModel { customerId = Settings.LoggedDetail.userID });
                 if (reply != null && reply.status)
-                    Application.Current.Resources["WalletBalance"] = string.Format(CultureInfo.InvariantCulture, "{0}{1:0.00}", Application.Current.Resources["CurrencyCode"], reply.data.balance);
+                    Application.Current.Resources["WalletBalance"] = reply.data.balance.ToString("0.00", CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {
