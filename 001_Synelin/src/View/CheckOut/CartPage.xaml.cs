@@ -735,7 +735,7 @@ namespace Synelin.View.CheckOut
             comment.SetBinding(Editor.TextProperty, "TxtOrderComment");
             footer.Children.Add(comment);
 
-            foreach (var (title, path) in new[] { ("Subtotal", "subtotalwithcurrencycode"), ("Delivery", "deliveryChargeswithcurrencycode"), (Translate("GST"), "taxwithcurrencycode"), (Translate("Tip_Title"), "tipwithcurrencycode"), ("Discount", "discountAmountwithcurrencycode"), (Translate("Total"), "totalwithcurrencycode") })
+            foreach (var (title, path) in new[] { ("Subtotal", "subtotalwithcurrencycode"), ("Delivery", "deliveryChargeswithcurrencycode"), (Translate("NB.APP.CartPage.ServiceFee"), "serviceChargewithcurrencycode"), (Translate("GST"), "taxwithcurrencycode"), (Translate("Tip_Title"), "tipwithcurrencycode"), ("Discount", "discountAmountwithcurrencycode"), (Translate("Total"), "totalwithcurrencycode") })
             {
                 var line = new Grid();
                 line.Children.Add(new Label { Text = title });
