@@ -130,8 +130,8 @@ namespace Synelin.Helpers
 
         #region Wallet
         /// <summary>
-        /// Puts the customer's wallet balance (the amount; the wallet page shows the currency before it)
-        /// into the WalletBalance resource.
+        /// Puts the customer's wallet balance into the WalletBalance resource: the amount alone,
+        /// as the wallet page shows the currency before it.
         /// </summary>
         public static async void GetWalletBalance()
         {
