@@ -28,6 +28,7 @@ namespace Synelin.Droid
             App.RegisterDependencies();
             var app = new App();
             OpenNotification(Environment.GetEnvironmentVariable("SYNELIN_NOTIFICATION"));
+            PushNotificationService.Start();
             FormsHost.Run(app);
         }
 
@@ -45,8 +46,8 @@ namespace Synelin.Droid
 
         /// <summary>
         /// A push telling that an order's status changed (its order id) is handed to the app,
-        /// whose live-tracking page fetches the order again. No push service runs on this machine:
-        /// the caller stands in for it.
+        /// whose live-tracking page fetches the order again (PushNotificationService stands in for
+        /// the push service).
         /// </summary>
         public static void OrderStatusNotification(int orderId) =>
             Device.BeginInvokeOnMainThread(() => MessagingCenter.Send("MyApp", Helpers.NotificarionCenter.OrderStatusChanged, orderId));

@@ -260,6 +260,12 @@ namespace Xamarin.Forms.Platform.Text
                     string value = ValueOf(canvas);
                     Line(depth, $"{(canvas.EnableTouchEvents ? Touch(a => Canvas(canvas, a)) : mark)}{canvas.GetType().Name}{value}");
                     return;
+                case GoogleMaps.Map google:
+                    Line(depth, $"{mark}Map: {string.Join(", ", google.Pins.Select(p => Pin(p.Label, p.Position.Latitude, p.Position.Longitude)))}; route of {google.Polylines.Sum(l => l.Positions.Count)} points");
+                    return;
+                case Maps.Map map:
+                    Line(depth, $"{mark}Map: {string.Join(", ", map.Pins.Select(p => Pin(p.Label, p.Position.Latitude, p.Position.Longitude)))}");
+                    return;
                 case ListView list:
                     if (mark != "")
                         Line(depth++, mark + "(list)");
@@ -281,6 +287,9 @@ namespace Xamarin.Forms.Platform.Text
             foreach (var child in Children(element))
                 Render(child, depth);
         }
+
+        static string Pin(string label, double latitude, double longitude) =>
+            string.Format(CultureInfo.InvariantCulture, "{0} at {1:0.#####},{2:0.#####}", label, latitude, longitude);
 
         /// <summary>Moved out of sight (TranslateTo by a screen's width or more).</summary>
         static bool OffScreen(VisualElement visual) =>

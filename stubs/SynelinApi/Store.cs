@@ -77,6 +77,8 @@ namespace SynelinApi
         public bool AgentReviewed, MerchantReviewed;
         public HashSet<int> ReviewedProducts = new HashSet<int>();
         public string Notes;
+        /// <summary>Steps of the timeline already handed out by the push stand-in.</summary>
+        public int PushedSteps;
     }
 
     public class Totals

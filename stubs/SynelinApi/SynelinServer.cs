@@ -1,7 +1,8 @@
 // Replacement of the Synelin backend (not to be had here): every endpoint that 004_Synelin calls,
 // one reply shape {status, status_code, message, data}, plus stand-ins for Google
-// Places/Geocoding/Directions (from the seed's gazetteer) and for the card-token endpoint, a
-// billing stand-in that declines every card unless a test's own call approves them.
+// Places/Geocoding/Directions (from the seed's gazetteer), for the push service (order status
+// changes) and for the card-token endpoint, a billing stand-in that declines every card unless a
+// test's own call approves them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -749,6 +750,20 @@ namespace SynelinApi
                 var o = store.Orders.FirstOrDefault(x => x.Id == r.I("orderId") && x.RiderId != 0 && x.RiderId == r.I("agentId")) ?? throw new Refusal("No rider for this order", 404);
                 var (lat, lng) = store.RiderPosition(o, now());
                 return Ok(new { isOrderDelivered = store.Delivered(o, now()), latitude = lat.ToString(CultureInfo.InvariantCulture), longitude = lng.ToString(CultureInfo.InvariantCulture) });
+            });
+            // Stand-in for the push service: each status change of the customer's orders, as the
+            // order's id, handed out once.
+            Post(app, "/push/OrderStatusChanges", r =>
+            {
+                var c = Who(r);
+                var changes = new List<int>();
+                foreach (var o in store.Orders.Where(x => x.CustomerId == c.Id))
+                {
+                    int reached = store.StepsReached(o, now());
+                    changes.AddRange(Enumerable.Repeat(o.Id, Math.Max(0, reached - o.PushedSteps)));
+                    o.PushedSteps = Math.Max(o.PushedSteps, reached);
+                }
+                return Ok(changes);
             });
             Post(app, "/api/v2/GetOrderedProdutsforReviewByID", r =>
             {

@@ -97,7 +97,9 @@ namespace Synelin.Tests
                 phone.Execute("wait 11");
                 Assert.Equal(map.Pins.Last().Position, map.Pins[0].Position);
                 Assert.NotEqual(atRestaurant, map.Pins[0].Position);
-                Run(phone, () => Synelin.Droid.MainActivity.OrderStatusNotification(delivery.orderId));
+                // The head's push stand-in hands the backend's status changes to the page.
+                Run(phone, Synelin.Droid.PushNotificationService.Start);
+                phone.Execute("wait 4");
                 string screen = phone.Screen();
                 Assert.Contains("=== OrderSummaryPopupPage", screen);
                 Assert.Contains("Spaghetti Carbonara", screen);
