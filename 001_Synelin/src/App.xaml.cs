@@ -124,7 +124,7 @@ namespace Synelin
             services.Register(() => new PaymentPageViewModel(Get<INavigationService>(), Get<IOrderService>(), Get<IPaymentCheckoutService>(), Get<IWalletService>()));
             services.Register(() => new PaymentSuccessfullPageViewModel(Get<INavigationService>()));
             services.Register(() => new ProductDetailPageViewModel(Get<INavigationService>(), Get<IProductService>(), Get<IOrderService>()));
-            services.Register(() => new RestaurantDetailPageViewModel(Get<INavigationService>(), Get<IHomeService>(), Get<IBannerService>(), Get<ICategoryService>(), Get<IProductService>(), Get<IWishService>()));
+            services.Register(() => new RestaurantDetailPageViewModel(Get<INavigationService>(), Get<IHomeService>(), Get<IBannerService>(), Get<ICategoryService>(), Get<IProductService>(), Get<IWishService>(), Get<IReviewService>()));
             services.Register(() => new SearchAddressMapPageViewModel(Get<INavigationService>(), Get<IAddressService>()));
             services.Register(() => new SearchAddressPageViewModel(Get<INavigationService>(), Get<IAddressService>()));
             services.Register(() => new SearchPageViewModel(Get<INavigationService>(), Get<IHomeService>(), Get<IProductService>()));

@@ -89,7 +89,7 @@ namespace SynelinApi
     public class Review
     {
         public int MerchantId, Rating;
-        public string CustomerName, Comment;
+        public string CustomerName, Comment, Reply;
         public DateTime Date;
     }
 
@@ -127,6 +127,7 @@ namespace SynelinApi
             var assembly = typeof(Store).Assembly;
             using (var reader = new StreamReader(assembly.GetManifestResourceStream("SynelinApi.seed.json")))
                 Seed = JObject.Parse(reader.ReadToEnd());
+            Reviews.AddRange(Seed["reviews"].ToObject<List<Review>>());
         }
 
         public int NextId() => ++nextId;

@@ -57,7 +57,8 @@ namespace SynelinApi
         static Func<DateTime> now = () => DateTime.UtcNow;
 
         /// <summary>
-        /// Builds the web application for the given arguments (e.g. --urls, --StatusStepSeconds).
+        /// Builds the web application for the given arguments (e.g. --urls, --StatusStepSeconds,
+        /// --AppVersion).
         /// </summary>
         public static WebApplication Build(string[] args)
         {
@@ -65,6 +66,12 @@ namespace SynelinApi
             var app = builder.Build();
             store = new Store();
             store.StatusStep = app.Configuration.GetValue("StatusStepSeconds", 60.0);
+            // A newer app version (setting AppVersion) makes the app offer an update.
+            if (app.Configuration["AppVersion"] is string version)
+            {
+                store.Seed["version"]["apiVersion"] = version;
+                store.Seed["version"]["checkVersionUpdate"] = true;
+            }
             MapAccount(app);
             MapHome(app);
             MapCart(app);
@@ -439,7 +446,7 @@ namespace SynelinApi
                 {
                     reviewType = 2, entityId = merchantId, totalReviews = (int)m["ratingCount"], ratingSum = (int)m["ratingSum"],
                     pageIndex = r.I("pageIndex"), pageSize = r.I("pageSize"),
-                    reviews = reviews.Select(x => new { reviewType = 2, entityId = merchantId, customerName = x.CustomerName, reviewText = x.Comment, rating = x.Rating, reviewDate = x.Date.ToString("yyyy-MM-dd") }),
+                    reviews = reviews.Select(x => new { reviewType = 2, entityId = merchantId, customerName = x.CustomerName, reviewText = x.Comment, replyText = x.Reply, rating = x.Rating, reviewDate = x.Date.ToString("yyyy-MM-dd") }),
                 });
             });
             Post(app, "/api/v1/AddRemoveMerchantToFavorite", r =>

@@ -120,7 +120,8 @@ namespace Synelin.Tests
         public void CourierRestaurantAndItemsAreRatedOnceEachWithStarsOrSkip()
         {
             var order = Customer("od@example.com", true).Single();
-            int ratings = Locator.Current.GetService<Service.Abstractions.Home.IHomeService>().GetMerchantDetail(new Data.Restaurants.RestaurantsDetailRequestModel { restnCookId = 1 }).Result.data.Single().ratingCount;
+            var restaurant = Locator.Current.GetService<Service.Abstractions.Home.IHomeService>().GetMerchantDetail(new Data.Restaurants.RestaurantsDetailRequestModel { restnCookId = 1 }).Result.data.Single();
+            int ratings = restaurant.ratingCount;
             System.Threading.Thread.Sleep(TimeSpan.FromSeconds(BackendFixture.StatusStepSeconds * 8));
             using (var phone = backend.Show(() => new ContentPage { Title = "Orders" }))
             {
@@ -131,6 +132,7 @@ namespace Synelin.Tests
                 string screen = phone.Screen();
                 Assert.Contains("Rate the restaurant", screen);
                 phone.Execute($"tap {Number(screen, "RatingView")} 0.9");
+                phone.Execute($"type {Number(phone.Screen(), "Tell us more")} Lovely pasta");
                 phone.Execute($"tap {Number(phone.Screen(), "Submit & Continue")}");
                 Assert.Contains("=== ProductRatingPage", phone.Screen());
                 phone.Execute("back");
@@ -146,6 +148,10 @@ namespace Synelin.Tests
                 phone.Execute($"tap {Number(phone.Screen(), "RatingView")} 0.7");
                 phone.Execute($"tap {Number(phone.Screen(), "SUBMIT")}");
                 Assert.Contains("=== ContentPage - Orders", phone.Screen());
+                // The review shows from the rating line of the restaurant's page.
+                Run(phone, () => Locator.Current.GetService<Abstractions.INavigationService>().PushAsync<RestaurantDetailPageViewModel>(new Data.Restaurants.StoreCategoryModel { SelectedRestaurant = restaurant }));
+                phone.Execute($"tap {Number(phone.Screen(), " ratings")}");
+                Assert.Contains("Ola: ★★★★★\nLovely pasta", phone.Screen());
             }
             var review = System.Threading.Tasks.Task.Run(() => Locator.Current.GetService<Service.Abstractions.Review.IReviewService>().GetReviewDetailForProduct(new TrackOrderRequestModel { customerId = Settings.LoggedDetail.userID, orderId = order.orderId })).Result.data.Single();
             Assert.True(review.isAgentReviewFound && review.isMerchantReviewFound && review.products.All(p => p.isItemReviewFound));

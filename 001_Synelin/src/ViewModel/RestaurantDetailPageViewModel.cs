@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using System.Threading.Tasks;
 using QuanoTec.Data.Category;
 using Rg.Plugins.Popup.Services;
@@ -9,11 +10,13 @@ using Synelin.Commands;
 using Synelin.Data.Home;
 using Synelin.Data.Product;
 using Synelin.Data.Restaurants;
+using Synelin.Data.Review;
 using Synelin.Helpers;
 using Synelin.Service.Abstractions.Category;
 using Synelin.Service.Abstractions.Favourite;
 using Synelin.Service.Abstractions.Home;
 using Synelin.Service.Abstractions.Product;
+using Synelin.Service.Abstractions.Review;
 using Synelin.View.Merchant;
 
 namespace Synelin.ViewModel
@@ -42,14 +45,16 @@ namespace Synelin.ViewModel
         readonly ICategoryService categoryService;
         readonly IProductService productService;
         readonly IWishService wishService;
+        readonly IReviewService reviewService;
 
-        public RestaurantDetailPageViewModel(INavigationService navigationService, IHomeService homeService, IBannerService bannerService, ICategoryService categoryService, IProductService productService, IWishService wishService) : base(navigationService)
+        public RestaurantDetailPageViewModel(INavigationService navigationService, IHomeService homeService, IBannerService bannerService, ICategoryService categoryService, IProductService productService, IWishService wishService, IReviewService reviewService) : base(navigationService)
         {
             this.homeService = homeService;
             this.bannerService = bannerService;
             this.categoryService = categoryService;
             this.productService = productService;
             this.wishService = wishService;
+            this.reviewService = reviewService;
         }
 
         #region Properties
@@ -131,6 +136,39 @@ namespace Synelin.ViewModel
             }
             SelectedRestaurant.isInFavorite = !reply.data.isRemoved;
             OnPropertyChanged(nameof(SelectedRestaurant));
+        });
+
+        /// <summary>
+        /// The restaurant's reviews in one message: their count and average, then each review's
+        /// customer, stars, text and the restaurant's reply.
+        /// </summary>
+        public ICommandBase CmdReview => new HDCommand(async () =>
+        {
+            if (!AppData.IsNetworkReachable())
+            {
+                ErrorMessagePopUp.Instance.ShowMessage(CommonMessage.NoInterNet, ErrorMessage.NoInternet);
+                return;
+            }
+            var reply = await reviewService.GetMerchantReviews(new MerchantRatingReviewRequestModel { merchantId = MerchantId, pageIndex = 1, pageSize = AppData.PAGE_SIZE });
+            if (reply == null)
+            {
+                NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
+                return;
+            }
+            if (!reply.status)
+            {
+                NavigationService.ShowMessage("", reply.message, CommonMessage.CommonAcceptButton);
+                return;
+            }
+            var details = reply.data;
+            var text = new StringBuilder($"{details.totalReviews} ratings, {(details.totalReviews == 0 ? 0 : (double)details.ratingSum / details.totalReviews):0.00} average");
+            foreach (var review in details.reviews ?? new List<MerchantRatingReview>())
+            {
+                text.Append($"\n\n{review.customerName}: {new string('★', review.rating)}\n{review.reviewText}");
+                if (!string.IsNullOrEmpty(review.replyText))
+                    text.Append($"\nReply: {review.replyText}");
+            }
+            NavigationService.ShowMessage(SelectedRestaurant.cooknRestName, text.ToString(), CommonMessage.CommonAcceptButton);
         });
         #endregion
 
