@@ -51,7 +51,7 @@ namespace Xamarin.Forms.Platform.Text
 
         #region Commands
         /// <summary>
-        /// Carries out one command (tap N [X], type N text, answer TEXT, back, wait SECONDS,
+        /// Carries out one command (tap N [X], type N [text], answer TEXT, back, wait SECONDS,
         /// screen, quit) and lets the app settle; returns what went wrong, or null.
         /// </summary>
         public string Execute(string command)
@@ -69,9 +69,10 @@ namespace Xamarin.Forms.Platform.Text
                     lock (FormsHost.Prompts)
                         if (FormsHost.Prompts.Count > 0)
                             return "[error] answer the question first";
-                    string argument = parts.Length > 2 ? parts[2] : null;
+                    // type N with no text empties the entry.
+                    string argument = parts.Length > 2 ? parts[2] : parts[0] == "type" ? "" : null;
                     var action = parts[0] == "tap" ? touchables[n - 1].Tap : touchables[n - 1].Type;
-                    if (action == null || (parts[0] == "type" && argument == null))
+                    if (action == null)
                         return parts[0] == "type" ? "[error] type N text, where N takes text" : "[error] nothing to tap there";
                     FormsHost.Loop.Post(_ => action(argument), null);
                     break;
@@ -101,7 +102,7 @@ namespace Xamarin.Forms.Platform.Text
                     Closed = true;
                     return null;
                 default:
-                    error = "[error] commands: tap N [X], type N text, answer TEXT, back, wait SECONDS, screen, quit";
+                    error = "[error] commands: tap N [X], type N [text], answer TEXT, back, wait SECONDS, screen, quit";
                     break;
             }
             Settle();
@@ -433,7 +434,7 @@ namespace Xamarin.Forms.Platform.Text
                 }
                 var selectable = items as SelectableItemsView;
                 string mark = selectable != null && selectable.SelectionMode != SelectionMode.None ? Touch(_ => selectable.SelectedItem = item) : "";
-                Line(depth, mark + "item");
+                Line(depth, mark + "item" + (items is CarouselView carousel && carousel.Position == source.IndexOf(item) ? " (current)" : ""));
                 Render(view, depth + 1);
             }
         }

@@ -94,6 +94,13 @@ namespace Synelin.Tests
                 Search("qwxzk");
                 Assert.True(search.IsShowNoProdAvai);
                 Assert.Null(search.LstProducts);
+                // Clearing the box lists every item; the restaurants, found for other text, follow the box.
+                Device.BeginInvokeOnMainThread(() => search.CmdClearSearch.Execute(null));
+                phone.Settle();
+                Assert.True(search.LstProducts.Count > 1);
+                Device.BeginInvokeOnMainThread(() => search.CmdMerchant.Execute(null));
+                phone.Settle();
+                Assert.True(search.LstRatedRestaurants.Count > 1);
             }
         }
 

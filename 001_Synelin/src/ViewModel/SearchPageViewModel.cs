@@ -29,12 +29,12 @@ namespace Synelin.ViewModel
             {
                 IsTxtSearch = text;
                 IsIconChanged = !string.IsNullOrEmpty(text);
-                if (IsMerchantSelected)
-                    GetTopRatedRestaurantsAPI();
-                else
-                    GetProductAPI();
+                Search();
             });
         }
+
+        /// <summary>The text that each list was last loaded for.</summary>
+        string restaurantsText, productsText;
 
         #region Properties
         public string IsTxtSearch { get; set; } = "";
@@ -58,7 +58,7 @@ namespace Synelin.ViewModel
         {
             IsMerchantSelected = true;
             IsItemSelected = false;
-            if (!IsRestaurentAvailable)
+            if (!IsRestaurentAvailable || restaurantsText != IsTxtSearch)
                 GetTopRatedRestaurantsAPI();
         });
 
@@ -66,7 +66,7 @@ namespace Synelin.ViewModel
         {
             IsMerchantSelected = false;
             IsItemSelected = true;
-            if (!IsProductAvailable)
+            if (!IsProductAvailable || productsText != IsTxtSearch)
                 GetProductAPI();
         });
 
@@ -74,6 +74,7 @@ namespace Synelin.ViewModel
         {
             IsTxtSearch = "";
             IsIconChanged = false;
+            Search();
         });
 
         public ICommandBase CmdMerchantSelected => new HDCommand((object o) =>
@@ -91,6 +92,15 @@ namespace Synelin.ViewModel
         #endregion
 
         #region Service calls
+        /// <summary>Searches the kind selected for the box's text.</summary>
+        void Search()
+        {
+            if (IsMerchantSelected)
+                GetTopRatedRestaurantsAPI();
+            else
+                GetProductAPI();
+        }
+
         public async void GetTopRatedRestaurantsAPI()
         {
             IsWorking = true;
@@ -103,6 +113,7 @@ namespace Synelin.ViewModel
             // An answer to older text is dropped.
             if (text != IsTxtSearch)
                 return;
+            restaurantsText = text;
             IsRestaurentAvailable = reply?.status == true && reply.data?.Count > 0;
             LstRatedRestaurants = IsRestaurentAvailable ? reply.data : null;
             IsShowNoRestAvai = !IsRestaurentAvailable;
@@ -116,6 +127,7 @@ namespace Synelin.ViewModel
             var reply = await productService.GetProducts(new ProductRequestModel { keywords = text?.Trim(), custId = Settings.LoggedDetail.userID, page = 1, perPage = 50 });
             if (text != IsTxtSearch)
                 return;
+            productsText = text;
             IsProductAvailable = reply?.status == true && reply.data?.Count > 0;
             LstProducts = IsProductAvailable ? reply.data : null;
             IsShowNoProdAvai = !IsProductAvailable;
