@@ -40,6 +40,8 @@ namespace Synelin.Droid
         public string AppVersion => typeof(App).Assembly.GetName().Version.ToString(2);
 
         public void Vibrate(int seconds) => Console.WriteLine($"[vibrate] {seconds} s");
+
+        public void OpenDialer(string number) => Console.WriteLine($"[dial] {number}");
     }
 
     /// <summary>

@@ -16,5 +16,8 @@ namespace Synelin.Abstractions
         string AppVersion { get; }
 
         void Vibrate(int seconds);
+
+        /// <summary>Opens the phone's dialer with the number.</summary>
+        void OpenDialer(string number);
     }
 }

@@ -256,7 +256,7 @@ namespace Synelin.ViewModel
         {
             try
             {
-                PhoneDialer.Open(o.ToString());
+                DependencyService.Get<IDeviceService>().OpenDialer(o.ToString());
             }
             catch (Exception e)
             {
