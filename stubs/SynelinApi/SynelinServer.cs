@@ -736,7 +736,7 @@ namespace SynelinApi
                         deliveredTime = o.PaidAt.AddSeconds(store.StatusStep * (Store.Timeline.Length - 1)),
                         orderTotal = Store.F(o.Totals.Total), productQuantity = o.Lines.Sum(l => l.Quantity),
                         isOpenForReview = store.OpenForReview(o, now()), isDisplayDelivedTime = store.Delivered(o, now()),
-                        orderItem = o.Lines.Select(l => new { name = l.Name, quantity = l.Quantity }),
+                        orderItem = o.Lines.Select(l => new { referenceCode = (string)store.Product(l.ProductId)["code"], name = l.Name, quantity = l.Quantity }),
                         merchantName = (string)store.Merchant(o.MerchantId)["name"], timeZoneId = "UTC",
                     };
                 }).ToList();

@@ -74,6 +74,8 @@ namespace Synelin.ViewModel
         public List<Restaurant> ListOffers { get { return _listOffers; } set { if (Equals(ListOffers, value)) return; _listOffers = value; OnPropertyChanged(nameof(ListOffers)); } }
         List<Banner> _lstBanner;
         public List<Banner> LstBanner { get { return _lstBanner; } set { if (Equals(LstBanner, value)) return; _lstBanner = value; OnPropertyChanged(nameof(LstBanner)); } }
+        bool _isshowIndicator;
+        public bool IsshowIndicator { get { return _isshowIndicator; } set { if (_isshowIndicator == value) return; _isshowIndicator = value; OnPropertyChanged(nameof(IsshowIndicator)); } }
         bool _isShowBannerView = true;
         public bool IsShowBannerView { get { return _isShowBannerView; } set { if (_isShowBannerView == value) return; _isShowBannerView = value; OnPropertyChanged(nameof(IsShowBannerView)); } }
         string _currentAddress;
@@ -385,6 +387,7 @@ namespace Synelin.ViewModel
                     {
                         IsBannerAvailable = true;
                         LstBanner = bannerRes.data;
+                        IsshowIndicator = LstBanner?.Count > 1;
                         IsBusy = false;
                     }
                 }

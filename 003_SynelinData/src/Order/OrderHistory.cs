@@ -141,6 +141,7 @@ namespace Synelin.Data.Order
 
     public class OrderItem
     {
+        public string referenceCode { get; set; }
         public string name { get; set; }
         public int quantity { get; set; }
     }
