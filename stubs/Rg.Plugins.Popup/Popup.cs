@@ -81,6 +81,9 @@ namespace Rg.Plugins.Popup.Pages
             get => (IPopupAnimation)GetValue(AnimationProperty);
             set => SetValue(AnimationProperty, value);
         }
+
+        /// <summary>Unless a popup keeps it, the back button closes the popup.</summary>
+        protected override bool OnBackButtonPressed() => false;
     }
 }
 
