@@ -767,8 +767,8 @@ namespace SynelinApi
                 foreach (var o in store.Orders.Where(x => x.CustomerId == c.Id))
                 {
                     int reached = store.StepsReached(o, now());
-                    changes.AddRange(Enumerable.Repeat(o.Id, Math.Max(0, reached - o.PushedSteps)));
-                    o.PushedSteps = Math.Max(o.PushedSteps, reached);
+                    changes.AddRange(Enumerable.Repeat(o.Id, reached - o.PushedSteps));
+                    o.PushedSteps = reached;
                 }
                 return Ok(changes);
             });
