@@ -179,8 +179,8 @@ namespace Synelin
 
         public static void CartValueUpdated(string value)
         {
-            // Raised without a null check, so a handler must be subscribed before this is called.
-            OnCartValueUpdate(value);
+            // With no handler subscribed (no tab page yet) the update is simply not raised.
+            OnCartValueUpdate?.Invoke(value);
         }
 
         public delegate void ChangeTabIndex(Synelin.View.Home.SideMenuOption value);
@@ -190,7 +190,7 @@ namespace Synelin
         public static void ChangedTabIndex(Synelin.View.Home.SideMenuOption value)
         {
             // Same rule as the cart event.
-            OnChangeTabIndex(value);
+            OnChangeTabIndex?.Invoke(value);
         }
     }
 }

@@ -18,9 +18,10 @@ namespace Synelin
         {
 
             List<Restaurant> Source = new List<Restaurant>();
+            // One generator for the loop: new ones made in quick succession can share a seed.
+            Random myrand = new Random();
             for (int i = 0; i < 100; i++)
             {
-                Random myrand = new Random();
                 // Formats to six hex digits padded with zeros, because Next returns 0 to 0xFFFFFF.
                 // For example, 255 becomes "0000FF", which fits the colour segment of the image
                 // URL.

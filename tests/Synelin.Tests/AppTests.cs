@@ -95,6 +95,10 @@ namespace Synelin.Tests
                 Assert.Contains("ProductDetailPage", screen);
                 Assert.Contains("Large", screen);
                 phone.Execute($"tap {Number(screen, "Large")}");
+                using (Unreachable())
+                    phone.Execute($"tap {Number(phone.Screen(), "Add to cart")}");
+                Assert.Contains("[alert] : Something went wrong. Please try again.", phone.Screen());
+                phone.Execute("answer OK");
                 phone.Execute($"tap {Number(phone.Screen(), "Add to cart")}");
             }
             var cart = Locator.Current.GetService<IOrderService>().GetCartDetail(new AddRemoveProductCartRequestModel { customerId = user.userID, isDelivery = true }).Result;
@@ -107,10 +111,23 @@ namespace Synelin.Tests
         public void NewCardIsRefusedWhenDeclinedAndSavedWhenApproved()
         {
             var user = SignedIn("rae@example.com");
-            using (var phone = backend.Show(() => new AddNewCardPage { BindingContext = Locator.Current.GetService<AddNewCardPageViewModel>() }))
+            var card = Locator.Current.GetService<AddNewCardPageViewModel>();
+            using (var phone = backend.Show(() => new AddNewCardPage { BindingContext = card }))
             {
                 string screen = phone.Screen();
                 var entries = System.Text.RegularExpressions.Regex.Matches(screen, @"\[(\d+)\] Entry").Select(m => m.Groups[1].Value).ToList();
+                // The number takes digits only; month 00, and a one-digit month already past this
+                // year, never stand as a whole date.
+                phone.Execute($"type {entries[0]} 4242.4242");
+                Assert.Equal("", card.TxtCardNumber);
+                phone.Execute($"type {entries[2]} 00");
+                Assert.Equal("0", card.TxtExpriry);
+                string year = (DateTime.Now.Year % 100).ToString("00");
+                if (DateTime.Now.Month > 2)
+                {
+                    phone.Execute($"type {entries[2]} 2{year}");
+                    Assert.Equal("02/" + year[0], card.TxtExpriry);
+                }
                 foreach (var (entry, text) in entries.Zip(new[] { "4242424242424242", "Rae Lee", "12/39", "123" }))
                     phone.Execute($"type {entry} {text}");
                 phone.Execute($"tap {Number(phone.Screen(), "SAVE CARD")}");
@@ -128,14 +145,43 @@ namespace Synelin.Tests
         public void AccountInformationIsShownAndItsNamesSaved()
         {
             var user = SignedIn("sid@example.com");
+            string mobile = user.mobileNo;
             var account = Locator.Current.GetService<AccountInformationPageViewModel>();
             account.GetCustomerDetails();
-            Until(() => account.TxtFirstName == "Ann");
+            Until(() => account.TxtFirstName == "Ann" && !account.IsBusy);
+            Assert.Equal(mobile, Settings.LoggedDetail.mobileNo);
             account.TxtFirstName = "Sidney";
             account.CmdSaveChanges.Execute(null);
             Until(() => users.GetCustomerDetails(new Data.Address.AddressRequestModel { customerId = user.userID }).Result.data.firstName == "Sidney");
             Assert.Equal("Sidney", Settings.LoggedDetail.firstName);
         }
+
+        [Fact]
+        public void ViewModelsOfPagesLeftBehindAreLetGo()
+        {
+            SignedIn("gil@example.com");
+            using (var phone = backend.Show(() => new ContentPage()))
+            {
+                WeakReference[] left = null;
+                Device.BeginInvokeOnMainThread(() => left = Leave());
+                phone.Settle();
+                Until(() =>
+                {
+                    GC.Collect();
+                    GC.WaitForPendingFinalizers();
+                    return left.All(model => !model.IsAlive);
+                });
+            }
+        }
+
+        /// <summary>The view models of pages that were opened and left, held only weakly.</summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        static WeakReference[] Leave() => new object[]
+        {
+            Locator.Current.GetService<AddNewAddressPageViewModel>(), Locator.Current.GetService<DeliveryAddressPageViewModel>(),
+            Locator.Current.GetService<LiveTrackingPageViewModel>(), Locator.Current.GetService<HomePageViewModel>(),
+            Locator.Current.GetService<MyOrderHistoryPageViewModel>()
+        }.Select(model => new WeakReference(model)).ToArray();
 
         [Fact]
         public void SignedInPasswordChangeNeedsTheOldPassword()
@@ -172,6 +218,7 @@ namespace Synelin.Tests
             Assert.False(Validation.IsValidate("77009a0123", Validation.VALIDATION_PHONE_NUMBER));
             Assert.Equal("First" + Environment.NewLine + "Second", AppData.GetErrorMessage(new List<string> { "First", " ", "Second" }));
             Assert.Equal("NB.APP.No.Such.Key", AppData.GetStringFromLocalResource("NB.APP.No.Such.Key"));
+            Assert.Equal("Mamma", Newtonsoft.Json.JsonConvert.DeserializeObject<Products>("{\"brandName\":\"Mamma\",\"specifications\":[{\"id\":14}]}").brandName);
             var route = Locator.Current.GetService<Service.Abstractions.Address.IAddressService>().GetDirections("51.5", "-0.1", "51.51", "-0.12").Result;
             var points = PolylineHelper.Decode(route.Routes.First().OverviewPolyline.Points).ToList();
             Assert.Equal(11, points.Count);

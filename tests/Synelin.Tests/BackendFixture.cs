@@ -38,10 +38,24 @@ namespace Synelin.Tests
             Xamarin.Forms.Platform.Text.FormsHost.Init();
             Synelin.Droid.MainActivity.RegisterPlatformServices();
             App.RegisterDependencies();
-            // View models driven without a phone have no tab page listening for the tab to show
-            // and for the cart's count.
-            LocalEvent.OnChangeTabIndex += _ => { };
-            LocalEvent.OnCartValueUpdate += _ => { };
+        }
+
+        /// <summary>
+        /// Points the services at a port where nothing answers until disposed, so each call gets
+        /// no reply, as with the network down.
+        /// </summary>
+        public static IDisposable Unreachable()
+        {
+            string address = ServiceConstants.BaseAddress;
+            ServiceConstants.BaseAddress = "http://127.0.0.1:9";
+            return new Restore(() => ServiceConstants.BaseAddress = address);
+        }
+
+        class Restore : IDisposable
+        {
+            readonly Action undo;
+            public Restore(Action undo) { this.undo = undo; }
+            public void Dispose() => undo();
         }
 
         /// <summary>

@@ -114,10 +114,16 @@ namespace Synelin.Tests
                 Device.BeginInvokeOnMainThread(favourites.GetFavouriteListAPI);
                 phone.Settle();
                 Assert.Equal(new[] { "Tokyo Bento" }, favourites.LstFavourite.Select(r => r.cooknRestName));
-                Device.BeginInvokeOnMainThread(() => favourites.CmdwishFav.Execute(favourites.LstFavourite.Single()));
+                var tokyo = favourites.LstFavourite.Single();
+                Device.BeginInvokeOnMainThread(() => favourites.CmdwishFav.Execute(tokyo));
                 phone.Settle();
                 Assert.Empty(favourites.LstFavourite);
                 Assert.True(favourites.IswishListAvailable);
+                // Home takes a favourite before its own list has loaded.
+                var home = Locator.Current.GetService<HomePageViewModel>();
+                Device.BeginInvokeOnMainThread(() => home.Cmdwish.Execute(tokyo));
+                phone.Settle();
+                Assert.Equal(new[] { "Tokyo Bento" }, home.LstFavourite.Select(r => r.cooknRestName));
             }
         }
 

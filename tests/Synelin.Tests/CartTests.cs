@@ -143,6 +143,25 @@ namespace Synelin.Tests
         }
 
         [Fact]
+        public void NoReplyShowsTheCommonErrorAndPickupBeforeTheCartLoadsRecalculates()
+        {
+            var (phone, cart) = Cart("cf@example.com", true, 1002);
+            using (phone)
+            {
+                using (Unreachable())
+                    foreach (Action call in new Action[] { () => cart.CMDAddQuantity.Execute(cart.LstcartProduct.Single()), () => cart.CMDRemoveQuantity.Execute(cart.LstcartProduct.Single()), cart.CartDetailAPI })
+                    {
+                        Run(phone, call);
+                        Assert.Contains("[alert] : Something went wrong. Please try again.", phone.Screen());
+                        phone.Execute("answer OK");
+                    }
+                var unloaded = Locator.Current.GetService<CartPageViewModel>();
+                Run(phone, () => unloaded.CmdItems.Execute(null));
+                Assert.Equal("Pepperoni", unloaded.LstcartProduct.Single().productName);
+            }
+        }
+
+        [Fact]
         public void CheckoutNeedsAnAddressACodeAndATip()
         {
             var (phone, cart) = Cart("ce@example.com", false, 1002);
@@ -160,6 +179,10 @@ namespace Synelin.Tests
                 string said = backend.ConsoleSince(console);
                 foreach (var toast in new[] { "Please Select Address", "Please type code", "Please Enter Tip Amount", "Please Enter a Valid Tip Amount" })
                     Assert.Contains("[toast] " + toast, said);
+                console = backend.ConsoleLength;
+                phone.Execute($"type {Number(phone.Screen(), "Entry")} 1.2.3");
+                phone.Execute($"tap {Number(phone.Screen(), "DONE")}");
+                Assert.Contains("[toast] Please Enter a Valid Tip Amount", backend.ConsoleSince(console));
             }
         }
     }

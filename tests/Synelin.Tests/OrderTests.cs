@@ -78,6 +78,16 @@ namespace Synelin.Tests
                 Assert.Contains("=== ViewOrderReceiptPopupPage", screen);
                 Assert.Contains("Spaghetti Carbonara", screen);
                 Assert.Contains("Cash on delivery", screen);
+                // A next page that brings no reply says so, and is asked for again when the last
+                // row shows next time.
+                var history = Locator.Current.GetService<MyOrderHistoryPageViewModel>();
+                Run(phone, history.GetHistory);
+                int console = backend.ConsoleLength;
+                using (Unreachable())
+                    Run(phone, () => history.LstMyOrder.LoadMoreAsync());
+                Assert.Contains("[toast] Something went wrong", backend.ConsoleSince(console));
+                Run(phone, () => history.LstMyOrder.LoadMoreAsync());
+                Assert.Equal(AppData.PAGE_SIZE + 2, history.LstMyOrder.Count);
             }
         }
 

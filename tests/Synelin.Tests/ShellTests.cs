@@ -114,6 +114,8 @@ namespace Synelin.Tests
         [Fact]
         public void HomeListFollowsPickupAndCategoryAndTakesAFavouriteAndTheMenuReturnsToIt()
         {
+            // A tab page shown before, as before a logout, does not keep the menu's answers.
+            SignedIn("rg@example.com").Dispose();
             using (var phone = SignedIn("rd@example.com"))
             {
                 string screen = phone.Screen();
@@ -129,14 +131,13 @@ namespace Synelin.Tests
                 Assert.DoesNotContain("Luigi's Trattoria", screen);
                 phone.Execute($"tap {After(screen, "Tokyo Bento", "Image icFavourite")}");
                 Assert.DoesNotContain("No favourites added yet", phone.Screen());
-                // The menu's Home asks the tab page (the process's first, which holds the
-                // subscription) to show the last main tab again.
-                object asked = null;
-                MessagingCenter.Subscribe<string, SideMenuOption>(this, NotificarionCenter.ChangeSideMenuIndex, (_, option) => asked = option);
+                // The menu's Home asks the tab page to show the last main tab again.
                 phone.Execute($"tap {Number(phone.Screen(), "\"Manage Cards\"")}");
+                Assert.Contains("ADD NEW CARD", phone.Screen());
                 phone.Execute($"tap {Number(phone.Screen(), "\"Home\"")}");
-                MessagingCenter.Unsubscribe<string, SideMenuOption>(this, NotificarionCenter.ChangeSideMenuIndex);
-                Assert.Equal(SideMenuOption.HomeFromSide, asked);
+                screen = phone.Screen();
+                Assert.DoesNotContain("ADD NEW CARD", screen);
+                Assert.Contains("Tokyo Bento", screen);
             }
         }
     }

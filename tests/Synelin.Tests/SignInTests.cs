@@ -146,6 +146,23 @@ namespace Synelin.Tests
         }
 
         [Fact]
+        public void ACountryChosenBeforeItsPageIsBoundStaysChosen()
+        {
+            using (backend.Show(() => new ContentPage()))
+            {
+                var uk = AppData.Countries.Find(c => c.dial_code == "+44");
+                var signUp = Locator.Current.GetService<SignupPageViewModel>();
+                var logIn = Locator.Current.GetService<LoginPageViewModel>();
+                var forgot = Locator.Current.GetService<ForgotPasswordPageViewModel>();
+                signUp.SelectedCountry = logIn.SelectedCountry = forgot.SelectedCountry = uk;
+                new View.LoginSignup.SignupPage { BindingContext = signUp };
+                new View.LoginSignup.LoginPage { BindingContext = logIn };
+                new View.MyAccount.ForgotPasswordPage { BindingContext = forgot };
+                Assert.Equal(new[] { uk, uk, uk }, new[] { signUp.SelectedCountry, logIn.SelectedCountry, forgot.SelectedCountry });
+            }
+        }
+
+        [Fact]
         public void CodeBoxesAndNewPasswordsAreChecked()
         {
             var pending = users.SignUp(new UserRequestModel { firstName = "Vi", lastName = "Oh", email = "vi@example.com", mobileNo = "44 " + Mobile(), pswd = "pw1234" }).Result.data;

@@ -186,16 +186,23 @@ namespace Synelin.Controls
 
 
             // The handler ignores the passed string and rereads Settings.CartCount. The update
-            // goes through the main thread because the labels may only be touched there.
-            LocalEvent.OnCartValueUpdate += (string value) => {
+            // goes through the main thread because the labels may only be touched there. The
+            // static event holds the bar only weakly, and the handler leaves once the bar is gone.
+            var bar = new WeakReference<CustomNavigationBar>(this);
+            LocalEvent.CartValueUpdate update = null;
+            LocalEvent.OnCartValueUpdate += update = (string value) => {
                 
-              
+                if (!bar.TryGetTarget(out CustomNavigationBar self))
+                {
+                    LocalEvent.OnCartValueUpdate -= update;
+                    return;
+                }
                 Device.BeginInvokeOnMainThread(() =>
                 {
 
-                    lblCartCount.Text = Settings.CartCount.ToString();
-                    lblCartCount.IsVisible = Settings.CartCount == 0 ? false : true;
-                    CartCountView.BackgroundColor = Settings.CartCount == 0 ? Color.Transparent : (Color)Application.Current.Resources["NotificationColor"];
+                    self.lblCartCount.Text = Settings.CartCount.ToString();
+                    self.lblCartCount.IsVisible = Settings.CartCount == 0 ? false : true;
+                    self.CartCountView.BackgroundColor = Settings.CartCount == 0 ? Color.Transparent : (Color)Application.Current.Resources["NotificationColor"];
                 });
             };
 

@@ -123,7 +123,7 @@ namespace Synelin.Controls
         {
             get
             {
-                return (string)GetValue(CustomEntryView.TitleTextProperty);
+                return (string)GetValue(TitleTextProperty);
             }
 
             set
@@ -133,7 +133,7 @@ namespace Synelin.Controls
                     return;
                 }
 
-                SetValue(CustomEntryView.TitleTextProperty, value);
+                SetValue(TitleTextProperty, value);
                 OnPropertyChanged(nameof(Title));
             }
         }

@@ -94,7 +94,8 @@ namespace Synelin.MediaPicker
                 {
                     using (var memoryStream = new System.IO.MemoryStream())
                     {
-                        mediaFile.GetStream().CopyTo(memoryStream);
+                        using (var stream = mediaFile.GetStream())
+                            stream.CopyTo(memoryStream);
                         _media = new MediaInfoModel
                         {
                             Data = memoryStream.ToArray(),

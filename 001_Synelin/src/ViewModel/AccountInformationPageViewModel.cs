@@ -150,8 +150,8 @@ namespace Synelin.ViewModel
         #region API
         
         /// <summary>
-        /// async void: callers cannot await this, and any exception is swallowed by the catch
-        /// below.
+        /// async void: callers cannot await this, and any exception is caught below and shown as
+        /// the common error.
         /// </summary>
         public async void GetCustomerDetails()
         {
@@ -162,8 +162,7 @@ namespace Synelin.ViewModel
                     ErrorMessagePopUp.Instance.ShowMessage(CommonMessage.NoInterNet,ErrorMessage.NoInternet);
                     return;
                 }
-                // If the call throws, IsBusy is never reset to false because the reset sits inside
-                // the try.
+                // If the call throws, the catch resets IsBusy.
                 IsBusy = true;
                 AddressRequestModel requestModel = new AddressRequestModel()
                 {
@@ -180,24 +179,29 @@ namespace Synelin.ViewModel
                     TxtMobileNumber = string.Format("+{0} {1}", getCustomerDetailsRep.data.mobileStd, getCustomerDetailsRep.data.mobileNo);
                     TxtEmailId = string.Format("{0}", getCustomerDetailsRep.data.email);
 
-                    // The cached login is refreshed from the server copy, so the stored mobileNo
-                    // carries the "+code " prefix built above.
+                    // The cached login is refreshed from the server copy; mobileNo keeps the
+                    // "code number" form that sign-up sends, without the "+" shown above.
                     User user = Settings.LoggedDetail;
 
                     {
                         user.firstName = TxtFirstName.Trim();
                         user.lastName = TxtLastName.Trim();
-                        user.mobileNo = TxtMobileNumber.Trim();
+                        user.mobileNo = string.Format("{0} {1}", getCustomerDetailsRep.data.mobileStd, getCustomerDetailsRep.data.mobileNo);
                         user.email = TxtEmailId.Trim();
 
                         Settings.LoggedDetail = user;
                     }
                 }
+                else
+                {
+                    NavigationService.ShowToast(getCustomerDetailsRep?.message ?? CommonMessage.Common_Error_Msg);
+                }
                 IsBusy = false;
             }
             catch (Exception ex)
             {
-
+                IsBusy = false;
+                NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
             }
         }
 
@@ -249,7 +253,7 @@ namespace Synelin.ViewModel
             }
             catch (Exception ex)
             {
-
+                NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
             }
             // HideLoading sits after the catch so the loader is dismissed on success, failure and
             // exception alike.

@@ -236,7 +236,7 @@ namespace Synelin.ViewModel
                 EventReged = true;
                 // The handler reads AddressRequestModel when the message arrives; if it arrives
                 // before InitWithNavParam has set the model, it throws a NullReferenceException.
-                MessagingCenter.Subscribe<string, string>("MyApp", NotificarionCenter.AddressUpdated, (sender, teste) =>
+                MessagingCenter.Subscribe<string, string>(this, NotificarionCenter.AddressUpdated, (sender, teste) =>
                 {
                     Address1 = AddressRequestModel.address1;
                     Address2 = AddressRequestModel.address2;
@@ -287,6 +287,7 @@ namespace Synelin.ViewModel
 
         public override void Dispose()
         {
+            MessagingCenter.Unsubscribe<string, string>(this, NotificarionCenter.AddressUpdated);
         }
 
 
@@ -494,7 +495,7 @@ namespace Synelin.ViewModel
             }
             catch (Exception ex)
             {
-
+                NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
             }
             // Placed after the catch so the loader closes on every path, including exceptions.
             NavigationService.HideLoading();

@@ -177,7 +177,7 @@ namespace Synelin.ViewModel
             }
             catch (Exception)
             {
-
+                NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
             }
             NavigationService.HideLoading();
         }
@@ -207,9 +207,14 @@ namespace Synelin.ViewModel
             if (value.Length >= 2)
             {
                 // A first pair above 12 is read as a one-digit month. A leading zero is inserted,
-                // so "135" becomes "0135" and then "01/35".
+                // so "135" becomes "0135" and then "01/35", and the month is read again.
                 int month = int.Parse(value.Substring(0, 2));
                 value = month > 12 ? value.Insert(0, "0") : value;
+                month = int.Parse(value.Substring(0, 2));
+                // Month 00 does not exist: its second zero is dropped, as an expired date loses
+                // its last digit below.
+                if (month == 0)
+                    value = value.Remove(1);
                 if (value.Length > 2)
                 {
                     value = value.Insert(2, "/");
@@ -261,7 +266,7 @@ namespace Synelin.ViewModel
 
             if (string.IsNullOrEmpty(TxtCardNumber.Trim()))
                 errorMessages.Add(AppData.GetStringFromLocalResource("NB.APP.AddNewCardPage.Error.EmptyCard"));
-            else if(TxtCardNumber.Length!=16)
+            else if(TxtCardNumber.Trim().Length!=16)
                 errorMessages.Add(AppData.GetStringFromLocalResource("NB.APP.AddNewCardPage.Error.InvalidCard")); 
 
             if (string.IsNullOrEmpty(TxtCVV.Trim()))

@@ -403,10 +403,11 @@ namespace Synelin.ViewModel
                 }
 
                 var resultResponse = await reviewService.SubmitReviewForProduct(orderRequest);
-                // A null response hides the loader with no message. A false status shows the
-                // server's message and keeps the user on this page so they can retry.
+                // A null response shows the common error. A false status shows the server's
+                // message. Both keep the user on this page so they can retry.
                 if (resultResponse == null)
                 {
+                    NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
                     NavigationService.HideLoading();
                     return;
                 }
@@ -441,6 +442,7 @@ namespace Synelin.ViewModel
             }
             catch (Exception ex)
             {
+                NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
             }
             // Reached after the catch as well, so the loader is hidden even when an exception
             // aborts the submit. On the success path it runs after the next page is pushed.

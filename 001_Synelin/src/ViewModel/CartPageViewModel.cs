@@ -359,10 +359,9 @@ namespace Synelin.ViewModel
                         {
                             AddressLabel = "Select Billing Address";
                         }
-                        // Pickup orders carry no tip; this line runs before the recalculation
-                        // call, so a null CartDetail throws here and the swallowed exception skips
-                        // the recalculation.
-                        CartDetail.tip = "0";
+                        // Pickup orders carry no tip; a cart not loaded yet has none to clear.
+                        if (CartDetail != null)
+                            CartDetail.tip = "0";
                         AddQuantity(0);
                     }
                     catch (Exception e)
@@ -485,8 +484,8 @@ namespace Synelin.ViewModel
 
         #region method
         /// <summary>
-        /// Async void: callers cannot await it, and exceptions are swallowed here, so failures show
-        /// only as an empty cart view.
+        /// Async void: callers cannot await it, and exceptions are swallowed here, so they show
+        /// only as an empty cart view; no reply also shows the common error.
         /// </summary>
         public async void CartDetailAPI()
         {
@@ -533,9 +532,7 @@ namespace Synelin.ViewModel
                     else
                     {
                         LstcartProduct = null;
-                        // Runs only when response is null, so response.message throws here; the
-                        // catch swallows it and ManageView shows the empty cart.
-                        NavigationService.ShowMessage("", response.message, CommonMessage.CommonAcceptButton);
+                        NavigationService.ShowMessage("", CommonMessage.Common_Error_Msg, CommonMessage.CommonAcceptButton);
                     }
                 }
             }
@@ -597,7 +594,7 @@ namespace Synelin.ViewModel
                             customerId = Settings.LoggedDetail.userID,
                             cartItemId = productId,
                             tipAmount = WantToRemoveTip ? 0 : tip,
-                            couponCode = String.IsNullOrEmpty(c_code) == true ? (WantToRemoveCode ? "" : CartDetail.discountCode) : c_code,
+                            couponCode = String.IsNullOrEmpty(c_code) == true ? (WantToRemoveCode ? "" : CartDetail?.discountCode) : c_code,
                             deliveryAddressId = SelectedAddress != null ? SelectedAddress.id : 0,
                             isDelivery = ISDeliverySelected,
                             isTakeAway = IsPickUpSelected
@@ -623,9 +620,7 @@ namespace Synelin.ViewModel
                         }
                         else
                         {
-                            // Runs only when response is null, so response.message throws; the
-                            // catch swallows it and ManageView still runs.
-                            NavigationService.ShowMessage("", response.message, CommonMessage.CommonAcceptButton);
+                            NavigationService.ShowMessage("", CommonMessage.Common_Error_Msg, CommonMessage.CommonAcceptButton);
                         }
                     }
 
@@ -693,7 +688,7 @@ namespace Synelin.ViewModel
                         else
                         {
                             LstcartProduct = null;
-                            NavigationService.ShowMessage("", response.message, CommonMessage.CommonAcceptButton);
+                            NavigationService.ShowMessage("", CommonMessage.Common_Error_Msg, CommonMessage.CommonAcceptButton);
 
                         }
                     }

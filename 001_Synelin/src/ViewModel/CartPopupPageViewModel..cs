@@ -96,7 +96,7 @@ namespace Synelin.ViewModel
                                 navigationService.ShowToast("Please Enter Tip Amount");
                                 return;
                             }
-                            if (Convert.ToDouble(OrderTip) <= 0)
+                            if (!double.TryParse(OrderTip, out double tip) || tip <= 0)
                             {
                                 navigationService.ShowToast("Please Enter a Valid Tip Amount");
                                 return;

@@ -322,6 +322,7 @@ namespace Synelin.ViewModel
                 }
                 catch (Exception)
                 {
+                    NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
                 }
             }
         }

@@ -267,7 +267,7 @@ namespace Synelin.ViewModel
             }
             catch (Exception)
             {
-
+                NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
             }
             // This runs after the catch so the loading indicator closes on success, failure, or an
             // exception. It also runs after the chat branch, where loading was never shown.

@@ -40,8 +40,8 @@ namespace Synelin.ViewModel
         static public bool DeliveryTitilePickup { get; set; }
         /// <summary>
         /// Instance field, so it always starts false and the guard only stops a second subscription
-        /// from this same constructor run; each new instance subscribes again and none
-        /// unsubscribes.
+        /// from this same constructor run; each instance subscribes as itself, so the message
+        /// center lets it go with its page, and Dispose unsubscribes it.
         /// </summary>
         private bool EventReged;
         private bool IsAddressUpdated;
@@ -58,7 +58,7 @@ namespace Synelin.ViewModel
                 EventReged = true;
                 // Refresh requests from other pages, such as after an address is saved, reload the
                 // list and mark it as possibly changed so the selected address can be re-sent.
-                MessagingCenter.Subscribe<string, string>("MyApp", NotificarionCenter.RefreshAddressList, (s, items) =>
+                MessagingCenter.Subscribe<string, string>(this, NotificarionCenter.RefreshAddressList, (s, items) =>
                 {
                     IsAddressUpdated = true;
                     GetAllAddress();
@@ -74,6 +74,11 @@ namespace Synelin.ViewModel
         #endregion
 
         #region Methods
+
+        public override void Dispose()
+        {
+            MessagingCenter.Unsubscribe<string, string>(this, NotificarionCenter.RefreshAddressList);
+        }
 
         public override void InitWithNavParam(Object navParam)
         {
@@ -262,7 +267,7 @@ namespace Synelin.ViewModel
 
             catch (Exception ex)
             {
-
+                NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
             }
             NavigationService.HideLoading();
 
@@ -281,8 +286,7 @@ namespace Synelin.ViewModel
                 if (!AppData.IsNetworkReachable())
                 {
                     ErrorMessagePopUp.Instance.ShowMessage(CommonMessage.NoInterNet, ErrorMessage.NoInternet);
-                    // The network check returns before IsBusy is cleared, so the busy state stays
-                    // on when offline.
+                    IsBusy = false;
                     return;
                 }
                 // Six placeholder items with IsBusy set show a loading skeleton until the real
@@ -324,7 +328,10 @@ namespace Synelin.ViewModel
             }
             catch (Exception ex)
             {
-
+                // As for a failed reply, the placeholders give way to the no-address state.
+                NoAddress = true;
+                LstAddress = null;
+                NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
             }
             IsBusy = false;
         }

@@ -122,6 +122,7 @@ namespace Synelin.ViewModel
         {
             this.userService = userService;
             LstCountry = AppData.Countries;
+            SelectedCountry = LstCountry.Find(o => o.dial_code == "+1");
         }
 
         #endregion
@@ -220,6 +221,7 @@ namespace Synelin.ViewModel
                 }
                 catch (Exception ex)
                 {
+                    NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
                 }
             }
         }

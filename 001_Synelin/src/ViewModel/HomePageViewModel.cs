@@ -127,14 +127,14 @@ namespace Synelin.ViewModel
 
             // EventReged is an instance field that starts false, so this check passes once per
             // constructed view model. Each instance adds its own subscription to the
-            // location-changed message.
+            // location-changed message, as itself, so it is let go with its page.
             if (!EventReged)
             {
                 EventReged = true;
                 // When the location changes, the address label, banners, top-rated list and
                 // categories are reloaded for the current delivery or pickup mode. Favourites are
                 // not reloaded here.
-                MessagingCenter.Subscribe<string, string>("MyApp", NotificarionCenter.RefreshDataWhenLocationChanged, (a,  b) =>
+                MessagingCenter.Subscribe<string, string>(this, NotificarionCenter.RefreshDataWhenLocationChanged, (a,  b) =>
                 {
 
                     // Setting this flag tells the search page to reload its data the next time it
@@ -154,6 +154,7 @@ namespace Synelin.ViewModel
         #region Dispose
         public override void Dispose()
         {
+            MessagingCenter.Unsubscribe<string, string>(this, NotificarionCenter.RefreshDataWhenLocationChanged);
         }
         #endregion
 
@@ -359,6 +360,7 @@ namespace Synelin.ViewModel
         #endregion
 
         #region Methods
+        int BannerTimer;
         public async void GetBanners()
         {
             try
@@ -401,6 +403,8 @@ namespace Synelin.ViewModel
             }
             catch (Exception ex)
             {
+                // As for a failed response, the placeholders give way to an empty list.
+                LstBanner = new List<Banner>();
             }
             // This runs after both a successful and a failed request, including after a caught
             // exception. An empty or null list hides the view, and a non-empty one restarts the
@@ -414,11 +418,12 @@ namespace Synelin.ViewModel
                 CurrentPosition = 0;
                 IsShowBannerView = true;
                 // The timer callback runs every 5 seconds and keeps running while it returns true.
-                // It returns false once the banner view is hidden or the list is null, so hiding
-                // the banner view stops the rotation.
+                // It returns false once the banner view is hidden, the list is null or a later
+                // load has started its own timer, so only one timer turns the carousel.
+                int timer = ++BannerTimer;
                 Device.StartTimer(TimeSpan.FromSeconds(5), () =>
                 {
-                    if (IsShowBannerView && LstBanner != null)
+                    if (timer == BannerTimer && IsShowBannerView && LstBanner != null)
                     {
                         // The position wraps from the last banner back to the first. For example,
                         // with 4 banners the positions go 0, 1, 2, 3, 0.
@@ -602,6 +607,9 @@ namespace Synelin.ViewModel
                     if (wishModel != null && wishModel.status)
                     {
                         IswishList = true;
+                        // Favourites not loaded yet, or lost to a failed load, start as an empty
+                        // list.
+                        LstFavourite = LstFavourite ?? new ObservableCollection<Restaurant>();
                         if (value == 1)
                         {
                             if (wishModel.data.isRemoved)
@@ -682,7 +690,7 @@ namespace Synelin.ViewModel
                     if (lstOfferRest == null)
                     {
                         ListOffers = new List<Restaurant>();
-                        NavigationService.ShowMessage("", lstOfferRest.message, CommonMessage.CommonAcceptButton);
+                        NavigationService.ShowMessage("", CommonMessage.Common_Error_Msg, CommonMessage.CommonAcceptButton);
                     }
                     else
                     {

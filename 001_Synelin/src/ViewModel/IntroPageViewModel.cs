@@ -192,8 +192,8 @@ namespace Synelin.ViewModel
                         deviceToken = AppData.DeviceToken,
                         deviceType = AppData.DeviceType
                     });
-                    // On a null or false-status reply nothing is stored and the intro stays on
-                    // screen.
+                    // On a null or false-status reply nothing is stored, the intro stays on screen
+                    // and the error is shown.
                     if (objUserModel != null && objUserModel.status)
                     {
                         // The type is set before the details; both must be set so the skip and
@@ -203,11 +203,16 @@ namespace Synelin.ViewModel
                         App.SetMainPage();
 
                     }
+                    else
+                    {
+                        NavigationService.ShowToast(objUserModel?.message ?? CommonMessage.Common_Error_Msg);
+                    }
 
                 }
             }
             catch (Exception)
             {
+                NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
             }
             // Runs after success, failure or a swallowed exception, so the loader always closes.
             NavigationService.HideLoading();

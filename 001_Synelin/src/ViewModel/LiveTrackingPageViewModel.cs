@@ -219,7 +219,7 @@ namespace Synelin.ViewModel
             // Any status-change message causes a refetch, but only while this page is visible and
             // the tracked order is still the one set in InitWithNavParam. The message's int
             // argument is not used.
-            MessagingCenter.Subscribe<string, int>("MyApp", NotificarionCenter.OrderStatusChanged, (arg1, arg2) =>
+            MessagingCenter.Subscribe<string, int>(this, NotificarionCenter.OrderStatusChanged, (arg1, arg2) =>
             {
                 if (ORDER_ID == TrackOrder.orderId && IsPageShowing)
                 {
@@ -241,6 +241,7 @@ namespace Synelin.ViewModel
         }
         public override void Dispose()
         {
+            MessagingCenter.Unsubscribe<string, int>(this, NotificarionCenter.OrderStatusChanged);
         }
 
         public ICommandBase CmdBack => new HDCommand(() =>
@@ -368,9 +369,8 @@ namespace Synelin.ViewModel
                     }
                     GoogleDirection result;
                     // The first route is drawn from the rider position in the order data. After
-                    // that it starts from the polled riderLocation, which is only set once a poll
-                    // has come back.
-                    if (ExtendedGoogleMap.IsTrackingStarted)
+                    // that it starts from the polled riderLocation, once a poll has come back.
+                    if (ExtendedGoogleMap.IsTrackingStarted && riderLocation != null)
                     {
                         result = await addressService.GetDirections(riderLocation.latitude, riderLocation.longitude, TrackOrder.liveTrackingModel.customerTrakingInfo.latitude, TrackOrder.liveTrackingModel.customerTrakingInfo.longitude);
                     }
@@ -639,6 +639,7 @@ namespace Synelin.ViewModel
             }
             catch (Exception e)
             {
+                NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
             }
             finally
             {

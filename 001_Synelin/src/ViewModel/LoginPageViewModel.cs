@@ -320,11 +320,15 @@ namespace Synelin.ViewModel
                             PopupNavigation.PushAsync(popup);
                         }
                     }
+                    else
+                    {
+                        NavigationService.ShowToast(existUser?.message ?? CommonMessage.Common_Error_Msg);
+                    }
                    
                 }
                 catch (Exception)
                 {
-
+                    NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
                 }finally
                 {
                     // Runs on every path, including after the popup is pushed, so the loader never
@@ -443,7 +447,7 @@ namespace Synelin.ViewModel
                 }
                 catch (Exception)
                 {
-
+                    NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
                 }
             }
 

@@ -75,13 +75,16 @@ namespace Synelin.ViewModel
                         // request the next items
                         var itms = await ProductListing();
                         IsBusy = false;
-                        // A null or empty result ends this load without adding items; the service
-                        // failure is hidden behind an empty list.
+                        // A null or empty result ends this load without adding items, and the
+                        // page is asked for again on the next load.
+                        if (itms == null || itms.Count == 0)
+                            CurrentPageNumber--;
                         return itms ?? new List<Restaurant>();
                     }
                     catch (Exception ex)
                     {
                         IsBusy = false;
+                        CurrentPageNumber--;
                         return new List<Restaurant>();
                     }
                 },
@@ -157,9 +160,11 @@ namespace Synelin.ViewModel
                 return;
             }
 
-            // Clearing and resetting the page index first makes a refresh start again from page 0.
+            // Clearing and resetting the page index first makes a refresh start again from page 0;
+            // the total is cleared too, so the placeholders cannot ask for a next page meanwhile.
             LstFavourite.Clear();
             CurrentPageNumber = 0;
+            MaxdataIsThere = 0;
             IswishListAvailable = false;
             // Five busy placeholders stand in for rows; they count toward Count until replaced.
             LstFavourite.Add(new Restaurant { IsBusy = true });
@@ -221,12 +226,20 @@ namespace Synelin.ViewModel
                         AddremoveWish.isInFavorite = false;
                         ManageView();
                     }
+                    else
+                    {
+                        NavigationService.ShowToast(AddWish.message);
+                    }
+                }
+                else
+                {
+                    NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
                 }
 
             }
             catch (Exception ex)
             {
-
+                NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
             }
         }
 
@@ -243,8 +256,8 @@ namespace Synelin.ViewModel
             };
         }
         /// <summary>
-        /// Returns an empty list, never null, when the call fails, is rejected or throws; the total
-        /// is only updated on success.
+        /// Returns an empty list, never null, when the call fails, is rejected or throws, and
+        /// shows the error; the total is only updated on success.
         /// </summary>
         public async Task<List<Restaurant>> ProductListing()
         {
@@ -260,11 +273,19 @@ namespace Synelin.ViewModel
                         MaxdataIsThere = restResultResp.data.totalRecords;
                         products = restResultResp.data.cooknRests.ToList();
                     }
+                    else
+                    {
+                        NavigationService.ShowToast(restResultResp.message);
+                    }
+                }
+                else
+                {
+                    NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
                 }
             }
             catch (Exception ex)
             {
-
+                NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
             }
             return products;
         }

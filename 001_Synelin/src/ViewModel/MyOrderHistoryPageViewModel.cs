@@ -142,7 +142,7 @@ namespace Synelin.ViewModel
                 EventReged = true;
 
                 // Any "MyApp" RefreshOrderHistoryItem message reloads the history from page one.
-                MessagingCenter.Subscribe<string, string>("MyApp", NotificarionCenter.RefreshOrderHistoryItem, (a, b) =>
+                MessagingCenter.Subscribe<string, string>(this, NotificarionCenter.RefreshOrderHistoryItem, (a, b) =>
                 {
                     GetHistory();
                 });
@@ -152,8 +152,8 @@ namespace Synelin.ViewModel
             {
                 OnLoadMore = async () =>
                 {
-                    // The page number is bumped before the fetch and is never rolled back, so a
-                    // failed or empty page is skipped rather than retried.
+                    // The page number is bumped before the fetch and rolled back when the page
+                    // brings nothing, so a failed page is asked for again on the next load.
                     if (IsOrderHistoryAvailable)
                     {
                         CurrentPageNumber++;
@@ -177,6 +177,8 @@ namespace Synelin.ViewModel
                         IsBusy = false;
                         result = new List<OrderHistory>();
                     }
+                    if (!result.Any())
+                        CurrentPageNumber--;
                     return result;
                 },
 
@@ -190,6 +192,10 @@ namespace Synelin.ViewModel
             };
         }
 
+        public override void Dispose()
+        {
+            MessagingCenter.Unsubscribe<string, string>(this, NotificarionCenter.RefreshOrderHistoryItem);
+        }
 
         public ICommandBase CmdBack
         {
@@ -291,8 +297,8 @@ namespace Synelin.ViewModel
 
         /// <summary>
         /// Fetches page CurrentPageNumber with AppData.PAGE_SIZE items. Returns an empty list on
-        /// failure, a false status or an exception, and leaves MaxdataIsThere unchanged in those
-        /// cases.
+        /// failure, a false status or an exception, shows the error, and leaves MaxdataIsThere
+        /// unchanged in those cases.
         /// </summary>
         public async Task<List<OrderHistory>> GetOrderHistory()
         {
@@ -309,9 +315,14 @@ namespace Synelin.ViewModel
                     // server's current count.
                     MaxdataIsThere = result.totalRecords;
                 }
+                else
+                {
+                    NavigationService.ShowToast(result?.message ?? CommonMessage.Common_Error_Msg);
+                }
             }
             catch (Exception)
             {
+                NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
             }
             return hisoryList;
         }
@@ -335,8 +346,8 @@ namespace Synelin.ViewModel
             {
                 try
                 {
-                    // Exceptions, including an empty data list at result.data[0], are swallowed by
-                    // the catch below, and the user sees nothing.
+                    // Exceptions, including an empty data list at result.data[0], are caught below
+                    // and shown as the common error.
                     var result = await orderService.TrackOrder(new TrackOrderRequestModel() { customerId = Settings.LoggedDetail.userID, orderId = orderHistory.orderId });
                     if (result == null)
                     {
@@ -382,6 +393,7 @@ namespace Synelin.ViewModel
                 }
                 catch (Exception)
                 {
+                    NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
                 }
             }
         }

@@ -305,6 +305,8 @@ namespace Synelin.ViewModel
                     if (response != null && response.status)
                     {
                         ProductDetail = response.data;
+                        // A product with no options may come without its list; it counts as empty.
+                        ProductDetail.productProductAttributes = ProductDetail.productProductAttributes ?? new List<ProductProductAttribute>();
 
                         // IsRestAvailable is static, so its value is shared by every instance of
                         // this page and read at load time only.
@@ -351,20 +353,21 @@ namespace Synelin.ViewModel
                         // A new collection is assigned so the setter raises a change, then groups
                         // are added, all created expanded.
                         LstProductAtt = new ObservableCollection<CourseModelGroup>();
-                        // This loop runs outside the null check above; a detail whose
-                        // productProductAttributes is null throws here and is caught below,
-                        // leaving LstProductAtt unset.
                         foreach (var productProductAttribute in ProductDetail.productProductAttributes)
                         {
                             LstProductAtt.Add(new CourseModelGroup(productProductAttribute, true));
                         }
+                    }
+                    else
+                    {
+                        NavigationService.ShowToast(response?.message ?? CommonMessage.Common_Error_Msg);
                     }
                 }
             }
 
             catch (Exception ex)
             {
-
+                NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
             }
         }
 
@@ -406,7 +409,7 @@ namespace Synelin.ViewModel
                     });
                     if (response == null)
                     {                       
-                        NavigationService.ShowMessage("", response.message, CommonMessage.CommonAcceptButton);
+                        NavigationService.ShowMessage("", CommonMessage.Common_Error_Msg, CommonMessage.CommonAcceptButton);
                         return;
                     }
 
@@ -444,7 +447,7 @@ namespace Synelin.ViewModel
             }
             catch (Exception ex)
             {
-
+                NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
             }
         }
 

@@ -160,9 +160,8 @@ namespace Synelin.ViewModel
             {
                 return new HDCommand((object o) =>
                 {
-                    // No data is passed on, so the add-address page opens without the chosen
-                    // prediction.
-                    NavigationService.PushAsync<AddNewAddressPageViewModel>(null);
+                    // The chosen prediction's text becomes the new address's location line.
+                    NavigationService.PushAsync<AddNewAddressPageViewModel>(new AddAddressRequestModel { address1 = ((GooglePlaceAutoCompletePrediction)o).description });
                 });
             }
         }

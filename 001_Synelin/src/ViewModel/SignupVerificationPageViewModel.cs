@@ -187,7 +187,9 @@ namespace Synelin.ViewModel
                     }
                 }
                 catch (Exception ex)
-                { }
+                {
+                    NavigationService.ShowToast(CommonMessage.Common_Error_Msg);
+                }
             }
         }
 

@@ -331,10 +331,10 @@ namespace Synelin.Data.Product
                         return obj.id == 14;
                     });
 
-                    if (specification != null)
+                    // An entry with no attribute list leaves brandName unchanged as well.
+                    if (specification != null && specification.productSpecificationAttribute != null)
                     {
                         string temp = "";
-                        // productSpecificationAttribute must not be null here, or the loop throws.
                         foreach (ProductSpecificationAttribute specificationAttribute in specification.productSpecificationAttribute)
                         {
                             temp += specificationAttribute.name + ",";

@@ -42,11 +42,12 @@ namespace Synelin.View.Home
         CommonContentPage commonContentPage;
 
         /// <summary>
-        /// Static guard, so the handlers below are attached once per process. They capture the
-        /// first instance's viewModel, label and views; a later CustomTabbarPage does not receive
-        /// them.
+        /// Static guard, so the handlers below are attached once per process. They act on the
+        /// newest instance (ShownPage), so a CustomTabbarPage built later, e.g. after a logout,
+        /// receives them.
         /// </summary>
         private static Boolean IsEventReg = false;
+        private static CustomTabbarPage ShownPage;
         public SideMenuOption SelectedTab;
         public static bool NeesToRefreshHomePage = false;
 
@@ -61,6 +62,7 @@ namespace Synelin.View.Home
             // Pages that OnAppearing builds may still be null at this point.
             ViewModel_OnSendToXamlEvent(IndexSelected);
 
+            ShownPage = this;
             if (!IsEventReg)
             {
                 IsEventReg = true;
@@ -72,9 +74,9 @@ namespace Synelin.View.Home
                     // main thread.
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        lblCartCount.Text = Helpers.Settings.CartCount.ToString();
+                        ShownPage.lblCartCount.Text = Helpers.Settings.CartCount.ToString();
                         // The badge is hidden at zero and shown for any other count.
-                        CountView.IsVisible = Helpers.Settings.CartCount == 0 ? false : true;
+                        ShownPage.CountView.IsVisible = Helpers.Settings.CartCount == 0 ? false : true;
                     });
                 };
 
@@ -82,7 +84,7 @@ namespace Synelin.View.Home
                 {
                     // Goes through the view model command, so the tab highlight bindings update as
                     // well as the content.
-                    viewModel.CmdTabsChange.Execute((int)value);
+                    ShownPage.viewModel.CmdTabsChange.Execute((int)value);
                 };
 
                 MessagingCenter.Subscribe<string, SideMenuOption>("MyApp",
@@ -90,7 +92,7 @@ namespace Synelin.View.Home
                      {
                          Device.BeginInvokeOnMainThread(() =>
                          {
-                             ViewModel_OnSendToXamlEvent((int)b);
+                             ShownPage.ViewModel_OnSendToXamlEvent((int)b);
                          });
                      });
 
@@ -101,7 +103,7 @@ namespace Synelin.View.Home
                       {
                           // After a login change, the account entry is shown again so it swaps
                           // between the guest prompt and the real page.
-                          ViewModel_OnSendToXamlEvent((int)SideMenuOption.MyAccount);
+                          ShownPage.ViewModel_OnSendToXamlEvent((int)SideMenuOption.MyAccount);
                       });
                   });
 
@@ -110,7 +112,7 @@ namespace Synelin.View.Home
                     Helpers.NotificarionCenter.MerchantNotificationClicked,
                     (a, b) =>
                     {
-                        viewModel.OpenMerchantNotitification();
+                        ShownPage.viewModel.OpenMerchantNotitification();
                     });
 
             }

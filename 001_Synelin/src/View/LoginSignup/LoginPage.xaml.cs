@@ -40,8 +40,9 @@ namespace Synelin.View.LoginSignup
             {
                 viewModel = this.BindingContext as LoginPageViewModel;
             }
-            // This subscribes on every appearance and nothing here unsubscribes, so a page shown
-            // twice runs the slide handler twice per event.
+            // This subscribes on every appearance; the earlier handler is taken off first, so a
+            // page shown twice still runs the slide handler once per event.
+            this.viewModel.OnSendToXamlEvent -= ViewModel_OnSendToXamlEvent;
             this.viewModel.OnSendToXamlEvent += ViewModel_OnSendToXamlEvent;
 
 
@@ -149,8 +150,8 @@ namespace Synelin.View.LoginSignup
             mobileNumberLabel.SetDynamicResource(VisualElement.StyleProperty, "EntryTitleStyle");
 
             var countryPicker = new CountryPicker();
-            countryPicker.SetBinding(Picker.SelectedItemProperty, "SelectedCountry");
             countryPicker.SetBinding(Picker.ItemsSourceProperty, "LstCountry");
+            countryPicker.SetBinding(Picker.SelectedItemProperty, "SelectedCountry");
             countryPicker.VerticalOptions = LayoutOptions.CenterAndExpand;
             countryPicker.HorizontalOptions = LayoutOptions.FillAndExpand;
             countryPicker.ItemDisplayBinding = new Binding("CustNameForXaml");

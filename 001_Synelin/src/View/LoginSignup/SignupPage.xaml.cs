@@ -201,9 +201,9 @@ namespace Synelin.View.LoginSignup
                 HeightRequest = 40
             };
             // SelectedCountry must be one of the items in LstCountry for the picker to show it as
-            // selected.
-            countryPicker.SetBinding (Picker.SelectedItemProperty, new Binding ("SelectedCountry"));
+            // selected, so the items are bound first; the other order clears the selection.
             countryPicker.SetBinding (Picker.ItemsSourceProperty, new Binding ("LstCountry"));
+            countryPicker.SetBinding (Picker.SelectedItemProperty, new Binding ("SelectedCountry"));
             countryPicker.SetDynamicResource (VisualElement.StyleProperty, "EntryValueStyle");
             countryLayout.Children.Add (CreateTextboxFrame (countryPicker));
             phoneGrid.Children.Add (countryLayout);

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Synelin.Base;
 using Synelin.ViewModel;
 using Xamarin.Forms;
@@ -23,16 +24,16 @@ namespace Synelin.View.MyAccount
 
         private void OnTextChanged(object sender, TextChangedEventArgs e)
         {
-            // Empty text must pass, or TryParse would reject it and the last character could never
-            // be deleted.
+            // Empty text must pass, or the digit check would reject it and the last character could
+            // never be deleted.
             if (string.IsNullOrEmpty(e.NewTextValue))
             {
                 return;
             }
 
-            // Card number and CVV share this handler; a non-numeric edit is undone by restoring
-            // the previous text.
-            if (!double.TryParse(e.NewTextValue, out double number))
+            // Card number and CVV share this handler; an edit that is not all digits is undone by
+            // restoring the previous text.
+            if (!Regex.IsMatch(e.NewTextValue, "^[0-9]+$"))
             {
                 ((Entry)sender).Text = e.OldTextValue;
             }

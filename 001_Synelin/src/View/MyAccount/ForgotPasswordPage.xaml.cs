@@ -39,8 +39,9 @@ namespace Synelin.View.MyAccount
                 viewModel = this.BindingContext as ForgotPasswordPageViewModel;
             }
 
-            // Subscribes on every appearance, and Dispose never unsubscribes, so each return to
-            // this page adds another handler.
+            // Subscribes on every appearance; the earlier handler is taken off first, so each
+            // return to this page keeps one handler.
+            this.viewModel.OnSendToXamlEvent -= ViewModel_OnSendToXamlEvent;
             this.viewModel.OnSendToXamlEvent += ViewModel_OnSendToXamlEvent;
 
             if (viewModel.SelectedCountry == null)

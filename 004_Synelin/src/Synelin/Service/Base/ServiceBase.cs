@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
@@ -13,9 +14,9 @@ using Synelin.Service.Base;
 namespace Synelin.Service.Base
 {
     /// <summary>
-    /// Low-level HTTP helpers. Each call builds its own HttpClient on a native handler and returns
-    /// the response body as a string, or null on any exception; HTTP error statuses still return
-    /// their body.
+    /// Low-level HTTP helpers. Each call builds its own HttpClient on a native handler, disposed
+    /// with its response once the body is read, and returns the response body as a string, or null
+    /// on any exception; HTTP error statuses still return their body.
     /// </summary>
     public class ServiceBase : IServiceBase
     {
@@ -38,22 +39,21 @@ namespace Synelin.Service.Base
         }
 
         /// <summary>
-        /// Form-style post built by hand: keys and values are joined as k=v with &amp; and are not
-        /// URL-encoded, so values holding &amp; or = corrupt the body. An empty dictionary sends an
-        /// empty body.
+        /// Form-style post built by hand: keys and values are URL-encoded and joined as k=v with
+        /// &amp;. An empty dictionary sends an empty body.
         /// </summary>
         public async Task<string> CallPostMethodAsync(string url,
              Dictionary<string, object> PostedData, string token = null)
         {
             try
             {
-                HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                using HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 Client.DefaultRequestHeaders.Add("Accept", "application/json");
                 string Data = "";
                 string Separator = "";
                 foreach (var item in PostedData)
                 {
-                    Data += string.Format(Separator + "{0}={1}", item.Key, item.Value);
+                    Data += string.Format(Separator + "{0}={1}", WebUtility.UrlEncode(item.Key), WebUtility.UrlEncode(Convert.ToString(item.Value)));
                     // The separator becomes "&" after the first pair, so pairs after the first get
                     // "&" in front of them.
                     if (Separator.Equals(""))
@@ -69,7 +69,8 @@ namespace Synelin.Service.Base
 
                 }
                 // The body is read with a blocking .Result after the awaited send.
-                return (await Client.PostAsync(url, content)).Content.ReadAsStringAsync().Result;
+                using HttpResponseMessage response = await Client.PostAsync(url, content);
+                return response.Content.ReadAsStringAsync().Result;
 
             }
             catch (Exception )
@@ -86,7 +87,7 @@ namespace Synelin.Service.Base
         {
             try
             {
-                HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                using HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 Client.DefaultRequestHeaders.Add("Accept", "application/json");
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/x-www-form-urlencoded");
                 if (token != null)
@@ -94,7 +95,8 @@ namespace Synelin.Service.Base
                     AddAuthHeader(Client, token);
 
                 }
-                return (await Client.PostAsync(url, content)).Content.ReadAsStringAsync().Result;
+                using HttpResponseMessage response = await Client.PostAsync(url, content);
+                return response.Content.ReadAsStringAsync().Result;
 
             }
             catch (Exception )
@@ -112,14 +114,15 @@ namespace Synelin.Service.Base
         {
             try
             {
-                HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                using HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 Client.DefaultRequestHeaders.Add("Accept", "application/json");
                 HttpContent content = new StringContent(JsonConvert.SerializeObject(requsetViewModel), Encoding.UTF8, "application/json");
                 if (token != null)
                 {
                     AddAuthHeader(Client, token);
                 }
-                return (await Client.PostAsync(url, content)).Content.ReadAsStringAsync().Result;
+                using HttpResponseMessage response = await Client.PostAsync(url, content);
+                return response.Content.ReadAsStringAsync().Result;
             }
             catch (Exception )
             {
@@ -135,7 +138,7 @@ namespace Synelin.Service.Base
         {
             try
             {
-                HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                using HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 HttpContent content = new FormUrlEncodedContent(PostedData);
 
                 if (token != null)
@@ -143,7 +146,8 @@ namespace Synelin.Service.Base
                     AddAuthHeader(Client, token);
 
                 }
-                return (await Client.PostAsync(url, content)).Content.ReadAsStringAsync().Result;
+                using HttpResponseMessage response = await Client.PostAsync(url, content);
+                return response.Content.ReadAsStringAsync().Result;
 
             }
             catch (Exception )
@@ -188,20 +192,20 @@ namespace Synelin.Service.Base
         }
 
         /// <summary>
-        /// Same hand-built, unescaped form body as the object overload, for integer values.
+        /// Same hand-built, escaped form body as the object overload, for integer values.
         /// </summary>
         public async Task<string> CallPostMethodAsync(string url,
             Dictionary<string, int> PostedData, string token = null)
         {
             try
             {
-                HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                using HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 Client.DefaultRequestHeaders.Add("Accept", "application/json");
                 string Data = "";
                 string Separator = "";
                 foreach (var item in PostedData)
                 {
-                    Data += string.Format(Separator + "{0}={1}", item.Key, item.Value);
+                    Data += string.Format(Separator + "{0}={1}", WebUtility.UrlEncode(item.Key), item.Value);
                     if (Separator.Equals(""))
                     {
                         Separator = "&";
@@ -215,7 +219,8 @@ namespace Synelin.Service.Base
                     AddAuthHeader(Client, token);
 
                 }
-                return (await Client.PostAsync(url, content)).Content.ReadAsStringAsync().Result;
+                using HttpResponseMessage response = await Client.PostAsync(url, content);
+                return response.Content.ReadAsStringAsync().Result;
 
             }
             catch (Exception )
@@ -230,7 +235,7 @@ namespace Synelin.Service.Base
             {
 
 
-                HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                using HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
 
                 Client.DefaultRequestHeaders.Add("Accept", "application/json");
               
@@ -243,7 +248,8 @@ namespace Synelin.Service.Base
                 // Writes every GET URL to the console, including any query string.
                 Console.WriteLine(string.Format("URL : {0}", url));
 
-                return (await Client.GetAsync(url)).Content.ReadAsStringAsync().Result;
+                using HttpResponseMessage response = await Client.GetAsync(url);
+                return response.Content.ReadAsStringAsync().Result;
             }
             catch (Exception )
             {
@@ -259,7 +265,7 @@ namespace Synelin.Service.Base
         {
             try
             {
-                HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                using HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 Client.DefaultRequestHeaders.Add("Accept", "application/json");
 
                 if (token != null)
@@ -269,7 +275,8 @@ namespace Synelin.Service.Base
                 }
 
                 HttpContent content = new StringContent(PostedData, Encoding.UTF8, "application/json");
-                return (await Client.PostAsync(url, content)).Content.ReadAsStringAsync().Result;
+                using HttpResponseMessage response = await Client.PostAsync(url, content);
+                return response.Content.ReadAsStringAsync().Result;
 
             }
             catch (Exception )
@@ -287,7 +294,7 @@ namespace Synelin.Service.Base
         {
             try
             {
-                HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
+                using HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 // The Accept header asks for form-urlencoded even though the call reads the reply
                 // as text.
                 Client.DefaultRequestHeaders.Add("Accept", "application/x-www-form-urlencoded");
@@ -301,7 +308,7 @@ namespace Synelin.Service.Base
                 values.Add(new KeyValuePair<string, string>("card[name]", model.CardholderName));
 
                 HttpContent content = new FormUrlEncodedContent(values);
-                var result = await Client.PostAsync(Constants.New_Stripe_Payment_token, content);
+                using var result = await Client.PostAsync(Constants.New_Stripe_Payment_token, content);
                 return await result.Content.ReadAsStringAsync();
             }
             catch (Exception )
