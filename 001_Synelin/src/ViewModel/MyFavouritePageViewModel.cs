@@ -84,7 +84,6 @@ namespace Synelin.ViewModel
                     catch (Exception ex)
                     {
                         IsBusy = false;
-                        CurrentPageNumber--;
                         return new List<Restaurant>();
                     }
                 },
