@@ -7,6 +7,7 @@ using Synelin.Data.User;
 using Synelin.Data.Address;
 using Synelin.Helpers;
 using Synelin.Service.Abstractions.User;
+using Synelin.View.Home;
 
 namespace Synelin.ViewModel
 {
@@ -119,9 +120,9 @@ namespace Synelin.ViewModel
             {
                 return new HDCommand(() =>
                 {
-                    // The value 11 is passed to the page as it stands; its meaning is settled by
-                    // the page, not here.
-                    this.SendValueToXaml(11);
+                    // The page's side-menu option is passed to the page; its meaning is settled
+                    // by the page, not here.
+                    this.SendValueToXaml((int)SideMenuOption.MyAccount);
                 });
             }
         }

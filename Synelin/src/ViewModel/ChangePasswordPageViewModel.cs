@@ -205,7 +205,7 @@ namespace Synelin.ViewModel
                     {
                         // In side-menu mode there is no modal stack to pop, so the view is
                         // signalled with a code instead.
-                        SendValueToXaml(16);
+                        SendValueToXaml((int)SideMenuOption.chagePassword);
                     }
                     else
                     {

@@ -117,7 +117,7 @@ namespace Synelin.ViewModel
                     {
                         // In side-menu mode the left button opens the menu through the page
                         // code-behind instead of popping the stack.
-                        SendValueToXaml(12);
+                        SendValueToXaml((int)SideMenuOption.DeliveryAddress);
                     }
                     else
                     {

@@ -5,6 +5,7 @@ using Synelin.Abstractions;
 using Synelin.Base;
 using Synelin.Commands;
 using Synelin.Data.Base;
+using Synelin.Data.Command;
 using Synelin.Data.User;
 using Synelin.Helpers;
 using Synelin.Multilingual;
@@ -172,7 +173,7 @@ namespace Synelin.ViewModel
                         SubTitle = AppResources.ForgotUsingEmailNote;
                     }
                     // Lets the page code-behind update controls for the new mode.
-                    SendValueToXaml(1);
+                    SendValueToXaml((int)ConfigCommand.ResfreshPassword);
                 }));
             }
         }

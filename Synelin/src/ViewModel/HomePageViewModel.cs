@@ -797,7 +797,7 @@ namespace Synelin.ViewModel
             WishRequest wishRequest = new WishRequest();
             wishRequest.customerId = Settings.LoggedDetail.userID;
             wishRequest.pageIndex = 0;
-            wishRequest.pageSize = 10;
+            wishRequest.pageSize = AppData.PAGE_SIZE;
             return wishRequest;
         }
 

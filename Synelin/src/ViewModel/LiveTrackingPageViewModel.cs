@@ -293,40 +293,41 @@ namespace Synelin.ViewModel
             {
 
 
-                // Find returns null when step 25 is missing, and reading isUpdate then throws. The
-                // same applies to each Find(...).isUpdate lookup on steps 3 and 4 below.
-                if (TrackOrder.orderedStatusArray.Find(o => o.statusId == 25).isUpdate)
+                // Find returns null when the RiderAssigned step is missing, and reading isUpdate
+                // then throws. The same applies to each Find(...).isUpdate lookup on the Picked and
+                // OrderDelivered steps below.
+                if (TrackOrder.orderedStatusArray.Find(o => o.orderStatus == OrderStatus.RiderAssigned).isUpdate)
                 {
                     IsShowRiderView = true;
                 }
-                // Step 40 is dropped before the list is bound, so it never appears among the
-                // progress steps. Remove(null) does nothing when it is absent.
-                TrackOrder.orderedStatusArray.Remove(TrackOrder.orderedStatusArray.Find(o => o.statusId == 40));
+                // The Cancelled step is dropped before the list is bound, so it never appears
+                // among the progress steps. Remove(null) does nothing when it is absent.
+                TrackOrder.orderedStatusArray.Remove(TrackOrder.orderedStatusArray.Find(o => o.orderStatus == OrderStatus.Cancelled));
                 OrderedStatuses = TrackOrder.orderedStatusArray;
 
                 foreach (var status in OrderedStatuses)
                 {
-                    switch (status.statusId)
+                    switch (status.orderStatus)
                     {
-                        case 10:
+                        case OrderStatus.Received:
                             status.statusIcon = "icOrderReceived";
                             break;
-                        case 20:
+                        case OrderStatus.Confirmed:
                             status.statusIcon = "icOrderConfirmed";
                             break;
-                        case 25:
+                        case OrderStatus.RiderAssigned:
                             status.statusIcon = "icRiderAssigned";
                             break;
-                        case 22:
+                        case OrderStatus.Preparing:
                             status.statusIcon = "icOrderPre";
                             break;
-                        case 3:
+                        case OrderStatus.Picked:
                             status.statusIcon = "icOrderPickedup";
                             break;
-                        case 4:
+                        case OrderStatus.OrderDelivered:
                             status.statusIcon = "icOrderDelivered";
                             break;
-                        case 30:
+                        case OrderStatus.Prepared:
                             status.statusIcon = "icOrderPrepared";
                             break;
                     }
@@ -358,7 +359,7 @@ namespace Synelin.ViewModel
             {
                 HasRouteRunning = true;
 
-                if (TrackOrder.orderedStatusArray.Find(o => o.statusId == 3).isUpdate)
+                if (TrackOrder.orderedStatusArray.Find(o => o.orderStatus == OrderStatus.Picked).isUpdate)
                 {
                     // Once the rider is on the way, a poll that brings back the same coordinates
                     // as the last drawn route returns early. This avoids another directions
@@ -608,9 +609,9 @@ namespace Synelin.ViewModel
 
                 if (TrackOrder != null)
                 {
-                    // Until step 4 (delivered) is flagged, the steps and the route are refreshed
-                    // on the main thread.
-                    if (!TrackOrder.orderedStatusArray.Find(o => o.statusId == 4).isUpdate)
+                    // Until the OrderDelivered step is flagged, the steps and the route are
+                    // refreshed on the main thread.
+                    if (!TrackOrder.orderedStatusArray.Find(o => o.orderStatus == OrderStatus.OrderDelivered).isUpdate)
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
@@ -623,7 +624,7 @@ namespace Synelin.ViewModel
                     // On delivery, the order history is refreshed, the app returns to the root
                     // page and the receipt popup is shown. IsNeedToOrderSummary makes sure this
                     // happens once per view model.
-                    if (TrackOrder.orderedStatusArray.Find(o => o.statusId == 4).isUpdate && IsNeedToOrderSummary)
+                    if (TrackOrder.orderedStatusArray.Find(o => o.orderStatus == OrderStatus.OrderDelivered).isUpdate && IsNeedToOrderSummary)
                     {
                         IsNeedToOrderSummary = false;
                         Device.BeginInvokeOnMainThread(() =>

@@ -6,6 +6,7 @@ using Synelin.Commands;
 using Synelin.Data.PaymentCheckout;
 using Synelin.Helpers;
 using Synelin.Service.Abstractions.PaymentCheckout;
+using Synelin.View.Home;
 using Xamarin.Forms;
 
 namespace Synelin.ViewModel
@@ -31,7 +32,7 @@ namespace Synelin.ViewModel
 
         #region Commands
         /// <summary>The page's menu button: the page opens or closes the side menu.</summary>
-        public ICommandBase CmdBack => new HDCommand(() => SendValueToXaml(13));
+        public ICommandBase CmdBack => new HDCommand(() => SendValueToXaml((int)SideMenuOption.ManageCards));
 
         public ICommandBase CMDAddCard => new HDCommand(() => NavigationService.PushAsync<AddNewCardPageViewModel>(null));
 

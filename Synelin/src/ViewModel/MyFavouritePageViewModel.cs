@@ -109,7 +109,7 @@ namespace Synelin.ViewModel
             {
                 return new HDCommand(new Action(() =>
                 {
-                    SendValueToXaml(15);
+                    SendValueToXaml((int)SideMenuOption.Favourite);
                 }));
             }
         }

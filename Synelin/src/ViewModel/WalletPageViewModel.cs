@@ -43,7 +43,7 @@ namespace Synelin.ViewModel
         public ICommandBase CmdMenu => new HDCommand(() =>
         {
             if (menuType == MenuType.sidemenu)
-                SendValueToXaml(14);
+                SendValueToXaml((int)SideMenuOption.Vonzuuwallet);
             else
                 NavigationService.PopAsync();
         });

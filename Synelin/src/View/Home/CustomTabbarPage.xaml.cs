@@ -265,19 +265,19 @@ namespace Synelin.View.Home
                     if (TabpageNumber == SideMenuOption.Home)
                     {
                         // These are the same numbers the bottom bar sends as CommandParameter.
-                        ViewModel_OnSendToXamlEvent(1);
+                        ViewModel_OnSendToXamlEvent((int)SideMenuOption.Home);
                     }
                     else if (TabpageNumber == SideMenuOption.Search)
                     {
-                        ViewModel_OnSendToXamlEvent(2);
+                        ViewModel_OnSendToXamlEvent((int)SideMenuOption.Search);
                     }
                     else if (TabpageNumber == SideMenuOption.Cart)
                     {
-                        ViewModel_OnSendToXamlEvent(4);
+                        ViewModel_OnSendToXamlEvent((int)SideMenuOption.Cart);
                     }
                     else if (TabpageNumber == SideMenuOption.History)
                     {
-                        ViewModel_OnSendToXamlEvent(3);
+                        ViewModel_OnSendToXamlEvent((int)SideMenuOption.History);
                     }
                     break;
 

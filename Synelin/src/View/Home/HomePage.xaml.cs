@@ -77,7 +77,7 @@ namespace Synelin.View.Home
             if (!viewModel.IsBuisnessCategoryAvailable)
             {
                 // The category type follows the delivery selection.
-                viewModel.GetBuisnessCategory((RestaurantType)(viewModel.ISDeliverySelected ? 1 : 2));
+                viewModel.GetBuisnessCategory(viewModel.ISDeliverySelected ? RestaurantType.Delivery : RestaurantType.TakeAway);
             }
             APICall();
             viewModel.TxtRestSearch = "";
@@ -112,7 +112,7 @@ namespace Synelin.View.Home
                 viewModel = BindingContext as HomePageViewModel;
             }
             viewModel.GetFavouriteListAPI(RestaurantType.All);
-            viewModel.GetTopRatedRestaurantsAPI((RestaurantType)(viewModel.ISDeliverySelected ? 1 : 2));
+            viewModel.GetTopRatedRestaurantsAPI(viewModel.ISDeliverySelected ? RestaurantType.Delivery : RestaurantType.TakeAway);
         }
 
         private void RestSearchText_Completed(object sender, EventArgs e)

@@ -3,6 +3,7 @@ using System;
 using Synelin.Base;
 using Synelin.Controls;
 using Synelin.Data.Base;
+using Synelin.Data.Command;
 using Synelin.Helpers;
 using Synelin.ViewModel;
 using Xamarin.Forms.PancakeView;
@@ -57,8 +58,8 @@ namespace Synelin.View.LoginSignup
 
         private async void ViewModel_OnSendToXamlEvent(int value)
         {
-            // Only event value 1 triggers a panel slide; other values are ignored here.
-            if (value == 1)
+            // Only ResfreshPassword triggers a panel slide; other values are ignored here.
+            if (value == (int)ConfigCommand.ResfreshPassword)
             {
                 if (viewModel.IsLoginPhoneSelected)
                 {

@@ -7,6 +7,7 @@ using Xamarin.Forms.Xaml;
 using Synelin.ViewModel;
 using Synelin.Base;
 using Synelin.Data.Base;
+using Synelin.Data.Command;
 using Synelin.Helpers;
 
 namespace Synelin.View.MyAccount
@@ -56,7 +57,7 @@ namespace Synelin.View.MyAccount
         /// </summary>
         async void ViewModel_OnSendToXamlEvent(int value)
         {
-            if (value == 1)
+            if (value == (int)ConfigCommand.ResfreshPassword)
             {
                 if (viewModel.IsLoginPhoneSelected)
                 {
