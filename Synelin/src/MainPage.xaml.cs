@@ -366,7 +366,7 @@ namespace Synelin
         {
             // Resolves the localized text once, when the page is built. It does not follow later
             // language changes.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         /// <summary>

@@ -441,15 +441,8 @@ namespace Synelin.ViewModel
                 // address2 "Flat 2".
                 if (AddressRequestModel.id == 0)
                 {
-                    string finalAddress1 = "";
-                    string finalAddress2 = "";
-                    finalAddress1 = this.Address1;
-                    finalAddress2 = this.Address2;
-                    string temp= finalAddress1;
-                     finalAddress1 = finalAddress2;
-                     finalAddress2 = temp;
-                    AddressRequestModel.address1 = finalAddress1;
-                    AddressRequestModel.address2 = finalAddress2;
+                    AddressRequestModel.address1 = this.Address2;
+                    AddressRequestModel.address2 = this.Address1;
                     response =
                         await addressService
                         .AddAddress(AddressRequestModel);

@@ -31,7 +31,7 @@ namespace Synelin.ViewModel
             {
                 // Reference equality only. Assigning a new list with the same items still raises
                 // change notifications, and those refresh the bound options.
-                if (object.Equals((object)this.ListFeedbackAgent, (object)value))
+                if (object.Equals(this.ListFeedbackAgent, value))
                     return;
                 this._listFeedbackAgent = value;
                 this.OnPropertyChanged("CmdSubmit");
@@ -185,7 +185,7 @@ namespace Synelin.ViewModel
             get { return this._reviewDetail; }
             set
             {
-                if (object.Equals((object)this._reviewDetail, (object)value))
+                if (object.Equals(this._reviewDetail, value))
                     return;
                 this._reviewDetail = value;
                 this.OnPropertyChanged("CmdSubmit");

@@ -137,7 +137,7 @@ namespace Synelin.ViewModel
                     if (AppData.platform == Platform.Android)
                     {
                         // On Android, 100 is passed to the view before the tab switch.
-                        SendValueToXaml(Convert.ToInt16(100));
+                        SendValueToXaml(100);
                     }
 
                     // All flags are cleared first, so exactly one ends up true for "1" to "4". Any

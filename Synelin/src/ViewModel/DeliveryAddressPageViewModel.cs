@@ -111,7 +111,7 @@ namespace Synelin.ViewModel
         {
             get
             {
-                return new HDCommand(new Action(() =>
+                return new HDCommand(() =>
                 {
                     if (barmenuType == MenuType.sidemenu)
                     {
@@ -123,7 +123,7 @@ namespace Synelin.ViewModel
                     {
                         NavigationService.PopAsync();
                     }
-                }));
+                });
             }
         }
 
@@ -131,10 +131,10 @@ namespace Synelin.ViewModel
         {
             get
             {
-                return new HDCommand(new Action<object>((o) =>
+                return new HDCommand((o) =>
                 {
                     DeleteAddress((Address)o);
-                }));
+                });
             }
         }
 
@@ -145,7 +145,7 @@ namespace Synelin.ViewModel
             {
                 // async lambda passed as Action, so it runs as async void and exceptions from the
                 // push are not observed by the caller.
-                return new HDCommand(new Action<object>(async (o) =>
+                return new HDCommand(async (o) =>
                 {
                     Address obj = (Address)o;
                     UpdatedAddressId = obj.id;
@@ -169,7 +169,7 @@ namespace Synelin.ViewModel
                     addAddressRequest.setAsDefault = obj.setAsDefault;
                     addAddressRequest.city = obj.city;
                     await NavigationService.PushAsync<AddNewAddressPageViewModel>(addAddressRequest,true);
-                }));
+                });
             }
         }
 
@@ -177,7 +177,7 @@ namespace Synelin.ViewModel
         {
             get
             {
-                return new HDCommand(new Action<object>((o) =>
+                return new HDCommand((o) =>
                 {
                     // Selecting an address does nothing in side-menu mode; only a page opened for
                     // picking sends the choice back and closes.
@@ -188,7 +188,7 @@ namespace Synelin.ViewModel
                         NavigationService.ShowToast("Address Selected");
 
                     }
-                }));
+                });
             }
         }
 
@@ -197,10 +197,10 @@ namespace Synelin.ViewModel
         {
             get
             {
-                return new HDCommand(new Action(async () =>
+                return new HDCommand(async () =>
                 {
                     await NavigationService.PushAsync<SearchAddressPageViewModel>(SearchAddressFor.NewAddress);
-                }));
+                });
             }
         }
 
@@ -221,13 +221,11 @@ namespace Synelin.ViewModel
                     return;
                 }
                 NavigationService.ShowLoading(CommonMessage.Loading_Msg);
-                AddAddressModel objAddress = null;
-                var Objaddress = new DeleteAddressRequestModel()
+                AddAddressModel objAddress = await addressService.DeleteAddress(new DeleteAddressRequestModel()
                 {
                     custId = Settings.LoggedDetail.userID,
                     addressId = address.id
-                };
-                objAddress = await addressService.DeleteAddress(Objaddress);
+                });
 
                 // Early returns hide the loader themselves because they skip the HideLoading at
                 // the end.

@@ -134,20 +134,20 @@ namespace Synelin.ViewModel
         {
             get
             {
-                return new HDCommand(new System.Action(() =>
+                return new HDCommand(() =>
                 {
                     NavigationService.PopModalAsync();
-                }));
+                });
             }
         }
         public ICommandBase CmdSend
         {
             get
             {
-                return new HDCommand(new System.Action(() =>
+                return new HDCommand(() =>
                 {
                     ForgotPasswordAPI();
-                }));
+                });
             }
         }
 
@@ -155,7 +155,7 @@ namespace Synelin.ViewModel
         {
             get
             {
-                return new HDCommand(new System.Action<object>((o) =>
+                return new HDCommand((o) =>
                 {
                     // Flip first, then set the texts for the new mode: the switch always offers
                     // the other method.
@@ -174,7 +174,7 @@ namespace Synelin.ViewModel
                     }
                     // Lets the page code-behind update controls for the new mode.
                     SendValueToXaml((int)ConfigCommand.ResfreshPassword);
-                }));
+                });
             }
         }
 

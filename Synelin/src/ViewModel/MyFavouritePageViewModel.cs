@@ -107,10 +107,10 @@ namespace Synelin.ViewModel
         {
             get
             {
-                return new HDCommand(new Action(() =>
+                return new HDCommand(() =>
                 {
                     SendValueToXaml((int)SideMenuOption.Favourite);
-                }));
+                });
             }
         }
 
@@ -118,11 +118,11 @@ namespace Synelin.ViewModel
         {
             get
             {
-                return new HDCommand(new Action<object>((o) =>
+                return new HDCommand((o) =>
                 {
                     Settings.MerchantId = ((Restaurant)o).restnCookId;
                     NavigationService.PushAsync<RestaurantDetailPageViewModel>(new StoreCategoryModel { SelectedRestaurant = ((Restaurant)o) });
-                }));
+                });
             }
         }
 
@@ -130,10 +130,10 @@ namespace Synelin.ViewModel
         {
             get
             {
-                return new HDCommand(new Action<object>((o) =>
+                return new HDCommand((o) =>
                 {
                     AddRemoveFavouriteAPI((Restaurant)o);
-                }));
+                });
             }
         }
 
@@ -141,10 +141,10 @@ namespace Synelin.ViewModel
         {
             get
             {
-                return new HDCommand(new Action(() =>
+                return new HDCommand(() =>
                 {
                     MessagingCenter.Send("MyApp", NotificarionCenter.ChangeSideMenuIndex, SideMenuOption.HomeFromSide);
-                }));
+                });
             }
         }
 

@@ -289,7 +289,7 @@ namespace Synelin.View.CheckOut
         private static string Translate(string key)
         {
             // Resolves the key once at build time, so text won't follow a later language change.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         #endregion

@@ -159,7 +159,7 @@ namespace Synelin.View.Home
             RegisterName ("LstFav", LstFav);
             RegisterName ("CatProduct", CatProduct);
 
-            string Translate (string key) => (string)((IMarkupExtension)new TranslateExtension () { Text = key }).ProvideValue (null);
+            string Translate (string key) => (string)new TranslateExtension () { Text = key }.ProvideValue (null);
             IValueConverter Converter (string key) => (IValueConverter)Application.Current.Resources [key];
             BaseAnimation BeatAnimation () => ((IMarkupExtension<BaseAnimation>)new DefaultAnimationExtension () { Source = AnimationTypes.Beat }).ProvideValue (null);
 

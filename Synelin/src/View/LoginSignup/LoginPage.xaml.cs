@@ -90,7 +90,7 @@ namespace Synelin.View.LoginSignup
         /// </summary>
         private void InitializeComponent()
         {
-            string Translate(string key) => (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            string Translate(string key) => (string)new TranslateExtension { Text = key }.ProvideValue(null);
 
             var separatorColor = Color.FromHex("#888888");
 

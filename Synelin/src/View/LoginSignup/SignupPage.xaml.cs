@@ -373,7 +373,7 @@ namespace Synelin.View.LoginSignup
         private static string Translate (string key) {
             // The extension is evaluated outside XAML, so no service provider is passed (null).
             // The result is cast to string, so the extension must return a string for this key.
-            return (string) ((IMarkupExtension) new TranslateExtension { Text = key }).ProvideValue (null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue (null);
         }
 
         private object FindStaticResource (string key) {

@@ -372,7 +372,7 @@ namespace Synelin.View.Search
         private static string Translate(string key)
         {
             // ProvideValue receives null, so no service provider reaches the extension.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         protected override bool OnBackButtonPressed()

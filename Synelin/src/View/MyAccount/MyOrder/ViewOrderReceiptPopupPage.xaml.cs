@@ -248,7 +248,7 @@ namespace Synelin.View.MyAccount.MyOrder
             // Calls the markup extension directly with a null service provider, so it must not
             // depend on one. The text is set once at build time and does not follow a later
             // language change.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         private static DataTemplate CreateOrderItemTemplate()
