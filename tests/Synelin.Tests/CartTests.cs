@@ -156,7 +156,7 @@ namespace Synelin.Tests
                         phone.Execute("answer OK");
                     }
                 var unloaded = Locator.Current.GetService<CartPageViewModel>();
-                Run(phone, () => unloaded.CmdItems.Execute(null));
+                Run(phone, () => unloaded.CmdPickup.Execute(null));
                 Assert.Equal("Pepperoni", unloaded.LstcartProduct.Single().productName);
             }
         }

@@ -236,7 +236,7 @@ namespace Synelin.ViewModel
                 EventReged = true;
                 // The handler reads AddressRequestModel when the message arrives; if it arrives
                 // before InitWithNavParam has set the model, it throws a NullReferenceException.
-                MessagingCenter.Subscribe<string, string>(this, NotificarionCenter.AddressUpdated, (sender, teste) =>
+                MessagingCenter.Subscribe<string, string>(this, NotificarionCenter.AddressUpdated, (sender, address) =>
                 {
                     Address1 = AddressRequestModel.address1;
                     Address2 = AddressRequestModel.address2;

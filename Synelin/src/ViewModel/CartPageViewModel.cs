@@ -94,10 +94,10 @@ namespace Synelin.ViewModel
                 if (isDeliverySelected == value)
                     return;
                 isDeliverySelected = value;
-                // Raising change for CmdMerchant and CmdItems makes bindings fetch fresh command
+                // Raising change for CmdDelivery and CmdPickup makes bindings fetch fresh command
                 // objects, since each getter builds a new HDCommand.
-                OnPropertyChanged("CmdMerchant");
-                OnPropertyChanged("CmdItems");
+                OnPropertyChanged("CmdDelivery");
+                OnPropertyChanged("CmdPickup");
                 OnPropertyChanged("ISDeliverySelected");
 
             }
@@ -162,9 +162,9 @@ namespace Synelin.ViewModel
                 if (Equals(cartDetail, value))
                     return;
                 cartDetail = value;
-                // Raised so the CmdItems binding is refreshed whenever the cart totals object is
+                // Raised so the CmdPickup binding is refreshed whenever the cart totals object is
                 // replaced.
-                OnPropertyChanged("CmdItems");
+                OnPropertyChanged("CmdPickup");
                 OnPropertyChanged("CartDetail");
             }
         }
@@ -194,8 +194,8 @@ namespace Synelin.ViewModel
                 if (Equals(selectedAddress, value))
                     return;
                 selectedAddress = value;
-                OnPropertyChanged("CmdMerchant");
-                OnPropertyChanged("CmdItems");
+                OnPropertyChanged("CmdDelivery");
+                OnPropertyChanged("CmdPickup");
                 OnPropertyChanged("SelectedAddress");
             }
         }
@@ -307,7 +307,7 @@ namespace Synelin.ViewModel
         #endregion
         #region Command
 
-        public ICommandBase CmdMerchant
+        public ICommandBase CmdDelivery
         {
             get
             {
@@ -340,7 +340,7 @@ namespace Synelin.ViewModel
             }
         }
 
-        public ICommandBase CmdItems
+        public ICommandBase CmdPickup
         {
             get
             {

@@ -829,10 +829,10 @@ namespace Synelin.ViewModel
             }
         }
 
-        private void Instance_OnPopUpClosed(int ButtonInxed)
+        private void Instance_OnPopUpClosed(int buttonIndex)
         {
             // Button index 1 opens the address search. Any other button just closes the popup.
-            if (ButtonInxed == 1)
+            if (buttonIndex == 1)
             {
                 NavigationService.PushAsync<SearchAddressPageViewModel>(SearchAddressFor.OnlyGetAddress);
             }

@@ -321,8 +321,8 @@ namespace Synelin.View.CheckOut
             // Column 0 is delivery and column 1 is pickup. Each button binds its command,
             // selection flag and icon converter by path, so the names must match the view model
             // exactly, including the casing of ISDeliverySelected.
-            typeGrid.Children.Add(CreateTypeButton(0, "CmdMerchant", "ISDeliverySelected", "BoolToHomeDeliveryIcon", "Delivery_Caps"));
-            typeGrid.Children.Add(CreateTypeButton(1, "CmdItems", "IsPickUpSelected", "BoolToHomeLocationIcon", "Pickup_Caps"));
+            typeGrid.Children.Add(CreateTypeButton(0, "CmdDelivery", "ISDeliverySelected", "BoolToHomeDeliveryIcon", "Delivery_Caps"));
+            typeGrid.Children.Add(CreateTypeButton(1, "CmdPickup", "IsPickUpSelected", "BoolToHomeLocationIcon", "Pickup_Caps"));
             header.Children.Add(typeGrid);
 
             var addressSection = new StackLayout { Spacing = 0 };

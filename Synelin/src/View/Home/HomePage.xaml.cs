@@ -902,14 +902,14 @@ namespace Synelin.View.Home
                Grid.SetRow(image, 0);
                Grid.SetColumn(image, 0);
                mainGrid.Children.Add(image);
-               var requestedStaff = new StackLayout
+               var restaurantInfo = new StackLayout
                {
                    Padding = new Thickness(0, 10, 10, 10),
                    HorizontalOptions = LayoutOptions.FillAndExpand,
                    VerticalOptions = LayoutOptions.FillAndExpand
                };
-               Grid.SetRow(requestedStaff, 0);
-               Grid.SetColumn(requestedStaff, 1);
+               Grid.SetRow(restaurantInfo, 0);
+               Grid.SetColumn(restaurantInfo, 1);
                StackLayout st = new StackLayout { VerticalOptions = LayoutOptions.FillAndExpand };
                Label labRestName = new Label();
                labRestName.SetBinding(Label.TextProperty, new Binding("cooknRestName"));
@@ -922,7 +922,7 @@ namespace Synelin.View.Home
                labSubtitle.SetBinding(Label.TextProperty, new Binding("CustDescription"));
                labSubtitle.SetDynamicResource(VisualElement.StyleProperty, "NewHomeSubtitleTextStyle");
                st.Children.Add(labSubtitle);
-               requestedStaff.Children.Add(st);
+               restaurantInfo.Children.Add(st);
                var merchantOffers = new StackLayout
                {
                    VerticalOptions = LayoutOptions.FillAndExpand,
@@ -986,7 +986,7 @@ namespace Synelin.View.Home
                ratingIcons.Children.Add(ratingCountLabel);
                iconContainers.Children.Add(ratingIcons);
                merchantOffers.Children.Add(iconContainers);
-               requestedStaff.Children.Add(merchantOffers);
+               restaurantInfo.Children.Add(merchantOffers);
                var stack = new StackLayout
                {
                    VerticalOptions = LayoutOptions.FillAndExpand,
@@ -1018,8 +1018,8 @@ namespace Synelin.View.Home
                Favourite.SetBinding(Controls.ClickableImage.CommandProperty, new Binding("BindingContext.Cmdwish", source: LstItem));
                Favourite.SetBinding(Controls.ClickableImage.CommandParameterProperty, new Binding("."));
                stack.Children.Add(Favourite);
-               requestedStaff.Children.Add(stack);
-               mainGrid.Children.Add(requestedStaff);
+               restaurantInfo.Children.Add(stack);
+               mainGrid.Children.Add(restaurantInfo);
                shadowHolder.Content = mainGrid;
                cellGrid.Children.Add(shadowHolder);
 
@@ -1037,13 +1037,13 @@ namespace Synelin.View.Home
                // Hide keeps the discount badge out of view while the row is loading, instead of
                // drawing a placeholder for it.
                offerStack.SetValue(Skeleton.HideProperty, true);
-               var viewdOffer = new PancakeView
+               var offerView = new PancakeView
                {
                    CornerRadius = (CornerRadius)new CornerRadiusTypeConverter().ConvertFromInvariantString("0,7,0,7"),
                };
-               viewdOffer.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsProductOffer"));
-               viewdOffer.SetDynamicResource(VisualElement.BackgroundColorProperty, "ThemeColor");
-               Label lblofferOffer = new Label
+               offerView.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsProductOffer"));
+               offerView.SetDynamicResource(VisualElement.BackgroundColorProperty, "ThemeColor");
+               Label lblOffer = new Label
                {
                    FontSize = 10,
                    Margin = new Thickness(10, 5),
@@ -1052,11 +1052,11 @@ namespace Synelin.View.Home
                    HorizontalOptions = LayoutOptions.StartAndExpand,
                    HorizontalTextAlignment = TextAlignment.Center
                };
-               lblofferOffer.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsProductOffer"));
-               lblofferOffer.SetBinding(Label.TextProperty, new Binding("merchantOffer"));
-               lblofferOffer.SetDynamicResource(VisualElement.StyleProperty, "NewDiscountTextStyle");
-               viewdOffer.Content = lblofferOffer;
-               offerStack.Children.Add(viewdOffer);
+               lblOffer.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsProductOffer"));
+               lblOffer.SetBinding(Label.TextProperty, new Binding("merchantOffer"));
+               lblOffer.SetDynamicResource(VisualElement.StyleProperty, "NewDiscountTextStyle");
+               offerView.Content = lblOffer;
+               offerStack.Children.Add(offerView);
                // The badge shares row 0 with shadowHolder and is added after it, so it is drawn on
                // top of the card. Its EndAndExpand alignment and 20-unit bottom margin place it
                // near the card's lower edge.

@@ -22,7 +22,7 @@ namespace Synelin.View.Merchant
 	public partial class RestaurantDetailPage : ContentPageBase<RestaurantDetailPageViewModel>
 	{
 		RestaurantDetailPageViewModel viewModel;
-		int s = 180, end = 230, d = 50;
+		int fadeStart = 180, fadeEnd = 230, fadeLength = 50;
 		ListView LstProductList;
 		StackLayout Wish, navview, CateView;
 		Label lblTitle;
@@ -733,12 +733,12 @@ namespace Synelin.View.Merchant
         }
 
         /// <summary>
-        /// Past s the top bar and the category strip fade in over d, and stay shown past end;
-        /// above s they are hidden and the banner shows through.
+        /// Past fadeStart the top bar and the category strip fade in over fadeLength, and stay
+        /// shown past fadeEnd; above fadeStart they are hidden and the banner shows through.
         /// </summary>
         void LstProductList_Scrolled(object sender, ScrolledEventArgs e)
         {
-            double opacity = e.ScrollY <= s ? 0 : e.ScrollY >= end ? 1 : (e.ScrollY - s) / d;
+            double opacity = e.ScrollY <= fadeStart ? 0 : e.ScrollY >= fadeEnd ? 1 : (e.ScrollY - fadeStart) / fadeLength;
             navview.Opacity = CateView.Opacity = opacity;
             CateView.IsVisible = opacity > 0;
         }

@@ -58,10 +58,10 @@ namespace Synelin.View.MyAccount
         {
             // The saved position is the visible map centre, which is where the fixed pin image
             // sits, so a place only counts once the map has been moved under the pin.
-            Xamarin.Forms.Maps.Position searchCitxamlCmd = map.VisibleRegion.Center;
+            Xamarin.Forms.Maps.Position center = map.VisibleRegion.Center;
 
-             viewModel.lat = searchCitxamlCmd.Latitude;
-            viewModel.log = searchCitxamlCmd.Longitude; viewModel.CmdSaveLocation.Execute(null);
+             viewModel.lat = center.Latitude;
+            viewModel.log = center.Longitude; viewModel.CmdSaveLocation.Execute(null);
         }
 
     }
