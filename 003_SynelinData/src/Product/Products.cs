@@ -334,16 +334,16 @@ namespace Synelin.Data.Product
                     // An entry with no attribute list leaves brandName unchanged as well.
                     if (specification != null && specification.productSpecificationAttribute != null)
                     {
-                        string temp = "";
+                        string brand = "";
                         foreach (ProductSpecificationAttribute specificationAttribute in specification.productSpecificationAttribute)
                         {
-                            temp += specificationAttribute.name + ",";
+                            brand += specificationAttribute.name + ",";
                         }
                         // Drops the trailing comma: names "A" and "B" build "A,B," and end as
-                        // "A,B". With no names, temp stays empty and brandName becomes empty.
-                        if (temp.Length > 0)
-                            temp = temp.Remove(temp.Length - 1, 1);
-                        brandName = temp;
+                        // "A,B". With no names, brand stays empty and brandName becomes empty.
+                        if (brand.Length > 0)
+                            brand = brand.Remove(brand.Length - 1, 1);
+                        brandName = brand;
                     }
                 }
             }

@@ -151,7 +151,7 @@ namespace Synelin.Data.Restaurants
                     _cooknRestImageURL = value;
                     // Both image properties below are computed from this field.
                     NotifyPropertyChanged(nameof(CustcooknRestImageURL));
-                    NotifyPropertyChanged(nameof(CustcooknRestImageURL1));
+                    NotifyPropertyChanged(nameof(CustcooknRestImageURLOrEmpty));
                     NotifyPropertyChanged();
                 }
             }
@@ -451,7 +451,7 @@ namespace Synelin.Data.Restaurants
         /// Same test as CustcooknRestImageURL, but it yields an empty string instead of the
         /// placeholder URL.
         /// </summary>
-        public string CustcooknRestImageURL1
+        public string CustcooknRestImageURLOrEmpty
         {
             get
             {
