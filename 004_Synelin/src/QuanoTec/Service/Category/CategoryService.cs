@@ -22,7 +22,7 @@ namespace QuanoTec.Service.Category
             {
                 // The exception variable is never read; network, HTTP and JSON errors all end the
                 // same way.
-                string json = await CallPostMethodWithJsonAsync(Constants.GetBussinessCategory, requsetViewModel: requestModel, token: Constants.Token);
+                string json = await CallPostMethodWithJsonAsync(Constants.GetBussinessCategory, requestModel: requestModel, token: Constants.Token);
                 retvalue = JsonConvert.DeserializeObject<BussinessCategoryResponseModel>(json);
             }
             catch (Exception ex)
@@ -41,7 +41,7 @@ namespace QuanoTec.Service.Category
             CategoryModel retValue = null;
             try
             {
-                string json = await CallPostMethodWithJsonAsync(Constants.GetCategory, requsetViewModel: requestModel, token: Constants.Token);
+                string json = await CallPostMethodWithJsonAsync(Constants.GetCategory, requestModel: requestModel, token: Constants.Token);
                 retValue = JsonConvert.DeserializeObject<CategoryModel>(json);
             }
             catch (Exception ex)

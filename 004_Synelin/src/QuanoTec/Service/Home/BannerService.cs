@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Synelin.Service.Base;
 using Synelin.Service.Abstractions.Home;
-using Synelin.Service.Base;
 using Synelin.Data.Home;
 using Newtonsoft.Json;
 
@@ -19,14 +18,14 @@ namespace QuanoTec.Service.Home
                 
         }
 
-        public async Task<BannerModel> GetHomeBanner(BannerRequsetModel requsetModel)
+        public async Task<BannerModel> GetHomeBanner(BannerRequsetModel requestModel)
         {
             // Stays null if the call or deserialization throws, which is the only failure signal
             // callers receive.
             BannerModel retvalue = null;
             try
             {
-                string json = await CallPostMethodWithJsonAsync(Constants.GetHomeBanner, requsetModel,Constants.Token);
+                string json = await CallPostMethodWithJsonAsync(Constants.GetHomeBanner, requestModel,Constants.Token);
                 retvalue = JsonConvert.DeserializeObject<BannerModel>(json);
             }
             catch
@@ -40,12 +39,12 @@ namespace QuanoTec.Service.Home
         /// Same shape as the home banner call but against the store banner endpoint; both replies
         /// share BannerModel.
         /// </summary>
-        public async Task<BannerModel> GetMerchantBanner(BannerRequsetModel requsetModel)
+        public async Task<BannerModel> GetMerchantBanner(BannerRequsetModel requestModel)
         {
             BannerModel retvalue = null;
             try
             {
-                string json = await CallPostMethodWithJsonAsync(Constants.GetStoreBanner, requsetViewModel: requsetModel,token:Constants.Token);
+                string json = await CallPostMethodWithJsonAsync(Constants.GetStoreBanner, requestModel: requestModel,token:Constants.Token);
                 retvalue = JsonConvert.DeserializeObject<BannerModel>(json);
             }
             catch

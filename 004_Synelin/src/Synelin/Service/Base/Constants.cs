@@ -52,15 +52,13 @@ namespace Synelin.Service.Base
         {
             get
             {
-                var versionInfo = string.Format("{0}{1}", BaseAddress, "/api/Version");;
-                return versionInfo;
+                return string.Format("{0}{1}", BaseAddress, "/api/Version");
             }
         }
         public static string GetTopic {
             get {
 
-                var getTopic = string.Format("{0}{1}", BaseAddress, "/api/v1/GetTopicContents");
-                return getTopic;
+                return string.Format("{0}{1}", BaseAddress, "/api/v1/GetTopicContents");
             }
         }
 
@@ -491,7 +489,7 @@ namespace Synelin.Service.Base
                         {
                             // The parsed token is not used; only the lack of a parse error
                             // matters.
-                            var obj = JToken.Parse(value);
+                            JToken.Parse(value);
                             return true;
                         }
                         catch (JsonReaderException )

@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Synelin.Data.PaymentCheckout;
 using Synelin.Service.Abstractions.Base;
-using Synelin.Service.Base;
 
 namespace Synelin.Service.Base
 {
@@ -110,13 +109,13 @@ namespace Synelin.Service.Base
         /// use this method.
         /// </summary>
         public async Task<string> CallPostMethodWithJsonAsync<TModel>(string url,
-            TModel requsetViewModel, string token = null)
+            TModel requestModel, string token = null)
         {
             try
             {
                 using HttpClient Client = new HttpClient(new ModernHttpClient.NativeMessageHandler());
                 Client.DefaultRequestHeaders.Add("Accept", "application/json");
-                HttpContent content = new StringContent(JsonConvert.SerializeObject(requsetViewModel), Encoding.UTF8, "application/json");
+                HttpContent content = new StringContent(JsonConvert.SerializeObject(requestModel), Encoding.UTF8, "application/json");
                 if (token != null)
                 {
                     AddAuthHeader(Client, token);
@@ -176,7 +175,7 @@ namespace Synelin.Service.Base
                         {
                             AddAuthHeader(httpClient, token);
                         }
-                        content.Add(new StreamContent(new MemoryStream(imagebyte)), "file", string.Format("file1.png"));
+                        content.Add(new StreamContent(new MemoryStream(imagebyte)), "file", "file1.png");
                         using (var message = await httpClient.PostAsync(url, content))
                         {
                             return await message.Content.ReadAsStringAsync();

@@ -23,8 +23,7 @@ namespace Synelin.Service.Favourite
             WishModel retValue = null;
             try
             {
-                var result = JsonConvert.DeserializeObject<WishModel>(await CallPostMethodWithJsonAsync(Constants.AddRemoveRestToFav, wishRequest, Constants.Token));
-                retValue = result;
+                retValue = JsonConvert.DeserializeObject<WishModel>(await CallPostMethodWithJsonAsync(Constants.AddRemoveRestToFav, wishRequest, Constants.Token));
             }
             catch (Exception)
             {
@@ -37,13 +36,12 @@ namespace Synelin.Service.Favourite
         /// <summary>
         /// Returns the customer's favourite restaurants, or null on failure.
         /// </summary>
-        public async Task<FavouriteRestaurents> GetFavourite(WishRequest requsetModel)
+        public async Task<FavouriteRestaurents> GetFavourite(WishRequest requestModel)
         {
             FavouriteRestaurents retValue = null;
             try
             {
-                var result = JsonConvert.DeserializeObject<FavouriteRestaurents>(await CallPostMethodWithJsonAsync(Constants.GetFavouriteMerchantListing, requsetModel, Constants.Token));
-                retValue = result;
+                retValue = JsonConvert.DeserializeObject<FavouriteRestaurents>(await CallPostMethodWithJsonAsync(Constants.GetFavouriteMerchantListing, requestModel, Constants.Token));
             }
             catch (Exception)
             {
@@ -57,13 +55,12 @@ namespace Synelin.Service.Favourite
         /// Reads offers from the same GetTopRatedCooknRest endpoint that
         /// HomeService.GetTopRatedRestaurants uses.
         /// </summary>
-        public async Task<TopRatedRastaurants> GetOffers(RestaurantsRequestModel requsetModel)
+        public async Task<TopRatedRastaurants> GetOffers(RestaurantsRequestModel requestModel)
         {
             TopRatedRastaurants retValue = null;
             try
             {
-                var result = JsonConvert.DeserializeObject<TopRatedRastaurants>(await CallPostMethodWithJsonAsync(Constants.GetTopRatedCooknRest, requsetModel, Constants.Token));
-                retValue = result;
+                retValue = JsonConvert.DeserializeObject<TopRatedRastaurants>(await CallPostMethodWithJsonAsync(Constants.GetTopRatedCooknRest, requestModel, Constants.Token));
             }
             catch (Exception)
             {

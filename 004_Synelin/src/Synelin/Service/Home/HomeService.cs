@@ -16,13 +16,12 @@ namespace Synelin.Service.Home
         /// Detail is fetched by ID but parsed into the same TopRatedRastaurants type as the
         /// listing.
         /// </summary>
-        public async Task<TopRatedRastaurants> GetMerchantDetail(RestaurantsDetailRequestModel requsetModel)
+        public async Task<TopRatedRastaurants> GetMerchantDetail(RestaurantsDetailRequestModel requestModel)
         {
             TopRatedRastaurants retvalue = null;
             try
             {
-                var result = JsonConvert.DeserializeObject<TopRatedRastaurants>(await CallPostMethodWithJsonAsync(Constants.GetRatedCooknRestDetail, requsetModel, Constants.Token));
-                retvalue = result;
+                retvalue = JsonConvert.DeserializeObject<TopRatedRastaurants>(await CallPostMethodWithJsonAsync(Constants.GetRatedCooknRestDetail, requestModel, Constants.Token));
 
             }
             catch (Exception )
@@ -35,13 +34,12 @@ namespace Synelin.Service.Home
         /// <summary>
         /// Returns top-rated restaurants, or null when the request or parsing fails.
         /// </summary>
-        public async Task<TopRatedRastaurants> GetTopRatedRestaurants(RestaurantsRequestModel requsetModel)
+        public async Task<TopRatedRastaurants> GetTopRatedRestaurants(RestaurantsRequestModel requestModel)
         {
             TopRatedRastaurants retvalue = null;
             try
             {
-                var result = JsonConvert.DeserializeObject<TopRatedRastaurants>(await CallPostMethodWithJsonAsync(Constants.GetTopRatedCooknRest, requsetModel, Constants.Token));
-                retvalue = result;
+                retvalue = JsonConvert.DeserializeObject<TopRatedRastaurants>(await CallPostMethodWithJsonAsync(Constants.GetTopRatedCooknRest, requestModel, Constants.Token));
 
             }
             catch (Exception)

@@ -26,8 +26,7 @@ namespace Synelin.Service.Order
             {
                 // CallPostMethodWithJsonAsync returns null on a transport error; DeserializeObject
                 // then throws on the null string and the catch below leaves retvalue null.
-                var result = JsonConvert.DeserializeObject<CartDetailModel>(await CallPostMethodWithJsonAsync(Constants.AddProductToCart, requestModel, Constants.Token));
-                retvalue = result;
+                retvalue = JsonConvert.DeserializeObject<CartDetailModel>(await CallPostMethodWithJsonAsync(Constants.AddProductToCart, requestModel, Constants.Token));
 
             }
             catch (Exception)
@@ -46,8 +45,7 @@ namespace Synelin.Service.Order
             CartDetailModel retvalue = null;
             try
             {
-                var result = JsonConvert.DeserializeObject<CartDetailModel>(await CallPostMethodWithJsonAsync(Constants.AddQuantityToProduct, requestModel, Constants.Token));
-                retvalue = result;
+                retvalue = JsonConvert.DeserializeObject<CartDetailModel>(await CallPostMethodWithJsonAsync(Constants.AddQuantityToProduct, requestModel, Constants.Token));
 
             }
             catch (Exception)
@@ -66,8 +64,7 @@ namespace Synelin.Service.Order
             CartDetailModel retvalue = null;
             try
             {
-                var result = JsonConvert.DeserializeObject<CartDetailModel>(await CallPostMethodWithJsonAsync(Constants.AddQuantityToProduct, requestModel, Constants.Token));
-                retvalue = result;
+                retvalue = JsonConvert.DeserializeObject<CartDetailModel>(await CallPostMethodWithJsonAsync(Constants.AddQuantityToProduct, requestModel, Constants.Token));
 
             }
             catch (Exception)
@@ -86,8 +83,7 @@ namespace Synelin.Service.Order
             CartDetailModel retvalue = null;
             try
             {
-                var result = JsonConvert.DeserializeObject<CartDetailModel>(await CallPostMethodWithJsonAsync(Constants.RemoveQuantityFromProduct, requestModel, Constants.Token));
-                retvalue = result;
+                retvalue = JsonConvert.DeserializeObject<CartDetailModel>(await CallPostMethodWithJsonAsync(Constants.RemoveQuantityFromProduct, requestModel, Constants.Token));
 
             }
             catch (Exception)
@@ -106,8 +102,7 @@ namespace Synelin.Service.Order
             CheckoutCartProductModel retvalue = null;
             try
             {
-                var result = JsonConvert.DeserializeObject<CheckoutCartProductModel>(await CallPostMethodWithJsonAsync(Constants.CheckoutCartProduct, requestModel, Constants.Token));
-                retvalue = result;
+                retvalue = JsonConvert.DeserializeObject<CheckoutCartProductModel>(await CallPostMethodWithJsonAsync(Constants.CheckoutCartProduct, requestModel, Constants.Token));
 
             }
             catch (Exception)
@@ -126,8 +121,7 @@ namespace Synelin.Service.Order
             PaymentCheckoutModel retvalue = null;
             try
             {
-                var result = JsonConvert.DeserializeObject<PaymentCheckoutModel>(await CallPostMethodWithJsonAsync(Constants.PaymentCheckout, requestModel, Constants.Token));
-                retvalue = result;
+                retvalue = JsonConvert.DeserializeObject<PaymentCheckoutModel>(await CallPostMethodWithJsonAsync(Constants.PaymentCheckout, requestModel, Constants.Token));
 
             }
             catch (Exception)
@@ -145,8 +139,7 @@ namespace Synelin.Service.Order
             OrderHistoryModel retvalue = null;
             try
             {
-                var result = JsonConvert.DeserializeObject<OrderHistoryModel>(await CallPostMethodWithJsonAsync(Constants.GetOrderHistory, requestModel, Constants.Token));
-                retvalue = result;
+                retvalue = JsonConvert.DeserializeObject<OrderHistoryModel>(await CallPostMethodWithJsonAsync(Constants.GetOrderHistory, requestModel, Constants.Token));
 
             }
             catch (Exception)
@@ -165,8 +158,7 @@ namespace Synelin.Service.Order
             TrackOrderModel retValue = null;
             try
             {
-                var result = JsonConvert.DeserializeObject<TrackOrderModel>(await CallPostMethodWithJsonAsync(Constants.TrackOrder, requestModel, Constants.Token));
-                retValue = result;
+                retValue = JsonConvert.DeserializeObject<TrackOrderModel>(await CallPostMethodWithJsonAsync(Constants.TrackOrder, requestModel, Constants.Token));
             }
             catch (Exception)
             {
@@ -184,8 +176,7 @@ namespace Synelin.Service.Order
             PaymentCheckoutModel retvalue = null;
             try
             {
-                var result = JsonConvert.DeserializeObject<PaymentCheckoutModel>(await CallPostMethodWithJsonAsync(Constants.PaymentCheckoutWithWallet, requestModel, Constants.Token));
-                retvalue = result;
+                retvalue = JsonConvert.DeserializeObject<PaymentCheckoutModel>(await CallPostMethodWithJsonAsync(Constants.PaymentCheckoutWithWallet, requestModel, Constants.Token));
 
             }
             catch (Exception)
@@ -204,8 +195,7 @@ namespace Synelin.Service.Order
             RiderLocationModel retvalue = null;
             try
             {
-                var result = JsonConvert.DeserializeObject<RiderLocationModel>(await CallPostMethodWithJsonAsync(Constants.GetRiderCurrentLocation, requestModel, Constants.Token));
-                retvalue = result;
+                retvalue = JsonConvert.DeserializeObject<RiderLocationModel>(await CallPostMethodWithJsonAsync(Constants.GetRiderCurrentLocation, requestModel, Constants.Token));
 
             }
             catch (Exception)

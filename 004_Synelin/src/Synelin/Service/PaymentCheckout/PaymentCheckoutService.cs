@@ -20,7 +20,7 @@ namespace Synelin.Service.PaymentCheckout
             try
             {
 
-                string json = await CallPostMethodWithJsonAsync<AddCardRequestModel>(Constants.AddCard, requsetViewModel: requestModel, token: Constants.Token);
+                string json = await CallPostMethodWithJsonAsync<AddCardRequestModel>(Constants.AddCard, requestModel: requestModel, token: Constants.Token);
 
                 retValue = JsonConvert.DeserializeObject<AddCardModel>(json);
 
@@ -42,7 +42,7 @@ namespace Synelin.Service.PaymentCheckout
             try
             {
 
-                string json = await CallPostMethodWithJsonAsync<DeleteCardRequestModel>(Constants.DeleteCard, requsetViewModel: requestModel, token: Constants.Token);
+                string json = await CallPostMethodWithJsonAsync<DeleteCardRequestModel>(Constants.DeleteCard, requestModel: requestModel, token: Constants.Token);
 
                 retValue = JsonConvert.DeserializeObject<AddCardModel>(json);
 
@@ -61,7 +61,7 @@ namespace Synelin.Service.PaymentCheckout
             try
             {
 
-                string json = await CallPostMethodWithJsonAsync<CardsRequestModel>(Constants.GetAllCards, requsetViewModel: requestModel, token: Constants.Token);
+                string json = await CallPostMethodWithJsonAsync<CardsRequestModel>(Constants.GetAllCards, requestModel: requestModel, token: Constants.Token);
 
                 retValue = JsonConvert.DeserializeObject<CardsModel>(json);
 
@@ -80,7 +80,7 @@ namespace Synelin.Service.PaymentCheckout
             try
             {
 
-                string json = await CallPostMethodWithJsonAsync<PaymentMethodRequestModel>(Constants.PaymentMethod, requsetViewModel: requestModel, token: Constants.Token);
+                string json = await CallPostMethodWithJsonAsync<PaymentMethodRequestModel>(Constants.PaymentMethod, requestModel: requestModel, token: Constants.Token);
 
                 retValue = JsonConvert.DeserializeObject<PaymentMethodModel>(json);
 

@@ -23,7 +23,7 @@ namespace Synelin.Service.Product
             ProductModel retValue = null;
             try
             {
-           String json = await CallPostMethodWithJsonAsync(Constants.GetAllProducts, requsetViewModel: requestModel, token: Constants.Token);
+           String json = await CallPostMethodWithJsonAsync(Constants.GetAllProducts, requestModel: requestModel, token: Constants.Token);
                 retValue = JsonConvert.DeserializeObject<ProductModel>(json);
             }
             catch (Exception ex)
@@ -42,7 +42,7 @@ namespace Synelin.Service.Product
 
             try
             {
-             String json =    await CallPostMethodWithJsonAsync(Constants.GetProductDetailByProductId,requsetViewModel:requestModel,token:Constants.Token);
+             String json =    await CallPostMethodWithJsonAsync(Constants.GetProductDetailByProductId,requestModel:requestModel,token:Constants.Token);
                 retvalue = JsonConvert.DeserializeObject<ProductDetailModel>(json);
             }
             catch (Exception ex)
@@ -57,7 +57,7 @@ namespace Synelin.Service.Product
             ProductModel retValue = null;
             try
             {
-                String json = await CallPostMethodWithJsonAsync(Constants.GetProducts, requsetViewModel: requestModel, token: Constants.Token);
+                String json = await CallPostMethodWithJsonAsync(Constants.GetProducts, requestModel: requestModel, token: Constants.Token);
                 retValue = JsonConvert.DeserializeObject<ProductModel>(json);
             }
             catch (Exception ex)

@@ -24,7 +24,7 @@ namespace Synelin.Service.Review
             MerchantRatingReviewModel retvalue = null;
             try
             {
-                String json = await CallPostMethodWithJsonAsync(Constants.GetMerchantReviewDetails, requsetViewModel: merchantRatingReviewRequestModel, token: Constants.Token);
+                String json = await CallPostMethodWithJsonAsync(Constants.GetMerchantReviewDetails, requestModel: merchantRatingReviewRequestModel, token: Constants.Token);
                 retvalue = JsonConvert.DeserializeObject<MerchantRatingReviewModel>(json);
             }
             catch (Exception ex)
@@ -43,7 +43,7 @@ namespace Synelin.Service.Review
             ReviewDetailModel retvalue = null;
             try
             {
-                String json = await CallPostMethodWithJsonAsync(Constants.GetReviewDetailForProduct, requsetViewModel: requestModel, token: Constants.Token);
+                String json = await CallPostMethodWithJsonAsync(Constants.GetReviewDetailForProduct, requestModel: requestModel, token: Constants.Token);
                 retvalue = JsonConvert.DeserializeObject<ReviewDetailModel>(json);
             }
             catch (Exception ex)
@@ -63,7 +63,7 @@ namespace Synelin.Service.Review
             SubmitReviewModel retvalue = null;
             try
             {
-                String json = await CallPostMethodWithJsonAsync(Constants.SubmitReviewForProduct, requsetViewModel: requestModel, token: Constants.Token);
+                String json = await CallPostMethodWithJsonAsync(Constants.SubmitReviewForProduct, requestModel: requestModel, token: Constants.Token);
                 retvalue = JsonConvert.DeserializeObject<SubmitReviewModel>(json);
             }
             catch (Exception ex)

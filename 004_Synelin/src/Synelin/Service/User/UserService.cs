@@ -77,7 +77,7 @@ namespace Synelin.Service.User
             ForgetPasswordModel retValue = null;
             try
             {
-           String json = await CallPostMethodWithJsonAsync(Constants.ForgetPassword,requsetViewModel:requestModel,token:Constants.Token);
+           String json = await CallPostMethodWithJsonAsync(Constants.ForgetPassword,requestModel:requestModel,token:Constants.Token);
                 retValue = JsonConvert.DeserializeObject<ForgetPasswordModel>(json);
             }
             catch (Exception ex)
@@ -92,7 +92,7 @@ namespace Synelin.Service.User
 
             try
             {
-                String json = await CallPostMethodWithJsonAsync(Constants.GetCustomerDetails, requsetViewModel: requestModel, token: Constants.Token);
+                String json = await CallPostMethodWithJsonAsync(Constants.GetCustomerDetails, requestModel: requestModel, token: Constants.Token);
                 retvalue = JsonConvert.DeserializeObject<CustomerDetailsModel>(json);
             }
             catch (Exception ex)
@@ -216,7 +216,7 @@ namespace Synelin.Service.User
 
             try
             {
-             String json =    await CallPostMethodWithJsonAsync(Constants.UpdateCustomer, requsetViewModel: requestModel, token: Constants.Token);
+             String json =    await CallPostMethodWithJsonAsync(Constants.UpdateCustomer, requestModel: requestModel, token: Constants.Token);
                 retvalue = JsonConvert.DeserializeObject<UpdateCustomerModel>(json);
             }
             catch (Exception ex)

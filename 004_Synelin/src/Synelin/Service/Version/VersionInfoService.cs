@@ -24,7 +24,7 @@ namespace Synelin.Service.Version
             LocaleStringResourcesModel retValue = null;
             try
             {
-                String json = await CallPostMethodWithJsonAsync(Constants.GetLocalStringResource, requsetViewModel: requestModel, token: Constants.Token);
+                String json = await CallPostMethodWithJsonAsync(Constants.GetLocalStringResource, requestModel: requestModel, token: Constants.Token);
                 retValue = JsonConvert.DeserializeObject<LocaleStringResourcesModel>(json);
             }
             catch (Exception ex)
@@ -58,7 +58,7 @@ namespace Synelin.Service.Version
             VersionResponseModel retValue = null;
             try
             {
-             String json =    await CallPostMethodWithJsonAsync(Constants.GetVersionInfo, requsetViewModel: requestModel,token:Constants.Token);
+             String json =    await CallPostMethodWithJsonAsync(Constants.GetVersionInfo, requestModel: requestModel,token:Constants.Token);
                 retValue = JsonConvert.DeserializeObject<VersionResponseModel>(json);
             }
             catch (Exception ex)

@@ -10,7 +10,7 @@ namespace Synelin.Service.Abstractions.Favourite
     public interface IWishService
     {
         Task<WishModel> GetAddRemoveFavourite(WishRequest wishRequest);
-        Task<FavouriteRestaurents> GetFavourite(WishRequest requsetModel);
-        Task<TopRatedRastaurants> GetOffers(RestaurantsRequestModel requsetModel);
+        Task<FavouriteRestaurents> GetFavourite(WishRequest requestModel);
+        Task<TopRatedRastaurants> GetOffers(RestaurantsRequestModel requestModel);
     }
 }

@@ -8,7 +8,7 @@ namespace Synelin.Service.Abstractions.Home
     /// </summary>
     public interface IBannerService
     {
-        Task<BannerModel> GetHomeBanner(BannerRequsetModel requsetModel);
-        Task<BannerModel> GetMerchantBanner(BannerRequsetModel requsetModel);
+        Task<BannerModel> GetHomeBanner(BannerRequsetModel requestModel);
+        Task<BannerModel> GetMerchantBanner(BannerRequsetModel requestModel);
     }
 }

@@ -8,7 +8,7 @@ namespace Synelin.Service.Abstractions.Home
     /// </summary>
     public interface IHomeService
     {
-        Task<TopRatedRastaurants> GetMerchantDetail(RestaurantsDetailRequestModel requsetModel);
-        Task<TopRatedRastaurants> GetTopRatedRestaurants(RestaurantsRequestModel requsetModel);
+        Task<TopRatedRastaurants> GetMerchantDetail(RestaurantsDetailRequestModel requestModel);
+        Task<TopRatedRastaurants> GetTopRatedRestaurants(RestaurantsRequestModel requestModel);
     }
 }
