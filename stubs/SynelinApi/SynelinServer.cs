@@ -1,5 +1,5 @@
-// Replacement of the Synelin backend (not to be had here): every endpoint that 004_Synelin calls,
-// one reply shape {status, status_code, message, data}, plus stand-ins for Google
+// Replacement of the Synelin backend (not to be had here): every endpoint that Synelin.Service
+// calls, one reply shape {status, status_code, message, data}, plus stand-ins for Google
 // Places/Geocoding/Directions (from the seed's gazetteer), for the push service (order status
 // changes) and for the card-token endpoint, a billing stand-in that declines every card unless a
 // test's own call approves them.
