@@ -183,15 +183,11 @@ namespace Synelin.ViewModel
                     // The cached login is refreshed from the server copy; mobileNo keeps the
                     // "code number" form that sign-up sends, without the "+" shown above.
                     User user = Settings.LoggedDetail;
-
-                    {
-                        user.firstName = TxtFirstName.Trim();
-                        user.lastName = TxtLastName.Trim();
-                        user.mobileNo = string.Format("{0} {1}", getCustomerDetailsRep.data.mobileStd, getCustomerDetailsRep.data.mobileNo);
-                        user.email = TxtEmailId.Trim();
-
-                        Settings.LoggedDetail = user;
-                    }
+                    user.firstName = TxtFirstName.Trim();
+                    user.lastName = TxtLastName.Trim();
+                    user.mobileNo = string.Format("{0} {1}", getCustomerDetailsRep.data.mobileStd, getCustomerDetailsRep.data.mobileNo);
+                    user.email = TxtEmailId.Trim();
+                    Settings.LoggedDetail = user;
                 }
                 else
                 {
@@ -243,11 +239,9 @@ namespace Synelin.ViewModel
                     // Only the names are written back to the cached login, since they are the only
                     // fields this request sends.
                     User user = Settings.LoggedDetail;
-                    {
-                        user.firstName = TxtFirstName.Trim();
-                        user.lastName = TxtLastName.Trim();                     
-                        Settings.LoggedDetail = user;
-                    }
+                    user.firstName = TxtFirstName.Trim();
+                    user.lastName = TxtLastName.Trim();
+                    Settings.LoggedDetail = user;
                     SubmitButtonVisible = false;
 
                 }
